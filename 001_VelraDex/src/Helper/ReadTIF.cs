@@ -1,0 +1,111 @@
+using System;
+using System.IO;
+
+namespace VelraDex.Helper
+{
+    // Reads how many pixels the X and Y edges are
+    public class ReadTIF : IDisposable// Reads a TIF way, like 590x390
+    {
+        private struct DE
+        {
+            public Int16 tag;
+            public Int16 type;
+            public Int32 length;
+            public Int32 valueOffset;
+        }
+
+        private struct IFH
+        {
+            public Char[] ByteOrder;
+            public Int16 Version;
+            public Int32 OffsetToFirstFID;
+        }
+
+
+        /// <summary>
+        /// These keep their previous value, 0 at first, if the width or height tag is absent.
+        /// </summary>
+        int Width;
+        int Heigth;
+        Int16 NumOfDE;
+       
+        Int32 NextOffsetFID;
+        IFH myIFH;
+
+        public void DefineIFH()
+        {
+            myIFH.ByteOrder = new Char[2];
+            myIFH.ByteOrder[0] = Convert.ToChar(0);
+            myIFH.ByteOrder[1] = Convert.ToChar(0);
+            myIFH.Version = 0;
+            myIFH.OffsetToFirstFID = 0;
+        }
+        /// <summary>
+        /// Reads only the first image directory. The file must exist and be readable, or FileStream
+        /// throws.
+        /// </summary>
+        public void TifFile(string file)
+        {
+            //definisce lo stream da aprire
+            FileStream fp1 = new FileStream(@file, FileMode.Open, FileAccess.Read);
+            BinaryReader fp = new BinaryReader(fp1);
+
+            //resetta le strutture utilizzate
+            DefineIFH();
+
+            myIFH.ByteOrder[0] = fp.ReadChar();
+            myIFH.ByteOrder[1] = fp.ReadChar();
+            myIFH.Version = fp.ReadInt16();
+
+            myIFH.OffsetToFirstFID = fp.ReadInt32();
+
+            //Si sposta alla posizione specificata nello standard TIFF (primo byte del file)
+            fp1.Seek(0, SeekOrigin.Begin);
+            // The header offset counts from the start of the file, so this seek lands on the first
+            // directory.
+            fp1.Seek(myIFH.OffsetToFirstFID, SeekOrigin.Begin);
+
+            NumOfDE = fp.ReadInt16();
+
+            // Each entry is 12 bytes: tag, type, count, then the value itself or an offset to it.
+            DE[] myDE = new DE[NumOfDE];
+            for (int i = 0; i < NumOfDE; i++)
+            {
+                myDE[i].tag = fp.ReadInt16();
+                myDE[i].type = fp.ReadInt16();
+                myDE[i].length = fp.ReadInt32();
+                myDE[i].valueOffset = fp.ReadInt32();
+            }
+
+            // Offset of the next directory. It is read but not followed.
+            NextOffsetFID = fp.ReadInt32();
+
+            for (int i = 0; i < NumOfDE; i++)
+            {
+                if (myDE[i].tag == 256) //TIFF_ImageWidth
+                {
+                    // Small values sit inline, so a SHORT width of 590 is stored as 4E 02 00 00
+                    // and reads as 590.
+                    Width = myDE[i].valueOffset;
+                }
+
+                if (myDE[i].tag == 257) //TIFF_ImageLength
+                {
+                    Heigth = myDE[i].valueOffset;
+                }
+            }
+
+            //Chiude lo stream
+            fp.Close();
+            fp1.Close();
+        }
+
+        public int GetW()
+        { return Width; }
+        public int GetH() 
+        { return Heigth; }
+
+        public void Dispose()
+        { }
+    }
+}
