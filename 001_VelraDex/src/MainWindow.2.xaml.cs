@@ -13,7 +13,6 @@ using System.Windows.Input;
 using System.Windows.Media.Imaging;
 using System.Windows.Threading;
 using CamScan_Language;
-using MToolkit.Controls.EmailManager;
 using MToolkit.Controls.VideoManager;
 using MToolkit.Controls.VideoManager.Models;
 using VelraDex.Helper;

@@ -13,12 +13,7 @@ using System.Windows.Interop;
 using System.Windows.Media.Animation;
 
 using VelraDex.Helper;
-using VelraDex.Properties;
-using VelraDex.ViewModel;
-using VelraDex.Model;
 
-using MToolkit.Controls.VideoManager.BaseViewModels;
-using MToolkit.Controls.VideoManager.Common.ConfigConstant;
 using MToolkit.Controls.VideoManager.Models;
 using MToolkit.Controls.VideoManager.SDK;
 
@@ -26,26 +21,12 @@ using System.Windows.Threading;
 using System.Security.Policy;
 using System.Windows.Media.Effects;
 using WinShell;
-using MToolkit.Controls.VideoManager.Common.Vcap;
-using MToolkit.Controls.VideoManager.Utils;
 using System.Windows.Media.Media3D;
-using MToolkit.Controls.VideoManager.Common.Helpers.Resolution;
-using MToolkit.Controls.VideoManager.Base;
 using System.Runtime.InteropServices;
 using System.IO.Ports;
-using MToolkit.Controls.VideoManager.SetUp;
-using MToolkit.Controls.VideoManager.View;
-using MToolkit.Controls.VideoManager.Models.Rs232;
-using MToolkit.Controls.VideoManager.Models.VideoData;
-using MToolkit.Controls.VideoManager.Common.Utils;
-using MToolkit.Controls.VideoManager.View.Models;
 using MToolkit.Controls.Transforms;
-using IronOcrLib = CamScan_Language.IronOcrLib;
-using Log = VelraDex.Model.Log;
 using Newtonsoft.Json;
 using System.Windows.Markup;
-using VelraDex.Model.FunData;
-using MToolkit.Controls.VideoManager.View.SetItemView;
 namespace VelraDex
 {
 	/// MainWindow.xaml 的交互逻辑

@@ -15,12 +15,8 @@ using System.Windows.Interop;
 using Microsoft.Win32;
 using VelraDex;
 using VelraDex.Helper;
-using HelperLib;
-using MToolkit.Controls.EmailManager;
 using MToolkit.Controls.VideoManager;
 using MToolkit.Controls.Transforms;
-using VelraDex.BaseClass;
-using VelraDex.Language_Method;
 using Keys = System.Windows.Forms.Keys;
 
 namespace VelraDex

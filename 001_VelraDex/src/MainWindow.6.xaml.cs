@@ -9,16 +9,11 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Threading;
 using VelraDex.Helper;
-using VelraDex.Model;
-using VelraDex.SDK_Camera;
-using VelraDex.Util;
 using MToolkit.Controls.Transforms.Models;
 using MToolkit.Controls.VideoManager;
 using MToolkit.Controls.VideoManager.EventHandlers;
 using MToolkit.Controls.VideoManager.Models;
 using MToolkit.Controls.VideoManager.SDK;
-using PAWinShell.WndMgt;
-using Microsoft.Http;
 using System.Threading.Tasks;
 using System.Windows.Media.Effects;
 using Newtonsoft.Json.Linq;
@@ -28,8 +23,6 @@ using System.Web;
 using System.Windows.Media.Animation;
 using System.Security.Policy;
 using System.Windows.Controls.Primitives;
-using WinFormsControl.Controls;
-using MToolkit.Controls.EmailManager;
 namespace VelraDex
 {
     /// <summary>
@@ -49,7 +42,6 @@ namespace VelraDex
             public int time;
             public int dwExtraInfo;
         }
-        public delegate int HookProc(int nCode, int wParam, IntPtr lParam);
         public static int rotateMode = 0;
         public static int RotateMde = 0;
         public static bool codeResult = false;

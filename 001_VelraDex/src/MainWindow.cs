@@ -13,16 +13,11 @@ using System.IO;
 using System.Windows.Threading;
 using System.Threading;
 using System.Windows.Media.Effects;
-using NewVideoObject;
 using System.Xaml;
-using neu.e_payment;
 using MToolkit;
 using MToolkit.Controls.VideoManager.Models;
-using MToolkit.Controls.EmailManager.Models;
 using MToolkit.Controls.Transforms.Models;
-using MToolkit.Controls.EmailManager;
 using MToolkit.Controls.VideoManager;
-using VelraDex.Thread;
 
 namespace VelraDex 
 {

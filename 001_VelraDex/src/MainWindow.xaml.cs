@@ -12,27 +12,20 @@ using System.Windows.Media;
 using System.Windows.Shapes;
 using System.Windows.Threading;
 using MToolkit.Controls.Transforms;
-using MToolkit.Controls.Transforms.Helpers;
 using MToolkit.Controls.Transforms.Models;
 using MToolkit.Controls.VideoManager.SDK;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Image = System.Windows.Controls.Image;
 using CamScan_Language;
-using System.Web.Script.Serialization;
 using System.Security.Cryptography.X509Certificates;
 using System.Net.Security;
 using System.Media;
 using System.Windows.Controls.Primitives;
-using CamScanApp.R_Code;
-using Microsoft.Http;
-using App32;
 using System.Windows.Controls.Ribbon;
-using WinShell.Ext;
 using System.Windows.Forms;
 using System.Windows.Markup;
 using System.Windows.Media.Animation;
-using DpiScaleAssist;
 using Bitmap = System.Drawing.Bitmap;
 using Separator = System.Windows.Controls.Separator;
 
@@ -133,7 +126,7 @@ namespace VelraDex
         public Line _lineBC;
         public Line _lineCD;
         public Line _lineDA;
-        public static win_Tip winMutiTip;
+        public win_Tip winMutiTip;
         private System.Windows.Point _pointDown;
         private System.Windows.Point _pointDownInImg;
         private wSet ws;
@@ -433,7 +426,7 @@ namespace VelraDex
 
         #region 绑定属性
 
-        public MToolkit.Controls.VideoManager.SDK.AutoCaptureHandler autoCapture = new AutoCaptureHandler();
+        public MToolkit.Controls.VideoManager.SDK.AutoCaptureHandler autoCapture;
         private win_Tip wtpNocamer = null;
         private System.Windows.Threading.DispatcherTimer TouchKeyTimer = null;
 

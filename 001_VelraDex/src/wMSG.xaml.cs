@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Threading;
 using MToolkit.Controls.VideoManager;
-using WinShellConfig;
 using System.Windows.Controls.Primitives;
 using MToolkit.Controls.Transforms;
 

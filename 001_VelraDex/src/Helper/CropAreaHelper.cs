@@ -7,7 +7,7 @@ namespace VelraDex.Helper
         /// <summary>
         /// Both methods pass straight through to GlobalHelper.VideoControl for the given device.
         /// </summary>
-        public static void AutoCropArea(DeviceType dev, int CropType) 
+        public static void AutoCropArea(DeviceType dev, int CropType = 0) 
         {
             GlobalHelper.VideoControl.AutoCrop(dev, CropType);
         }

@@ -2,7 +2,6 @@ using CamScan_Language;
 using System;
 using System.Xml;
 using System.Collections.Generic;
-using Interface.LoginSystem;
 using System.Windows.Forms;
 using System.IO;
 
