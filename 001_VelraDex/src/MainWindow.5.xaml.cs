@@ -892,7 +892,10 @@ namespace VelraDex
 
         public void ShowTray_HideMain()
         {
-            
+            // 隐藏主界面，显示悬浮窗 (win_FloatTray.HideTray_ShowMain 的反向操作)
+            win_FloatTray.bTrayState = true;
+            this.Hide();
+            w_floatTray.Show();
         }
 
         public bool ReadResolution()
