@@ -573,7 +573,7 @@ namespace VelraDex
                     }
 
                     //隐藏过后的时候无法直接获取 _device
-                    else if (this.Visibility == System.Windows.Visibility.Hidden)
+                    else if (this.Dispatcher.Invoke(() => this.Visibility) == System.Windows.Visibility.Hidden)
                     {
                         nCurDev = nPreDev;
                     }
@@ -596,7 +596,7 @@ namespace VelraDex
                     if (touchKeyState == 1)
                     {
                         //悬浮扫描件，提示用户抓拍一次
-                        if (this.Visibility == System.Windows.Visibility.Hidden)
+                        if (this.Dispatcher.Invoke(() => this.Visibility) == System.Windows.Visibility.Hidden)
                         {
                             this.Dispatcher.Invoke((Action)(() =>
                             {

@@ -386,5 +386,36 @@ namespace VelraDex
             TouchKeyTimer.Start();
         }
         #endregion
+
+        /// <summary>
+        /// Ends the rename menu_rename starts (GlobalHelper.RenamePhoto): the file takes the typed
+        /// name in its own folder.
+        /// </summary>
+        private void txt_rename_LostFocus(object sender, RoutedEventArgs e)
+        {
+            Photo photo = GlobalHelper.RenamePhoto;
+            if (photo == null || !photo.IsEdit)
+            {
+                return;
+            }
+            photo.IsEdit = false;
+            GlobalHelper.RenamePhoto = null;
+            string strName = ((TextBox)sender).Text.Trim();
+            if (strName.Length == 0 || strName == photo.Name)
+            {
+                return;
+            }
+            try
+            {
+                string strNewPath = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(photo.Path), strName);
+                System.IO.File.Move(photo.Path, strNewPath);
+                photo.Path = strNewPath;
+                photo.Name = strName;
+            }
+            catch (Exception ex)
+            {
+                CaptureTooltip(ex.Message, 2);
+            }
+        }
     }
 }
