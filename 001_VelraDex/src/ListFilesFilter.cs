@@ -33,7 +33,7 @@ namespace VelraDex
                     tmp += ImageFilesFilter;
                 }
                 if(ExeFilesEnable)
-                    tmp += ExeFilesFilter;
+                    tmp += (tmp == "" ? "" : ",") + ExeFilesFilter;
                 return tmp;
             }
         }
