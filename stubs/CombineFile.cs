@@ -97,9 +97,10 @@ namespace MToolkit.Controls.VideoManager.CombineFileModel
         }
 
         /// <summary>
-        /// Two pictures into output (format from its extension): type 1, 7, 9 image2 above image1;
-        /// 2, 4 image1 left of image2; any other type (picture in picture) image2 scaled into the
-        /// box x, y, width, height on image1.
+        /// Two pictures into output (format from its extension). With a box (width and height
+        /// above 0: picture in picture) image2 is scaled into the box x, y, width, height on image1;
+        /// else type 2, 4 put image1 left of image2, type 1 image2 above image1, others (7, 9)
+        /// image1 above image2.
         /// </summary>
         public void ImageMerging(string image1, string image2, string output, int type, int x, int y, int width, int height)
         {
@@ -107,27 +108,31 @@ namespace MToolkit.Controls.VideoManager.CombineFileModel
             {
                 BitmapSource a = ImageFile.Load(image1), b = ImageFile.Load(image2);
                 int w, h;
-                if (type == 1 || type == 7 || type == 9)
+                if (width > 0 && height > 0)
                 {
-                    // image2 on top, image1 below it (CombineFileHelper.CombineImage).
-                    BitmapSource t = a; a = b; b = t;
+                    w = a.PixelWidth;
+                    h = a.PixelHeight;
+                    b = new TransformedBitmap(b, new ScaleTransform(width / (double)b.PixelWidth, height / (double)b.PixelHeight));
+                }
+                else if (type != 2 && type != 4)
+                {
+                    // Type 1: image2 on top, image1 below it (CombineFileHelper.CombineImage).
+                    // 7, 9 (double capture): the first shot, image1, on top, as sp_combine shows it.
+                    if (type == 1)
+                    {
+                        BitmapSource t = a; a = b; b = t;
+                    }
                     w = Math.Max(a.PixelWidth, b.PixelWidth);
                     h = a.PixelHeight + b.PixelHeight;
                     x = 0;
                     y = a.PixelHeight;
                 }
-                else if (type == 2 || type == 4)
+                else
                 {
                     w = a.PixelWidth + b.PixelWidth;
                     h = Math.Max(a.PixelHeight, b.PixelHeight);
                     x = a.PixelWidth;
                     y = 0;
-                }
-                else
-                {
-                    w = a.PixelWidth;
-                    h = a.PixelHeight;
-                    b = new TransformedBitmap(b, new ScaleTransform(width / (double)b.PixelWidth, height / (double)b.PixelHeight));
                 }
                 byte[] pixels = new byte[w * h * 4];
                 Array.Fill(pixels, (byte)255);

@@ -258,16 +258,16 @@ namespace VelraDex
 					if (GlobalHelper.VideoControl.DeviceCollection.Count > 0)
 					{
 						// BeginInvoke queues the countdown setup and the timed start without
-						// blocking. CaptureType 1 is timed using mi.Sec, and CaptureType 0 is
+						// blocking. CaptureType 1 is timed using Capture_MI.Sec, and CaptureType 0 is
 						// motion-triggered using Sensitivity.
 						base.Dispatcher.BeginInvoke(new Action(delegate
 						{
 							uSC.Visibility = Visibility.Visible;
 							uSC.Margin = new Thickness((double)dPreviewMarginLeft, 0.0, 0.0, 0.0);
-							uSC.Sec = mi.Sec;
+							uSC.Sec = Capture_MI.Sec;
 							uSC.CurCount = 0;
 							uSC.lbl_sc.Content = uSC.Sec.ToString();
-							SnapShotHelper.StartAutoCapture(DeviceType.MainVideo, 1, mi.Sec, autoCapture);
+							SnapShotHelper.StartAutoCapture(DeviceType.MainVideo, 1, Capture_MI.Sec, autoCapture);
 						}));
 					}
 					else

@@ -268,7 +268,8 @@ namespace VelraDex
         {
             this.Dispatcher.Invoke(new Action(() =>
             {
-                if (_photos.Contains(ph))
+                // A double capture's two clicks each put ph in the list.
+                while (_photos.Contains(ph))
                 {
                     _photos.Remove(ph);
                 }
@@ -503,6 +504,12 @@ namespace VelraDex
             this.tb_title.Text = bCN ? XMLHelper.si.Soft_Name1 : XMLHelper.si.Soft_Name1_En;
             this.tb_t.Text = bCN ? XMLHelper.si.Soft_Name2 : XMLHelper.si.Soft_Name2_En;
             this.Title = this.tb_title.Text + this.tb_t.Text;
+
+            // The left bar's buttons hold copies of their chosen options' texts.
+            UpdateAutoCut(LeftBorderInfo.Skew);
+            UpdateCaps(LeftBorderInfo.Exp);
+            UpdateImgprocessBtn(LeftBorderInfo.CaptureSize);
+            btn_vis_Txt.Text = LeftBorderInfo.bSubIsOff ? rb_开启副头_text.Text : rb_关闭副头_text.Text;
 
             // ButtonInfo.strLanguage picks the name and tips; a plan without names keeps its own.
             foreach (ButtonInfo bi in ListBTI.Concat(SelBTI))

@@ -107,9 +107,9 @@ namespace VelraDex
         {
             bIsMouseDown = true;
 
-            // Records the index as it stands at press time. Release compares it with the index
+            // Records the index of the pressed photo. Release compares it with the index
             // selected then.
-            nSelIndex_Move = nSelectIndex;
+            nSelIndex_Move = _photos.IndexOf((Photo)((FrameworkElement)sender).DataContext);
         }
 
         private void listBox_MouseMove(object sender, MouseEventArgs e)
