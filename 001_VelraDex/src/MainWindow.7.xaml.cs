@@ -243,7 +243,8 @@ namespace VelraDex
 
             int n = (saveInfo.SN == 1) ? imgIndex : 1;
             string strPath = strFolder + "\\" + strName + n + strExt;
-            while (File.Exists(strPath))
+            // Free in every extension: a merged PDF/TIF takes the same name with its own one.
+            while (Directory.EnumerateFiles(strFolder, strName + n + ".*").Any())
             {
                 n++;
                 strPath = strFolder + "\\" + strName + n + strExt;

@@ -388,12 +388,12 @@ namespace VelraDex
         #endregion
 
         /// <summary>
-        /// Ends the rename menu_rename starts (GlobalHelper.RenamePhoto): the file takes the typed
-        /// name in its own folder.
+        /// Ends the rename menu_rename starts (GlobalHelper.RenamePhoto): the box's own entry (a box
+        /// an earlier rename left open included) takes the typed name in its own folder.
         /// </summary>
         private void txt_rename_LostFocus(object sender, RoutedEventArgs e)
         {
-            Photo photo = GlobalHelper.RenamePhoto;
+            Photo photo = ((TextBox)sender).DataContext as Photo;
             if (photo == null || !photo.IsEdit)
             {
                 return;
