@@ -1,11 +1,12 @@
 // Stand-in for the document camera SDK's workspace (MToolkit.Controls.VideoManager.VideoControllerWorkspace):
 // a virtual camera. A main device and a second (deputy) device each draw their own moving test card
 // (colour bars, a moving bar and a clock) ten times a second; a capture writes the current frame, cut
-// to the custom crop box when one is set, to the path in the format its extension names. The SDK's
-// own image processing (auto crop and multi-image crop, document enhancement, watermark) is beyond a
-// plain stand-in: AutoCrop only keeps the crop type and a capture is always the plain frame. There is
-// no touch key (GetSnapState never reports a press), no camera button (clickHandler is never raised),
-// no USB to lose (OnError is never raised), and the camera is never licensed (IsCameraLicense is false).
+// to the custom crop box when one is set, to the path in the format its extension names; in document
+// mode the frame is written in grey. The rest of the SDK's own image processing (auto crop and
+// multi-image crop, document enhancement, watermark) is beyond a plain stand-in: AutoCrop only keeps
+// the crop type. There is no touch key (GetSnapState never reports a press), no camera button
+// (clickHandler is never raised), no USB to lose (OnError is never raised), and the camera is never
+// licensed (IsCameraLicense is false).
 using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
@@ -132,21 +133,23 @@ namespace MToolkit.Controls.VideoManager
         }
 
         /// <summary>
-        /// Finds the devices. The events are posted to the dispatcher, so a caller that subscribes
-        /// right after this call still gets them.
+        /// Finds the devices: the lists and the current device are filled when the call returns.
+        /// OnDeviceCollectionChanging is raised only when filled lists are replaced; the other
+        /// events are posted to the dispatcher, so a caller that subscribes right after this call
+        /// still gets them.
         /// </summary>
         public void InitializeDeviceCollection()
         {
+            DeviceCollectionChangedEventArgs args = new DeviceCollectionChangedEventArgs();
+            if (DeviceCollection.Count > 0 && OnDeviceCollectionChanging != null) OnDeviceCollectionChanging(this, args);
+            DeviceCollection.Clear();
+            DeputyCollection.Clear();
+            DeviceCollection.Add(new VideoDevice(0, "Virtual Document Camera", new Resolution(1280, 720), new Resolution(640, 480)));
+            DeputyCollection.Add(new VideoDevice(1, "Virtual Second Camera", new Resolution(640, 480)));
+            currentDevice = DeviceCollection[0];
+            Raise("CurrentDevice");
             dispatcher.BeginInvoke(new Action(() =>
             {
-                DeviceCollectionChangedEventArgs args = new DeviceCollectionChangedEventArgs();
-                if (OnDeviceCollectionChanging != null) OnDeviceCollectionChanging(this, args);
-                DeviceCollection.Clear();
-                DeputyCollection.Clear();
-                DeviceCollection.Add(new VideoDevice(0, "Virtual Document Camera", new Resolution(1280, 720), new Resolution(640, 480)));
-                DeputyCollection.Add(new VideoDevice(1, "Virtual Second Camera", new Resolution(640, 480)));
-                currentDevice = DeviceCollection[0];
-                Raise("CurrentDevice");
                 if (DeviceCollectionChanged != null) DeviceCollectionChanged(this, args);
                 CurrentResolution = currentDevice.Resolutions[0];
                 if (frameTimer == null)
@@ -196,8 +199,11 @@ namespace MToolkit.Controls.VideoManager
             cropArea[Index(dev)] = new Int32Rect(left, top, Math.Max(0, right - left), Math.Max(0, bottom - top));
         }
 
-        /// <summary>Writes the device's current frame to path; 0 on success, 1 on failure.</summary>
-        public int SnapshotCapture(DeviceType dev, string path, int jpegQuality)
+        /// <summary>
+        /// Writes the device's current frame to path; captureSize 0 is the original photo, 1 document
+        /// processing (the frame in grey). 0 on success, 1 on failure.
+        /// </summary>
+        public int SnapshotCapture(DeviceType dev, string path, int jpegQuality, int captureSize = 0)
         {
             BitmapSource frame = (Index(dev) == 0 ? VideoFrame : DeputyFrame) as BitmapSource;
             if (frame == null)
@@ -210,6 +216,10 @@ namespace MToolkit.Controls.VideoManager
             if (w > 0 && h > 0)
             {
                 frame = new CroppedBitmap(frame, new Int32Rect(x, y, w, h));
+            }
+            if (captureSize == 1)
+            {
+                frame = new FormatConvertedBitmap(frame, PixelFormats.Gray8, null, 0);
             }
             try
             {

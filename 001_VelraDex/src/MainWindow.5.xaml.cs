@@ -227,7 +227,12 @@ namespace VelraDex
                 foreach (String file in listFilePath)
                 {
                     // A file that cannot be deleted is skipped. The returned list still contains
-                    // only the merged file.
+                    // only the merged file, which is kept when it has an input's name (a .tif
+                    // input merged into .TIF; Windows names are case-insensitive).
+                    if (string.Equals(file, strFilePath, StringComparison.OrdinalIgnoreCase))
+                    {
+                        continue;
+                    }
                     try
                     {
                         File.Delete(file);

@@ -810,7 +810,7 @@ namespace VelraDex
             this.btn_vCapSet.Click += delegate(object a, RoutedEventArgs b)
             {
                 // Tab 5 is the sub-camera tab. The dialog receives this window's current settings
-                // objects, and this handler does not copy anything back when the dialog closes.
+                // objects; on OK the second camera's box takes the edited position and size.
                 ws = new wSet(5);
                 ws.ti_vcap.IsSelected = true;
                 ws.VI = this.VI;
@@ -823,6 +823,13 @@ namespace VelraDex
                 ws.wminfo = this.WMINFO;
                 ResetViaPositionText();
                 ws.ShowDialog();
+                if (ws.wSetIsClosed)
+                {
+                    this.con_vcap.Width = VI.Width;
+                    this.con_vcap.Height = VI.Height;
+                    Canvas.SetTop(this.con_vcap, VI.Y);
+                    Canvas.SetLeft(this.con_vcap, VI.X);
+                }
             };
             this.border_dev.MouseLeftButtonUp += delegate(object a, MouseButtonEventArgs b)
             {
@@ -869,6 +876,11 @@ namespace VelraDex
                         VI = ws.VI;
                         CSI = ws.CSI;
                         WMINFO = ws.wminfo;
+                        // The second camera's box takes the edited position and size, as at start.
+                        this.con_vcap.Width = VI.Width;
+                        this.con_vcap.Height = VI.Height;
+                        Canvas.SetTop(this.con_vcap, VI.Y);
+                        Canvas.SetLeft(this.con_vcap, VI.X);
                     }
                 };
                 ws.ShowDialog();

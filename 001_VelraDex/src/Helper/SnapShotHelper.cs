@@ -11,13 +11,14 @@ namespace VelraDex.Helper
     {
         /// <summary>
         /// filePath comes in holding the target path; the picture is written there, its format
-        /// taken from the extension and the JPEG quality from ImageInformation.JpgP. Returns 0 on
+        /// taken from the extension, the JPEG quality from ImageInformation.JpgP and the processing
+        /// mode (0 original photo, 1 document) from LeftBordInformation.CaptureSize. Returns 0 on
         /// success. The camera writes one file at the path it is given, so filePath keeps that path
         /// (a camera that writes several leaves them joined by ';').
         /// </summary>
         public static int SnapshotCapture(DeviceType dev, ImageProcessInfo imgInfo, StringBuilder filePath)
         {
-            return GlobalHelper.VideoControl.SnapshotCapture(dev, filePath.ToString(), imgInfo.ImageInformation.JpgP);
+            return GlobalHelper.VideoControl.SnapshotCapture(dev, filePath.ToString(), imgInfo.ImageInformation.JpgP, imgInfo.LeftBordInformation.CaptureSize);
         }
 
         /// <summary>
