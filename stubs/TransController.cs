@@ -1,8 +1,9 @@
 // Replacement for the toolkit's zoom/rotate view (MToolkit.Controls.Transforms): TransController shows
 // its content centred, scaled by Scale and turned by RotateAngle; ViewMode OeN shows it 1:1, Scale keeps
 // the Scale value, every other mode fits OriginalWidth x OriginalHeight into the control (the fitted
-// scale is written back through the Scale binding). While Behavior.BehaviorAvalible is true the left
-// mouse drags the content and the wheel zooms.
+// scale is written back through the Scale binding). MinScale hands out the smallest useful scale, the
+// fitted one (at most 1:1). While Behavior.BehaviorAvalible is true the left mouse drags the content
+// and the wheel zooms.
 using System;
 using System.Windows;
 using System.Windows.Controls;
@@ -38,6 +39,7 @@ namespace MToolkit.Controls.Transforms
         public static readonly DependencyProperty ViewModeProperty = DependencyProperty.Register("ViewMode", typeof(ViewMode), typeof(TransController), new PropertyMetadata(ViewMode.None, Changed));
         public static readonly DependencyProperty OriginalWidthProperty = DependencyProperty.Register("OriginalWidth", typeof(double), typeof(TransController), new PropertyMetadata(0.0, Changed));
         public static readonly DependencyProperty OriginalHeightProperty = DependencyProperty.Register("OriginalHeight", typeof(double), typeof(TransController), new PropertyMetadata(0.0, Changed));
+        public static readonly DependencyProperty MinScaleProperty = DependencyProperty.Register("MinScale", typeof(double), typeof(TransController), new PropertyMetadata(0.0));
 
         private readonly ScaleTransform scale = new ScaleTransform();
         private readonly RotateTransform rotate = new RotateTransform();
@@ -58,6 +60,8 @@ namespace MToolkit.Controls.Transforms
         public ViewMode ViewMode { get { return (ViewMode)GetValue(ViewModeProperty); } set { SetValue(ViewModeProperty, value); } }
         public double OriginalWidth { get { return (double)GetValue(OriginalWidthProperty); } set { SetValue(OriginalWidthProperty, value); } }
         public double OriginalHeight { get { return (double)GetValue(OriginalHeightProperty); } set { SetValue(OriginalHeightProperty, value); } }
+        /// <summary>The scale at which the whole (turned) original fits, at most 1; bind it one way to the source.</summary>
+        public double MinScale { get { return (double)GetValue(MinScaleProperty); } set { SetValue(MinScaleProperty, value); } }
 
         public TransformBehavior Behavior { get; set; }
 
@@ -79,25 +83,23 @@ namespace MToolkit.Controls.Transforms
             tc.Fit();
         }
 
-        // Sets Scale for the view mode: 1 for OeN, unchanged for Scale, else the fit of the (turned) original size.
+        // Sets MinScale to the fit of the (turned) original size (at most 1), then Scale for the view
+        // mode: 1 for OeN, unchanged for Scale, else the fit.
         private void Fit()
         {
-            if (ViewMode == ViewMode.Scale)
+            bool turned = RotateAngle / 90 % 2 != 0;
+            double w = turned ? OriginalHeight : OriginalWidth, h = turned ? OriginalWidth : OriginalHeight;
+            bool known = w > 0 && h > 0 && ActualWidth > 0 && ActualHeight > 0;
+            double fit = known ? Math.Min(ActualWidth / w, ActualHeight / h) : 0;
+            if (known)
+            {
+                SetCurrentValue(MinScaleProperty, Math.Min(fit, 1.0));
+            }
+            if (ViewMode == ViewMode.Scale || (ViewMode != ViewMode.OeN && !known))
             {
                 return;
             }
-            double s = 1;
-            if (ViewMode != ViewMode.OeN)
-            {
-                bool turned = RotateAngle / 90 % 2 != 0;
-                double w = turned ? OriginalHeight : OriginalWidth, h = turned ? OriginalWidth : OriginalHeight;
-                if (w <= 0 || h <= 0 || ActualWidth <= 0 || ActualHeight <= 0)
-                {
-                    return;
-                }
-                s = Math.Min(ActualWidth / w, ActualHeight / h);
-            }
-            SetCurrentValue(ScaleProperty, s);
+            SetCurrentValue(ScaleProperty, ViewMode == ViewMode.OeN ? 1.0 : fit);
         }
 
         // The content is measured at its own size; the control asks for no more room than it is given.

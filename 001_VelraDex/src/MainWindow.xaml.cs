@@ -322,7 +322,8 @@ namespace VelraDex
         /// </summary>
         private double minScale;
         /// <summary>
-        /// Lower bound read by the Scale setter. Changing it does not re-clamp a Scale that is
+        /// Lower bound read by the Scale setter: the zoom view's fitted scale, handed over by the
+        /// MinScale binding in MainWindow.xaml. Changing it does not re-clamp a Scale that is
         /// already set.
         /// </summary>
         public double MinScale

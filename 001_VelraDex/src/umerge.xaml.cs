@@ -13,6 +13,7 @@ using System.Windows.Media.Animation;
 using System.Windows.Shapes;
 using System.Windows.Threading;
 using WinShell;
+using static GarvetiaImagrSDK_MFC.GarvetiaImagrSDK;
 
 namespace VelraDex
 {
@@ -27,8 +28,6 @@ namespace VelraDex
         private Shadow win_Shadow;
         public wMerge wmerge;
 
-        [DllImport("GarvetiaImagrSDK_MFC.dll", CharSet = CharSet.Auto, CallingConvention = CallingConvention.Cdecl)]
-        public static extern bool RotateLeft_CGarvetiaImagrSDK_MFC(String pszBuf);
 
 
         public ObservableCollection<Photo> _photos = new ObservableCollection<Photo>();
@@ -393,26 +392,31 @@ namespace VelraDex
 
         private void buttonDelete_Click(object sender, RoutedEventArgs e)
         {
+            nSelectIndex = _photos.IndexOf((Photo)((FrameworkElement)sender).DataContext);
             Remove();
         }
 
         private void buttonLeft_Click(object sender, RoutedEventArgs e)
         {
+            nSelectIndex = _photos.IndexOf((Photo)((FrameworkElement)sender).DataContext);
             ToLeft();
         }
 
         private void buttonRight_Click(object sender, RoutedEventArgs e)
         {
+            nSelectIndex = _photos.IndexOf((Photo)((FrameworkElement)sender).DataContext);
             ToRight();
         }
 
         private void buttonEdit_Click(object sender, RoutedEventArgs e)
         {
+            nSelectIndex = _photos.IndexOf((Photo)((FrameworkElement)sender).DataContext);
             Replace();
         }
 
         private void buttonRotate_Click(object sender, RoutedEventArgs e)
         {
+            nSelectIndex = _photos.IndexOf((Photo)((FrameworkElement)sender).DataContext);
             Rotate();
         }
 
