@@ -18,6 +18,12 @@ namespace Microsoft.Office.Interop.Excel
     {
         public Workbooks Workbooks { get; } = new Workbooks();
 
+        /// <summary>The main window's handle: 0, as this stand-in runs in no Excel process of its own.</summary>
+        public int Hwnd
+        {
+            get { return 0; }
+        }
+
         /// <summary>Closes every open workbook.</summary>
         public void Quit()
         {

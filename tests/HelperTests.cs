@@ -58,6 +58,14 @@ namespace CamScan.Tests
         }
 
         [Fact]
+        public void WriteIDInfo_NeitherSheetNorTextWritten_ReturnsFalse()
+        {
+            string path = Path.Combine(Dir, "no-such-folder", "id.xlsx");
+
+            Assert.False(ExcelHelper.WriteIDInfo("张三|男|汉|19900101|北京市东城区|110101199001011234", path));
+        }
+
+        [Fact]
         public void WriteIDInfo_TooFewFields_AppendsTextLine()
         {
             string path = Write("id.txt", "'earlier" + Environment.NewLine);
@@ -83,31 +91,44 @@ namespace CamScan.Tests
             Assert.True(doc.Pages[1].Width.Point < doc.Pages[1].Height.Point);
         }
 
-        // A little-endian TIFF header and one directory of (tag, type, value) entries.
-        private string WriteTif(string name, params (short tag, short type, int value)[] entries)
+        // A TIFF header ("II" little-endian, "MM" big-endian) and one directory of (tag, type,
+        // value) entries; a SHORT value sits in the first two bytes of its field.
+        private string WriteTif(string name, bool bigEndian, params (short tag, short type, int value)[] entries)
         {
             MemoryStream ms = new MemoryStream();
             BinaryWriter w = new BinaryWriter(ms);
-            w.Write(new[] { (byte)'I', (byte)'I' });
-            w.Write((short)42);
-            w.Write(8);
-            w.Write((short)entries.Length);
+            short S(short v) => bigEndian ? System.Buffers.Binary.BinaryPrimitives.ReverseEndianness(v) : v;
+            int L(int v) => bigEndian ? System.Buffers.Binary.BinaryPrimitives.ReverseEndianness(v) : v;
+            w.Write(bigEndian ? new[] { (byte)'M', (byte)'M' } : new[] { (byte)'I', (byte)'I' });
+            w.Write(S(42));
+            w.Write(L(8));
+            w.Write(S((short)entries.Length));
             foreach (var e in entries)
             {
-                w.Write(e.tag);
-                w.Write(e.type);
-                w.Write(1);
-                w.Write(e.value);
+                w.Write(S(e.tag));
+                w.Write(S(e.type));
+                w.Write(L(1));
+                if (e.type == 3)
+                {
+                    w.Write(S((short)e.value));
+                    w.Write((short)0);
+                }
+                else
+                {
+                    w.Write(L(e.value));
+                }
             }
             w.Write(0);
             return Write(name, ms.ToArray());
         }
 
-        [Fact]
-        public void ReadTIF_ReadsWidthAndHeight()
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void ReadTIF_ReadsWidthAndHeight(bool bigEndian)
         {
             // Width as SHORT, height as LONG, after a compression tag.
-            string tif = WriteTif("a.tif", (259, 3, 1), (256, 3, 590), (257, 4, 390));
+            string tif = WriteTif("a.tif", bigEndian, (259, 3, 1), (256, 3, 590), (257, 4, 390));
             ReadTIF reader = new ReadTIF();
 
             reader.TifFile(tif);
@@ -120,7 +141,7 @@ namespace CamScan.Tests
         {
             ReadTIF reader = new ReadTIF();
 
-            reader.TifFile(WriteTif("none.tif", (259, 3, 1)));
+            reader.TifFile(WriteTif("none.tif", false, (259, 3, 1)));
 
             Assert.Equal((0, 0), (reader.GetW(), reader.GetH()));
         }

@@ -15,9 +15,13 @@ namespace VelraDex
     /// </summary>
     public class ExcelHelper
     {
+        [DllImport("user32.dll")]
+        private static extern int GetWindowThreadProcessId(IntPtr hWnd, out int lpdwProcessId);
+
         /// <summary>
         /// info must hold at least six '|'-separated fields in this order: name, gender, ethnic
-        /// group, birthday, address, ID number. Always returns true.
+        /// group, birthday, address, ID number. Returns false only when neither the sheet nor the
+        /// text line could be written.
         /// </summary>
         public static bool WriteIDInfo(string info, string path)
         {
@@ -60,14 +64,13 @@ namespace VelraDex
 
                 try
                 {
-                    // If the save fails, the error is swallowed here and the text fallback is not
-                    // written.
+                    // If the save fails, the outer catch writes the text fallback.
                     xBook.SaveAs(path, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Excel.XlSaveAsAccessMode.xlNoChange, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value);
                     xBook.Close();
                 }
                 catch
                 {
-
+                    throw;
                 }
                 finally
                 {
@@ -79,18 +82,25 @@ namespace VelraDex
             catch (Exception)
             {
                 //如果excel保存失败 则保存txt文档了
-                FileStream fs = new FileStream(path, FileMode.Append);
-                using (StreamWriter wr = new StreamWriter(fs, Encoding.Default))
+                try
                 {
-                    wr.WriteLine("'" + info);
+                    FileStream fs = new FileStream(path, FileMode.Append);
+                    using (StreamWriter wr = new StreamWriter(fs, Encoding.Default))
+                    {
+                        wr.WriteLine("'" + info);
+                    }
+                }
+                catch (Exception)
+                {
+                    return false;
                 }
             }
             return true;
         }
 
         /// <summary>
-        /// Quits and releases the COM object, then closes every process named EXCEL, including ones
-        /// this code did not start.
+        /// Quits and releases the COM object, then closes the EXCEL process that excelApp runs in,
+        /// and no other.
         /// </summary>
         public static bool KillAllExcel(Excel.Application excelApp)
         {
@@ -98,9 +108,11 @@ namespace VelraDex
             {
                 if (excelApp != null)
                 {
+                    int nExcelId;
+                    GetWindowThreadProcessId(new IntPtr(excelApp.Hwnd), out nExcelId);
                     excelApp.Quit();
                     Marshal.ReleaseComObject(excelApp);
-                    foreach (Process process in Process.GetProcessesByName("EXCEL"))
+                    foreach (Process process in Process.GetProcessesByName("EXCEL").Where(p => p.Id == nExcelId))
                     {
                         // Asks each window to close first and kills the process only if it has no
                         // main window or the request fails.

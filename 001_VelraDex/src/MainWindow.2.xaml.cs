@@ -469,6 +469,7 @@ namespace VelraDex
 								this.sp_cap.Dispatcher.Invoke(new Action(delegate ()
 								{
 									this.sp_cap.IsEnabled = true;
+									this._bIsMulCap = true;
 								}), new object[0]);
 							}), new object[0]);
 							this.wb = null;
@@ -653,6 +654,7 @@ namespace VelraDex
 								this.sp_cap.Dispatcher.Invoke(new Action(delegate ()
 								{
 									this.sp_cap.IsEnabled = true;
+									this._bIsMulCap = true;
 								}), new object[0]);
 							}), new object[0]);
 							this.wb = null;
@@ -828,9 +830,9 @@ namespace VelraDex
 
 		private string strfilePath = Directory.GetCurrentDirectory();
 
-		private Cursor cursorFist = new Cursor(Directory.GetCurrentDirectory() + "\\resource\\ico\\hand-close.cur");
+		private Cursor cursorFist = new Cursor(AppDomain.CurrentDomain.BaseDirectory + "\\resource\\ico\\hand-close.cur");
 
-		private Cursor customHand = new Cursor(Directory.GetCurrentDirectory() + "\\resource\\ico\\hand-open.cur");
+		private Cursor customHand = new Cursor(AppDomain.CurrentDomain.BaseDirectory + "\\resource\\ico\\hand-open.cur");
 
 		public bool _bOpenModel = true;
 

@@ -105,12 +105,11 @@ namespace VelraDex
 							rb_dantucaiqie.IsChecked = new bool?(true);
 						}));
 					}
-					// TEMP is concatenated directly with no separator, so the temp paths are only
-					// well-formed if the variable ends in a backslash.
+					// The temp files go inside the TEMP folder, whether or not it ends in a backslash.
 					string tempDirectory3 = Environment.GetEnvironmentVariable("TEMP");
 					System.IO.Path.GetTempPath();
-					string imgFilePath_SubVideo_temp = tempDirectory3 + Guid.NewGuid().ToString().ToUpper() + ".JPG";
-					string imgFilePath_Pip_temp = tempDirectory3 + Guid.NewGuid().ToString().ToUpper() + ".JPG";
+					string imgFilePath_SubVideo_temp = Path.Combine(tempDirectory3, Guid.NewGuid().ToString().ToUpper() + ".JPG");
+					string imgFilePath_Pip_temp = Path.Combine(tempDirectory3, Guid.NewGuid().ToString().ToUpper() + ".JPG");
 					SnapShotHelper.SnapshotCapture(DeviceType.MainVideo, imgInfo, new StringBuilder(imgFilePath_SubVideo_temp, 1024));
 					string imgFilePath_Pip = GetFilePath(Capture_SI, Capture_IPI);
 					SnapShotHelper.SnapshotCapture(DeviceType.SubVideo, imgInfo, new StringBuilder(imgFilePath_Pip_temp, 1024));
@@ -127,6 +126,7 @@ namespace VelraDex
 					double vcapWidth = 0.0;
 					double vcapHeight = 0.0;
 					double vcapScale = 0.0;
+					double vcapScaleY = 0.0;
 					base.Dispatcher.Invoke(new Action(delegate
 					{
 						// Converts the picture-in-picture box from preview units to capture
@@ -135,26 +135,30 @@ namespace VelraDex
 						vcapWidth = (double)GlobalHelper.VideoControl.CurrentResolution.Width / (border_Video.ActualWidth / con_vcap.ActualWidth);
 						vcapHeight = (double)GlobalHelper.VideoControl.CurrentResolution.Height / (border_Video.ActualHeight / con_vcap.ActualHeight);
 						vcapScale = (double)GlobalHelper.VideoControl.CurrentResolution.Width / border_Video.ActualWidth;
+						vcapScaleY = (double)GlobalHelper.VideoControl.CurrentResolution.Height / border_Video.ActualHeight;
 					}));
-					// Both offsets are scaled by the width ratio. Example: a left of 100 at
-					// 1920/960 becomes 200.
+					// Each offset is scaled by its own ratio. Example: a left of 100 at 1920/960
+					// becomes 200.
 					left *= vcapScale;
-					top *= vcapScale;
+					top *= vcapScaleY;
 					CombineFileHelper.CombineImage(imgFilePath_SubVideo_temp, imgFilePath_Pip_temp, imgFilePath_Pip, (int)imgInfo.ViceVideoInfo.PosType, (int)left, (int)top, (int)vcapWidth, (int)vcapHeight);
 					FilePathList.Add(imgFilePath_Pip);
 				}
 				if ((Capture_MI.FileMergeType == 1 && FilePathList.Count > 0) || Capture_IPI.Format == 4)
 				{
 					{
-						// CombinePDF is given the whole list on every pass. Each iteration writes
-						// a PDF named after the current image's base name, so two images produce
-						// two PDFs with the same content.
+						// Merging writes one PDF of every image, named after the first; the PDF
+						// format alone writes one PDF per image, named after it.
 						foreach (string fp2 in FilePathList)
 						{
 							string outpath = string.Concat(fp2.Substring(0, fp2.LastIndexOf(".")), ".PDF");
-							CombineFileHelper.CombinePDF(FilePathList, outpath, Capture_IPI.PDFP);
+							CombineFileHelper.CombinePDF(Capture_MI.FileMergeType == 1 ? FilePathList : new List<string> { fp2 }, outpath, Capture_IPI.PDFP);
 							Photo photo = new Photo(outpath);
 							AddToList(photo);
+							if (Capture_MI.FileMergeType == 1)
+							{
+								break;
+							}
 						}
 						return FilePathList;
 					}
@@ -189,7 +193,7 @@ namespace VelraDex
 					// shots and resets the state.
 					if (this.img_combine.Source == null)
 					{
-						MainWindow.DoubleCapture_FirstImg = tempDirectory + Guid.NewGuid().ToString().ToUpper() + ".JPG";
+						MainWindow.DoubleCapture_FirstImg = Path.Combine(tempDirectory, Guid.NewGuid().ToString().ToUpper() + ".JPG");
 						this.CaptureSound();
 						SnapShotHelper.SnapshotCapture(DeviceType.MainVideo, imgInfo, new StringBuilder(MainWindow.DoubleCapture_FirstImg, 1024));
 						if (this.Capture_MI.MergerType == 0)
@@ -208,7 +212,7 @@ namespace VelraDex
 						this.sp_combine.Margin = new Thickness((double)this.dPreviewMarginLeft, 0.0, 0.0, 0.0);
 						return;
 					}
-					string ImgFilePath_Pip_Temp = tempDirectory + System.Guid.NewGuid().ToString().ToUpper() + ".JPG";
+					string ImgFilePath_Pip_Temp = Path.Combine(tempDirectory, System.Guid.NewGuid().ToString().ToUpper() + ".JPG");
 					this.CaptureSound();
 					SnapShotHelper.SnapshotCapture(DeviceType.MainVideo, imgInfo, new StringBuilder(ImgFilePath_Pip_Temp, 1024));
 					string imgFilePath = this.GetFilePath(this.Capture_SI, this.Capture_IPI);
@@ -345,14 +349,14 @@ namespace VelraDex
 							fp_temp = filepath + "\\" + code + "_" + nBarcodeIndex + fileType;
 							nBarcodeIndex++;
 						}
-						// If the move fails, fp_build still points to the new name even though the
-						// file may remain under the old one.
+						// If the move fails, the file keeps its old name and fp_build points to it.
 						try
 						{
 							File.Move(fp, fp_temp);
 						}
 						catch (Exception)
 						{
+							fp_temp = fp;
 						}
 						// This replaces whatever SnapshotCapture wrote into the buffer, so a
 						// ';'-separated multi-path result is reduced to the renamed single path.

@@ -314,8 +314,8 @@ namespace VelraDex
                         else
                         {
                             // If the user cancels, the second camera stays closed and the radio
-                            // button for the current Skew is checked again.
-                            rb_duotucaiqie.IsChecked = false;
+                            // button for the current Skew, multi-image crop, stays checked.
+                            rb_duotucaiqie.IsChecked = true;
                             if (_leftBorderInfo.Skew == 0)
                             {
                                 rb_huifumoren.IsChecked = true;
@@ -602,14 +602,14 @@ namespace VelraDex
                             {
                                 w_floatTray.HideTray_ShowMain();
                                 this.Activate();
-
-                                //等待信号放下之后再执行
-                                while (touchKeyState == 1)
-                                {
-                                    Thread.Sleep(nSleepTime);
-                                    touchKeyState = GlobalHelper.VideoControl.GetSnapState(nCurDev);
-                                }
                             }));
+
+                            //等待信号放下之后再执行 (on this thread, so the window keeps responding)
+                            while (touchKeyState == 1)
+                            {
+                                Thread.Sleep(nSleepTime);
+                                touchKeyState = GlobalHelper.VideoControl.GetSnapState(nCurDev);
+                            }
                         }
                         else
                         {

@@ -167,6 +167,7 @@ namespace VelraDex
                             }
                             text_size.Visibility = Visibility.Visible;
                             tb_size.Text = (bitmap.Width).ToString() + "X" + (bitmap.Height).ToString() + " ; " + (fileLength).ToString() + "Kb";
+                            bitmap.Dispose();
 
 
                         }
@@ -340,8 +341,10 @@ namespace VelraDex
                 // A missing subkey or value throws, and the catch turns that into "". Callers
                 // cannot tell a missing entry from an empty value.
                 RegistryKey rk = Registry.LocalMachine;
-                RegistryKey rk2 = rk.OpenSubKey(path);
-                return rk2.GetValue(name).ToString();
+                using (RegistryKey rk2 = rk.OpenSubKey(path))
+                {
+                    return rk2.GetValue(name).ToString();
+                }
             }
             catch (Exception)
             {
@@ -374,8 +377,8 @@ namespace VelraDex
         private int KeyboardHookProc(int nCode, int wParam, IntPtr lParam)
         {
             // Low-level keyboard hook callback. A nonzero return keeps the key from reaching other
-            // applications, and 0 lets it through. Ctrl+1 to Ctrl+3 return 1 (or -1), so these
-            // combinations are consumed even when no capture happens.
+            // applications, and CallNextHookEx's result lets it through. Ctrl+1 to Ctrl+3 return 1
+            // (or -1), so these combinations are consumed even when no capture happens.
             if ((nCode >= 0) && (wParam == WM_KEYDOWN) || (wParam == WM_SYSKEYDOWN))
             {
                 // For a low-level hook, lParam points to the key event record, so the virtual-key
@@ -872,8 +875,8 @@ namespace VelraDex
                 else if (System.Windows.Forms.Control.ModifierKeys == Keys.Control && keyCode == Keys.D0) 
                 {
                     // Ctrl+0 restores from the tray when _bOpenModel is off or the window is
-                    // hidden, and always activates the window. It returns 0, so the key still
-                    // reaches other applications.
+                    // hidden, and always activates the window. It then goes on to the next hook, so
+                    // the key still reaches other applications.
                     if (!GlobalHelper.g_main._bOpenModel || this.Visibility == Visibility.Hidden)
                     {
                         GlobalHelper._Wwin_FloatTray.HideTray_ShowMain();
@@ -882,7 +885,7 @@ namespace VelraDex
                 }
             }
             // Any key not handled above goes on to the next hook.
-            return 0;
+            return CallNextHookEx(hKeyBoardHook, nCode, wParam, lParam);
         }  
 
         public static double GetJPGSize(double ratio)

@@ -397,8 +397,8 @@ private void OpenSubCamera(object sender, RoutedEventArgs e)
                     else
                     {
                         // On cancel, the radio buttons go back to the Skew value, which the dialog
-                        // left unchanged.
-                        rb_duotucaiqie.IsChecked = false;
+                        // left unchanged: multi-image crop stays checked.
+                        rb_duotucaiqie.IsChecked = true;
                         if (_leftBorderInfo.Skew == 0)
                         {
                             rb_huifumoren.IsChecked = true;

@@ -83,9 +83,8 @@ namespace VelraDex
             {
                 WindowsClosedFun();
             };
-            // The path is built from the current working directory, so the cursor file must sit
-            // under resource\ico there or this constructor throws during window setup.
-            Cursor customHand = new Cursor(Directory.GetCurrentDirectory() + "\\resource\\ico\\hand-open.cur");
+            // The cursor file sits under resource\ico in the program's folder, wherever it is started from.
+            Cursor customHand = new Cursor(AppDomain.CurrentDomain.BaseDirectory + "\\resource\\ico\\hand-open.cur");
             this.img_capture_video.Cursor = customHand;
             this.btn_close.Click += (a, b) =>
             {
@@ -586,8 +585,8 @@ namespace VelraDex
             };
             // Each queued action works on whatever item is selected at the moment it runs, not on
             // the loop's photo. Removing an entry changes the selection, so the next queued action
-            // acts on the new selection. If deleting a file throws, the error is ignored and that
-            // entry stays in the list.
+            // acts on the new selection. If deleting a file throws, the user is told and that entry
+            // stays in the list.
             this.menu_delete.Click += delegate(object a, RoutedEventArgs b)
             {
                 try
@@ -610,6 +609,7 @@ namespace VelraDex
                                     }
                                     catch (System.Exception)
                                     {
+                                        CaptureTooltip(Application.Current.Resources["string_main_DeleteFault"] as string, 2);
                                     }
                                 }
                                 else
@@ -695,12 +695,20 @@ namespace VelraDex
                             this.MergeProcess(Application.Current.Resources["string_main_image_processing"] as string);
                         }));
                         
-                        string fp = GetFilePath(SI, IPI);
-                        // The output takes the next capture file name and replaces its extension.
-                        // For example, C:\scan\001.jpg becomes C:\scan\001.PDF.
-                        string sFilePath = fp.Substring(0, fp.LastIndexOf(".")) + ".PDF";
-                        VelraDex.Helper.CombineFileHelper.CombinePDF(files, sFilePath, IPI.PDFP);
-                        AddToList(sFilePath);
+                        try
+                        {
+                            string fp = GetFilePath(SI, IPI);
+                            // The output takes the next capture file name and replaces its extension.
+                            // For example, C:\scan\001.jpg becomes C:\scan\001.PDF.
+                            string sFilePath = fp.Substring(0, fp.LastIndexOf(".")) + ".PDF";
+                            VelraDex.Helper.CombineFileHelper.CombinePDF(files, sFilePath, IPI.PDFP);
+                            AddToList(sFilePath);
+                        }
+                        catch (System.Exception)
+                        {
+                            // Background priority: shown after the block below has hidden the progress.
+                            this.Dispatcher.BeginInvoke(new Action(() => CaptureTooltip(Application.Current.Resources["string_main_MergeFault"] as string, 2)), DispatcherPriority.Background);
+                        }
                         this.grid_capture_tooltip.Dispatcher.BeginInvoke(new Action(() =>
                         {
                             // Stops the progress timer, if one is set, before clearing and hiding
@@ -746,12 +754,19 @@ namespace VelraDex
                         this.MergeProcess(Application.Current.Resources["string_main_image_processing"] as string);
                     }));
 
-                    string fp = GetFilePath(SI, IPI);
-                    // Uses the same naming as the PDF merge but with the extension .TIF.
-                    string sFilePath = fp.Substring(0, fp.LastIndexOf(".")) + ".TIF";
-                    VelraDex.Helper.CombineFileHelper.CombineTIF(files, sFilePath);
+                    try
+                    {
+                        string fp = GetFilePath(SI, IPI);
+                        // Uses the same naming as the PDF merge but with the extension .TIF.
+                        string sFilePath = fp.Substring(0, fp.LastIndexOf(".")) + ".TIF";
+                        VelraDex.Helper.CombineFileHelper.CombineTIF(files, sFilePath);
 
-                    AddToList(sFilePath);
+                        AddToList(sFilePath);
+                    }
+                    catch (System.Exception)
+                    {
+                        this.Dispatcher.BeginInvoke(new Action(() => CaptureTooltip(Application.Current.Resources["string_main_MergeFault"] as string, 2)), DispatcherPriority.Background);
+                    }
                     this.grid_capture_tooltip.Dispatcher.BeginInvoke(new Action(() =>
                     {
                         if (_timerMP != null)

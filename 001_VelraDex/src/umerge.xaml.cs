@@ -223,7 +223,9 @@ namespace VelraDex
                 if (filePath.Count > 0)
                     _photos.Add(new Photo(filePath[0]));
 
-                listBox.ScrollIntoView(listBox.Items[listBox.Items.Count - 1]);
+                // An empty panel with nothing captured has no item to scroll to.
+                if (listBox.Items.Count > 0)
+                    listBox.ScrollIntoView(listBox.Items[listBox.Items.Count - 1]);
                 listBox.SelectedIndex = listBox.Items.Count - 1;
             }));
         }
@@ -322,6 +324,9 @@ namespace VelraDex
                 List<string> filePath;
 
                 filePath = GlobalHelper.g_main.CapturePicture();
+                // Nothing captured: the photo keeps its file.
+                if (filePath.Count == 0)
+                    return;
 
                 Photo b = GlobalHelper.g_main._photos.Where(q => q.Path.Equals(filePath[0])).FirstOrDefault();
                 GlobalHelper.g_main._photos.Remove(b);
@@ -347,9 +352,10 @@ namespace VelraDex
             if (a != null)
             {
                 this.listBox.DataContext = null;
-                // Removes the first occurrence of the selected photo. nSelectIndex is left
-                // unchanged.
+                // Removes the first occurrence of the selected photo. The rebinding clears the
+                // selection, and nSelectIndex with it.
                 _photos.Remove(a);
+                nSelectIndex = -1;
                 this.listBox.DataContext = this._photos;
             }
         }

@@ -12,10 +12,13 @@ namespace VelraDex
         {
             InitializeComponent();
 
-            grid_move.MouseDown += (a, b) => { DragMove(); };    //拖动移动窗口事件
+            // DragMove throws unless the left mouse button is held down.
+            grid_move.MouseDown += (a, b) => { if (b.LeftButton == System.Windows.Input.MouseButtonState.Pressed) DragMove(); };    //拖动移动窗口事件
             // The timer is stopped before Close so that no further tick updates the bar of a
             // closed window.
             btn_stop.Click += (a, b) => { timer.Stop(); this.Close(); };// 停止按钮点击  
+            // However the window closes, the timer stops with it.
+            this.Closed += (a, b) => { timer.Stop(); };
 
             timer = new DispatcherTimer();
             // At 100 ms per tick and a step of 5, one sweep of the bar takes about two seconds.

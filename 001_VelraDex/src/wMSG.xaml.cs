@@ -33,12 +33,13 @@ namespace VelraDex
         /// </summary>
         private void grid_move_MouseDown(object sender, MouseButtonEventArgs e)
         {
-            if (e.RightButton == MouseButtonState.Pressed)  //禁止右键触发移动窗体的方法
+            if (e.LeftButton != MouseButtonState.Pressed)  //禁止右键触发移动窗体的方法
             {
                 return;
             }
 
-            // DragMove throws unless the left mouse button is held down.
+            // DragMove throws unless the left mouse button is held down, so every other button
+            // returns above.
             DragMove();  //触发移动窗体的方法
         }
     }

@@ -165,11 +165,11 @@ namespace VelraDex
         #endregion
         public void ReadPlanXML()
         {
-            // Every file in the folder is loaded, whatever its extension. Load sits outside any
-            // try, so one unreadable file aborts the rest of the scan.
+            // Every .xml file in the folder is loaded. Load sits outside any try, so one unreadable
+            // plan file aborts the rest of the scan.
             string strXMLPathTemp = AppDomain.CurrentDomain.BaseDirectory + "\\PlanInfo";
             DirectoryInfo info = new DirectoryInfo(strXMLPathTemp);
-            foreach (FileInfo item in info.GetFiles())
+            foreach (FileInfo item in info.GetFiles("*.xml"))
             {
                 ButtonInfo bi = new ButtonInfo();
                 bi.DI = new DevInfo();
@@ -479,6 +479,8 @@ namespace VelraDex
                         {
                             SelBTI[j].IsSelected = false;
                             SelBTI.RemoveAt(j);
+                            // The next item moved into j.
+                            j--;
                         }
                     }
                 });
@@ -550,13 +552,17 @@ namespace VelraDex
                 // stays up for a full two seconds.
                 _timerMP.Stop();
                 _timerMP.Interval = TimeSpan.FromMilliseconds(2000);
-                _timerMP.Tick += ((a, b) =>
-                {
-                    grid_tooltip.Visibility = System.Windows.Visibility.Hidden;
-                    _timerMP.Stop();
-                });
+                // Attached once, however often the tooltip is shown.
+                _timerMP.Tick -= TimerMP_Tick;
+                _timerMP.Tick += TimerMP_Tick;
                 _timerMP.Start();
             }
+        }
+
+        private void TimerMP_Tick(object sender, EventArgs e)
+        {
+            grid_tooltip.Visibility = System.Windows.Visibility.Hidden;
+            _timerMP.Stop();
         }
         #endregion
     }

@@ -149,7 +149,7 @@ namespace VelraDex
             tb.Source = temp;
             tb.Transform = flipTransform;
             tb.EndInit();
-            img_preview.Source = temp;
+            img_preview.Source = tb;
         }
 
         public void DoubleCapturePreview2(byte[] byteArray, int nDoubleCaptureWidth, int nDoubleCaptureHeight, int nDoubleCaptureBpp, int effectWidth)
@@ -182,7 +182,7 @@ namespace VelraDex
             tb.Transform = flipTransform;
             tb.EndInit();
 
-            img_preview2.Source = temp;
+            img_preview2.Source = tb;
         }
 
         public void HideDoubleCapturePreview()
@@ -226,8 +226,9 @@ namespace VelraDex
                 try
                 {
                     // Returns null when the file cannot be opened, so callers see the same result
-                    // as for a missing file.
-                    binReader = new BinaryReader(File.Open(tmpPath, FileMode.Open));
+                    // as for a missing file. Read access lets a read-only file or one that another
+                    // reader holds open be read.
+                    binReader = new BinaryReader(File.Open(tmpPath, FileMode.Open, FileAccess.Read, FileShare.Read));
                 }
                 catch (Exception)
                 {
@@ -267,11 +268,16 @@ namespace VelraDex
             {
                 BitmapImage bitmap1 = this.FilePathToBitmapImage(path);
 
-                // Loops on the UI thread until the file exists and can be opened, so the window
-                // does not respond during the wait.
-                while (bitmap1 == null)
+                // Tries again every 100 ms, for at most two seconds, until the file exists and
+                // can be opened; a file that never opens is not shown.
+                for (int nTry = 0; bitmap1 == null && nTry < 20; nTry++)
                 {
+                    System.Threading.Thread.Sleep(100);
                     bitmap1 = this.FilePathToBitmapImage(path);
+                }
+                if (bitmap1 == null)
+                {
+                    return;
                 }
 
                 // Only machines that report the high-profile flag get the 3D flip. Other machines

@@ -24,12 +24,12 @@ namespace VelraDex
             {
                 this.lbl_tip.Content = msg;
 
-                // The timer is local and never stopped; Close on a later tick of an already closed
-                // window is not guarded.
+                // The timer is local; its one tick stops it and closes the window.
                 System.Windows.Threading.DispatcherTimer mytimer = new System.Windows.Threading.DispatcherTimer();
                 mytimer.Interval = new TimeSpan(0, 0, 2);             //2s
                 mytimer.Tick += delegate(object sender, EventArgs e)
                 {
+                    mytimer.Stop();
                     this.Close();
                 };
                 mytimer.Start();
@@ -89,6 +89,8 @@ namespace VelraDex
             };
 
             myTimer.Start();
+            // Closed from outside: the timer stops with the window.
+            this.Closed += delegate { myTimer.Stop(); };
         }
     }
 }

@@ -4,6 +4,8 @@ using System.Xml;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using System.IO;
+using System.Security.Cryptography;
+using System.Text;
 
 namespace VelraDex.Helper
 {
@@ -669,6 +671,15 @@ namespace VelraDex.Helper
                     if (xdl.DocumentElement["Cloud"].HasAttribute("Password"))
                     {
                         btnInfo.LI.Pwd = xdl.DocumentElement["Cloud"].Attributes["Password"].Value;
+                        try
+                        {
+                            // saveXML keeps it encrypted for the Windows user; a file written
+                            // before that keeps its text as it is.
+                            btnInfo.LI.Pwd = Encoding.UTF8.GetString(ProtectedData.Unprotect(Convert.FromBase64String(btnInfo.LI.Pwd), null, DataProtectionScope.CurrentUser));
+                        }
+                        catch (Exception)
+                        {
+                        }
                     }
                     else
                     {
@@ -697,7 +708,6 @@ namespace VelraDex.Helper
 
             // Watermark fields are parsed in one try, in this order. A failure, for example a
             // color outside 0 to 255 for ToByte, keeps the fields already set and skips the rest.
-            // The opacity attribute written by saveXML is not read back here.
             try
             {
                 if (xdl.DocumentElement["wm"] != null)
@@ -745,6 +755,11 @@ namespace VelraDex.Helper
                     if (xdl.DocumentElement["wm"].HasAttribute("color"))
                     {
                         btnInfo.WMINFO.Color = xdl.DocumentElement["wm"].Attributes["color"].Value;
+                    }
+
+                    if (xdl.DocumentElement["wm"].HasAttribute("opacity"))
+                    {
+                        btnInfo.WMINFO.nOpacity = Convert.ToInt32(xdl.DocumentElement["wm"].Attributes["opacity"].Value);
                     }
 
                     if (xdl.DocumentElement["wm"].HasAttribute("timewater"))
@@ -939,8 +954,8 @@ namespace VelraDex.Helper
                 XmlElement LoginEle = xmlDoc.CreateElement("Cloud");
                 LoginEle.SetAttribute("URL", GlobalHelper.g_main.LI.Url);
                 LoginEle.SetAttribute("User", GlobalHelper.g_main.LI.User);
-                // The password is written to the file as plain text, exactly as held in LI.Pwd.
-                LoginEle.SetAttribute("Password", GlobalHelper.g_main.LI.Pwd);
+                // The password is written encrypted for the current Windows user (DPAPI), in base64.
+                LoginEle.SetAttribute("Password", Convert.ToBase64String(ProtectedData.Protect(Encoding.UTF8.GetBytes(GlobalHelper.g_main.LI.Pwd), null, DataProtectionScope.CurrentUser)));
                 root.AppendChild(LoginEle);
 
                 //保存上次选择的文件夹
@@ -989,15 +1004,22 @@ namespace VelraDex.Helper
 
             DirectoryInfo directoryInfo = new DirectoryInfo(strPlanXMLFolderPath);
             XmlDocument xmlDoc = null;
-            foreach (FileInfo fileItem in directoryInfo.GetFiles())
+            foreach (FileInfo fileItem in directoryInfo.GetFiles("*.xml"))
             {
                 xmlDoc = new XmlDocument();
                 xmlDoc.XmlResolver = null;
                 xmlDoc.Load(fileItem.FullName);
 
-                // Reset first so that a plan no longer in SelBTI ends up deselected.
-                xmlDoc.DocumentElement["State"].Attributes["isSelected"].Value = "false";
-                xmlDoc.DocumentElement["State"].Attributes["nSelectedID"].Value = "0";
+                // A plan without State has no ID to select it by: it is left as it is.
+                if (xmlDoc.DocumentElement["State"] == null)
+                {
+                    continue;
+                }
+
+                // Reset first so that a plan no longer in SelBTI ends up deselected; SetAttribute
+                // adds an attribute the file lacks.
+                xmlDoc.DocumentElement["State"].SetAttribute("isSelected", "false");
+                xmlDoc.DocumentElement["State"].SetAttribute("nSelectedID", "0");
 
                 if (GlobalHelper.g_main.SelBTI.Count  > 0)
                 {

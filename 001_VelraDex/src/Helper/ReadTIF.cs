@@ -1,4 +1,5 @@
 using System;
+using System.Buffers.Binary;
 using System.IO;
 
 namespace VelraDex.Helper
@@ -31,6 +32,13 @@ namespace VelraDex.Helper
        
         Int32 NextOffsetFID;
         IFH myIFH;
+        // "MM" files store every number big-endian; BinaryReader reads little-endian.
+        bool bBigEndian;
+
+        Int16 Order(Int16 value)
+        { return bBigEndian ? BinaryPrimitives.ReverseEndianness(value) : value; }
+        Int32 Order(Int32 value)
+        { return bBigEndian ? BinaryPrimitives.ReverseEndianness(value) : value; }
 
         public void DefineIFH()
         {
@@ -41,23 +49,24 @@ namespace VelraDex.Helper
             myIFH.OffsetToFirstFID = 0;
         }
         /// <summary>
-        /// Reads only the first image directory. The file must exist and be readable, or FileStream
-        /// throws.
+        /// Reads only the first image directory, in either byte order. The file must exist and be
+        /// readable, or FileStream throws; the file is closed however the read ends.
         /// </summary>
         public void TifFile(string file)
         {
             //definisce lo stream da aprire
-            FileStream fp1 = new FileStream(@file, FileMode.Open, FileAccess.Read);
-            BinaryReader fp = new BinaryReader(fp1);
+            using FileStream fp1 = new FileStream(@file, FileMode.Open, FileAccess.Read);
+            using BinaryReader fp = new BinaryReader(fp1);
 
             //resetta le strutture utilizzate
             DefineIFH();
 
             myIFH.ByteOrder[0] = fp.ReadChar();
             myIFH.ByteOrder[1] = fp.ReadChar();
-            myIFH.Version = fp.ReadInt16();
+            bBigEndian = myIFH.ByteOrder[0] == 'M';
+            myIFH.Version = Order(fp.ReadInt16());
 
-            myIFH.OffsetToFirstFID = fp.ReadInt32();
+            myIFH.OffsetToFirstFID = Order(fp.ReadInt32());
 
             //Si sposta alla posizione specificata nello standard TIFF (primo byte del file)
             fp1.Seek(0, SeekOrigin.Begin);
@@ -65,20 +74,25 @@ namespace VelraDex.Helper
             // directory.
             fp1.Seek(myIFH.OffsetToFirstFID, SeekOrigin.Begin);
 
-            NumOfDE = fp.ReadInt16();
+            NumOfDE = Order(fp.ReadInt16());
 
             // Each entry is 12 bytes: tag, type, count, then the value itself or an offset to it.
             DE[] myDE = new DE[NumOfDE];
             for (int i = 0; i < NumOfDE; i++)
             {
-                myDE[i].tag = fp.ReadInt16();
-                myDE[i].type = fp.ReadInt16();
-                myDE[i].length = fp.ReadInt32();
-                myDE[i].valueOffset = fp.ReadInt32();
+                myDE[i].tag = Order(fp.ReadInt16());
+                myDE[i].type = Order(fp.ReadInt16());
+                myDE[i].length = Order(fp.ReadInt32());
+                myDE[i].valueOffset = Order(fp.ReadInt32());
+                // An inline SHORT (type 3) fills the first two bytes: big-endian, the high half.
+                if (bBigEndian && myDE[i].type == 3)
+                {
+                    myDE[i].valueOffset >>= 16;
+                }
             }
 
             // Offset of the next directory. It is read but not followed.
-            NextOffsetFID = fp.ReadInt32();
+            NextOffsetFID = Order(fp.ReadInt32());
 
             for (int i = 0; i < NumOfDE; i++)
             {

@@ -90,14 +90,15 @@ namespace Scan.UserControls
             };
             GoAhead_button.Click += (sender, e) =>
                 {
-                    // Steps one tab back; on the first tab this asks for index -1, so the result
-                    // depends on how TabControl handles it.
-                    tabControl_switch.SelectedIndex -= 1;
+                    // Steps one tab back; the first tab stays where it is.
+                    if (tabControl_switch.SelectedIndex > 0)
+                        tabControl_switch.SelectedIndex -= 1;
                 };
             Retreat_button.Click += (sender, e) =>
             {
-                // Steps one tab forward; past the last tab the index points at no item.
-                tabControl_switch.SelectedIndex += 1;
+                // Steps one tab forward; the last tab stays where it is.
+                if (tabControl_switch.SelectedIndex < tabControl_switch.Items.Count - 1)
+                    tabControl_switch.SelectedIndex += 1;
             };
             btn_set_default.Click += (sender, e) =>
                 {
@@ -108,9 +109,9 @@ namespace Scan.UserControls
                 };
             saveButton.Click += (sender, e) =>
             {
-                SaveXML_Cust();
-                // Closes even when saving failed, because SaveXML_Cust swallows every exception.
-                this.Close();
+                // Stays open when saving failed, so the edits are not lost.
+                if (SaveXML_Cust())
+                    this.Close();
             };
             
         }
@@ -126,9 +127,9 @@ namespace Scan.UserControls
         }
         /// <summary>
         /// Writes the current tab values to the custom settings file, replacing it whole; any error
-        /// aborts the write and is ignored.
+        /// aborts the write, is shown to the user and returns false.
         /// </summary>
-        public void SaveXML_Cust()
+        public bool SaveXML_Cust()
         {
             try
             {
@@ -198,10 +199,12 @@ namespace Scan.UserControls
 
                 xDoc.Save(XMLHelper.strCustomXMLPath);
                 Console.Write(xDoc.OuterXml);
+                return true;
             }
             catch (Exception ex)
             {
-
+                MessageBox.Show(ex.Message);
+                return false;
             }
             
         }
