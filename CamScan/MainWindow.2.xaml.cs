@@ -318,8 +318,8 @@ namespace VelraDex
 					this.uAC.lb_HintChangePage.Visibility = Visibility.Collapsed;
 					// The bar fills as state climbs toward Sensitivity: with Sensitivity 4 and
 					// state 2 it is half full.
-					this.uAC.pro_load.Maximum = (double)this.Capture_MI.Sensitivity;
-					this.uAC.pro_load.Value = (double)state;
+					this.uAC.pro_load.Maximum = this.Capture_MI.Sensitivity;
+					this.uAC.pro_load.Value = state;
 					this.uAC.lbl_curcount.Content = this.uAC.CurCount;
 				}), new object[0]);
 				if (state == 0)

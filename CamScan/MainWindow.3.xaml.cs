@@ -132,16 +132,16 @@ namespace VelraDex
 						// Converts the picture-in-picture box from preview units to capture
 						// pixels. Example: a 1920-wide resolution, a 960-wide preview border and a
 						// 240-wide box give 1920 / (960 / 240) = 480.
-						vcapWidth = (double)GlobalHelper.VideoControl.CurrentResolution.Width / (border_Video.ActualWidth / con_vcap.ActualWidth);
-						vcapHeight = (double)GlobalHelper.VideoControl.CurrentResolution.Height / (border_Video.ActualHeight / con_vcap.ActualHeight);
-						vcapScale = (double)GlobalHelper.VideoControl.CurrentResolution.Width / border_Video.ActualWidth;
-						vcapScaleY = (double)GlobalHelper.VideoControl.CurrentResolution.Height / border_Video.ActualHeight;
+						vcapWidth = GlobalHelper.VideoControl.CurrentResolution.Width / (border_Video.ActualWidth / con_vcap.ActualWidth);
+						vcapHeight = GlobalHelper.VideoControl.CurrentResolution.Height / (border_Video.ActualHeight / con_vcap.ActualHeight);
+						vcapScale = GlobalHelper.VideoControl.CurrentResolution.Width / border_Video.ActualWidth;
+						vcapScaleY = GlobalHelper.VideoControl.CurrentResolution.Height / border_Video.ActualHeight;
 					}));
 					// Each offset is scaled by its own ratio. Example: a left of 100 at 1920/960
 					// becomes 200.
 					left *= vcapScale;
 					top *= vcapScaleY;
-					CombineFileHelper.CombineImage(imgFilePath_SubVideo_temp, imgFilePath_Pip_temp, imgFilePath_Pip, (int)imgInfo.ViceVideoInfo.PosType, (int)left, (int)top, (int)vcapWidth, (int)vcapHeight);
+					CombineFileHelper.CombineImage(imgFilePath_SubVideo_temp, imgFilePath_Pip_temp, imgFilePath_Pip, imgInfo.ViceVideoInfo.PosType, (int)left, (int)top, (int)vcapWidth, (int)vcapHeight);
 					FilePathList.Add(imgFilePath_Pip);
 				}
 				if ((Capture_MI.FileMergeType == 1 && FilePathList.Count > 0) || Capture_IPI.Format == 4)
@@ -209,7 +209,7 @@ namespace VelraDex
 							this.img_combine.Source = new BitmapImage(new Uri(MainWindow.DoubleCapture_FirstImg, UriKind.RelativeOrAbsolute));
 						}
 						this.sp_combine.Visibility = Visibility.Visible;
-						this.sp_combine.Margin = new Thickness((double)this.dPreviewMarginLeft, 0.0, 0.0, 0.0);
+						this.sp_combine.Margin = new Thickness(this.dPreviewMarginLeft, 0.0, 0.0, 0.0);
 						return;
 					}
 					string ImgFilePath_Pip_Temp = Path.Combine(tempDirectory, System.Guid.NewGuid().ToString().ToUpper() + ".JPG");
@@ -267,7 +267,7 @@ namespace VelraDex
 						base.Dispatcher.BeginInvoke(new Action(delegate
 						{
 							uSC.Visibility = Visibility.Visible;
-							uSC.Margin = new Thickness((double)dPreviewMarginLeft, 0.0, 0.0, 0.0);
+							uSC.Margin = new Thickness(dPreviewMarginLeft, 0.0, 0.0, 0.0);
 							uSC.Sec = Capture_MI.Sec;
 							uSC.CurCount = 0;
 							uSC.lbl_sc.Content = uSC.Sec.ToString();
@@ -291,10 +291,10 @@ namespace VelraDex
 							sp_cap.IsEnabled = false;
 							uAC.lbl_curcount.Content = uAC.CurCount.ToString();
 							uAC.Visibility = Visibility.Visible;
-							uAC.Margin = new Thickness((double)dPreviewMarginLeft, 0.0, 0.0, 0.0);
+							uAC.Margin = new Thickness(dPreviewMarginLeft, 0.0, 0.0, 0.0);
 						}));
 						_bIsAutoCapture = true;
-						SnapShotHelper.StartAutoCapture(DeviceType.MainVideo, 0, (int)Capture_MI.Sensitivity, autoCapture);
+						SnapShotHelper.StartAutoCapture(DeviceType.MainVideo, 0, Capture_MI.Sensitivity, autoCapture);
 					}
 					else
 					{

@@ -79,7 +79,7 @@ namespace VelraDex
                 isUninitFinish = true;
                 // The event may arrive off the UI thread, so the controls are changed through the
                 // dispatcher.
-                Application.Current.Dispatcher.Invoke((Action)(() =>
+                Application.Current.Dispatcher.Invoke(() =>
                     {
                         if (canvas_vcap.Visibility == Visibility.Visible)
                         {
@@ -106,7 +106,7 @@ namespace VelraDex
                         {
                             CloseSCCapture();
                         }
-                    })
+                    }
                 );
             };
 
@@ -115,13 +115,13 @@ namespace VelraDex
                 isUninitFinish = false;
                 if (wb != null)
                 {
-                    wb.Dispatcher.Invoke((Action)(() =>
+                    wb.Dispatcher.Invoke(() =>
                      {
                          // The PDF and TIF options are enabled only when the camera is licensed,
                          // and isLicense keeps that result.
                          wb.radio_PDF.IsEnabled = isLicense = args.IsCameraLicense;
                          wb.radio_TIF.IsEnabled = isLicense = args.IsCameraLicense;
-                     }));
+                     });
                 }
                 // The brightness (index 0) and saturation (index 3) ranges are read again, because
                 // the new device can report different limits.
@@ -130,15 +130,15 @@ namespace VelraDex
                 if (ws != null)
                 {
 
-                    ws.u_DevSet.slider_photo.Dispatcher.Invoke((Action)(() =>
+                    ws.u_DevSet.slider_photo.Dispatcher.Invoke(() =>
                      {
                          ws.u_DevSet.slider_photo.Value = 0;
-                     }));
+                     });
                 }
 
                 if (ph != null)
                 {
-                    this.Dispatcher.Invoke((Action)(() =>
+                    this.Dispatcher.Invoke(() =>
                     {
                         // The placeholder photo ph is removed from the list when the device
                         // changes.
@@ -147,19 +147,19 @@ namespace VelraDex
                             _photos.Remove(ph);
                         }
 
-                    }));
+                    });
                 }
 
                 if (GlobalHelper.VideoControl.CurrentDevice == null)
                 {
-                    canvas_shoudong.Dispatcher.Invoke((Action)(() =>
+                    canvas_shoudong.Dispatcher.Invoke(() =>
                     {
                         canvas_shoudong.Visibility = Visibility.Hidden;
-                    }));
+                    });
                 }
                 else if (LeftBorderInfo.Exp == 1)
                 {
-                    rb_shoudong.Dispatcher.Invoke((Action)(() =>
+                    rb_shoudong.Dispatcher.Invoke(() =>
                      {
                          rb_shoudong.IsChecked = true;
                          canvas_shoudong.Visibility = Visibility.Visible;
@@ -187,7 +187,7 @@ namespace VelraDex
                                  CropAreaHelper.AutoCropArea(DeviceType.A_Type_Video, LeftBorderInfo.Skew);
                                  break;
                          }
-                     }));
+                     });
                 }
                 if (LeftBorderInfo.Skew > 0)
                 {
@@ -202,14 +202,14 @@ namespace VelraDex
                 // the UI thread.
                 Task.Factory.StartNew(() =>
                 {
-                    this.Dispatcher.Invoke((Action)(() =>
+                    this.Dispatcher.Invoke(() =>
                         {
                             _bIsVcapOpen = false;
                             UpdateSubCamera(false);//按钮置灰且状态为关闭
                             GlobalHelper.VideoControl.StopDeputy();//真正的停止副机
                             GlobalHelper.VideoControl.DeputyEnable = false;//停副机在停一次多余
                             canvas_vcap.Visibility = Visibility.Hidden;
-                        })
+                        }
                     );
                 });
 
@@ -301,10 +301,10 @@ namespace VelraDex
                         if (win._bIsOK)
                         {
                             _leftBorderInfo.Skew = 1;
-                            this.Dispatcher.Invoke((Action)(() =>
+                            this.Dispatcher.Invoke(() =>
                                 {
                                     rb_dantucaiqie.IsChecked = true;
-                                }));
+                                });
                             _leftBorderInfo.CaptureStyle = 0;
                             UpdateSubCamera(true);//按钮置灰且状态为开启
                             GlobalHelper.VideoControl.DeputyEnable = true;
@@ -598,11 +598,11 @@ namespace VelraDex
                         //悬浮扫描件，提示用户抓拍一次
                         if (this.Dispatcher.Invoke(() => this.Visibility) == System.Windows.Visibility.Hidden)
                         {
-                            this.Dispatcher.Invoke((Action)(() =>
+                            this.Dispatcher.Invoke(() =>
                             {
                                 w_floatTray.HideTray_ShowMain();
                                 this.Activate();
-                            }));
+                            });
 
                             //等待信号放下之后再执行 (on this thread, so the window keeps responding)
                             while (touchKeyState == 1)
@@ -613,7 +613,7 @@ namespace VelraDex
                         }
                         else
                         {
-                                this.Dispatcher.Invoke((Action)(() =>
+                                this.Dispatcher.Invoke(() =>
                                 {
                                     // Touch-key captures always use the first selected plan
                                     // button. If no plan button is selected, the press is ignored.
@@ -657,7 +657,7 @@ namespace VelraDex
                                         // keeps responding while CapturePicture runs.
                                         Task.Factory.StartNew(() =>
                                         {
-                                            this.Dispatcher.Invoke((Action)(() =>
+                                            this.Dispatcher.Invoke(() =>
                                             {
                                                 foreach (var item in _planBt)
                                                 {
@@ -665,13 +665,13 @@ namespace VelraDex
                                                 }
                                                 btn_moreset.IsEnabled = false;
                                                 btn_capture.IsEnabled = false;
-                                            }));
+                                            });
 
                                             // This runs on the worker thread. Fun is called only
                                             // if at least one file path came back.
                                             List<string> filePathCollection = CapturePicture();
 
-                                            this.Dispatcher.Invoke((Action)(() =>
+                                            this.Dispatcher.Invoke(() =>
                                             {
                                                 // The crop radio button is re-checked from Skew, and
                                                 // then the auto crop is applied again after the
@@ -693,9 +693,9 @@ namespace VelraDex
                                                 {
                                                     Fun(filePathCollection, Capture_FunType);
                                                 }
-                                            }));
+                                            });
 
-                                            this.Dispatcher.Invoke((Action)(() =>
+                                            this.Dispatcher.Invoke(() =>
                                             {
                                                 // In style 1 a non-null img_combine means the first
                                                 // half of a combined capture exists. Only the first
@@ -729,11 +729,11 @@ namespace VelraDex
                                                     btn_moreset.IsEnabled = true;
                                                     btn_capture.IsEnabled = true;
                                                 }
-                                            }));
+                                            });
                                         });
                                     }
 
-                                }));
+                                });
                                 // The polling thread waits for the key to be released before it
                                 // samples again. Without this wait, a held key would start
                                 // repeated captures.

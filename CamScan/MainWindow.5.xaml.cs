@@ -132,7 +132,7 @@ namespace VelraDex
             {
                 // The body is queued to the UI thread and runs later. The surrounding catch only
                 // covers the queuing, not exceptions thrown inside the body.
-                Dispatcher.BeginInvoke((Action)(() =>
+                Dispatcher.BeginInvoke(() =>
                 {
                     // The size is shown only when exactly one image is selected. With no selection
                     // or several, the field is hidden and cleared.
@@ -190,7 +190,7 @@ namespace VelraDex
                         text_size.Visibility = Visibility.Hidden;
                         tb_size.Text = "";
                     }
-                }));
+                });
             }
             catch (Exception)
             {
@@ -415,10 +415,10 @@ namespace VelraDex
                     // because the hook callback does not run inside a UI event.
                     if (GlobalHelper.g_main._bIsShowTray)
                     {
-                        w_floatTray.Dispatcher.BeginInvoke((Action)(() =>
+                        w_floatTray.Dispatcher.BeginInvoke(() =>
                         {
                             w_floatTray.Activate();
-                        }));
+                        });
 
                         //隐藏全部，显示悬浮窗(隐藏到桌面)
                         if (!win_FloatTray.bTrayState)
@@ -483,7 +483,7 @@ namespace VelraDex
                             // them mid-run.
                             Task.Factory.StartNew(() =>
                             {
-                                this.Dispatcher.Invoke((Action)(() =>
+                                this.Dispatcher.Invoke(() =>
                                 {
                                     foreach (Button item in _planBt)
                                     {
@@ -491,10 +491,10 @@ namespace VelraDex
                                     }
                                     btn_moreset.IsEnabled = false;
                                     btn_capture.IsEnabled = false;
-                                }), null);
+                                }, null);
                                 List<string> filePathCollection = CapturePicture();
 
-                                this.Dispatcher.Invoke((Action)(() =>
+                                this.Dispatcher.Invoke(() =>
                                 {
 
                                     // The crop radio buttons are synced from LeftBorderInfo.Skew,
@@ -522,9 +522,9 @@ namespace VelraDex
                                     {
                                         Fun(filePathCollection, Capture_FunType);
                                     }
-                                }), null);
+                                }, null);
 
-                                this.Dispatcher.Invoke((Action)(() =>
+                                this.Dispatcher.Invoke(() =>
                                 {
                                     // CaptureStyle 1 with an image in img_combine means the
                                     // sequence is still open. Only this plan's button stays
@@ -558,7 +558,7 @@ namespace VelraDex
                                         btn_moreset.IsEnabled = true;
                                         btn_capture.IsEnabled = true;
                                     }
-                                }), null);
+                                }, null);
                             });
                         }
                     }
@@ -587,10 +587,10 @@ namespace VelraDex
 
                     if (GlobalHelper.g_main._bIsShowTray)
                     {
-                        w_floatTray.Dispatcher.BeginInvoke((Action)(() =>
+                        w_floatTray.Dispatcher.BeginInvoke(() =>
                         {
                             w_floatTray.Activate();
-                        }));
+                        });
 
                         //隐藏全部，显示悬浮窗(隐藏到桌面)
                         if (!win_FloatTray.bTrayState)
@@ -642,7 +642,7 @@ namespace VelraDex
 
                             Task.Factory.StartNew(() =>
                             {
-                                this.Dispatcher.Invoke((Action)(() =>
+                                this.Dispatcher.Invoke(() =>
                                 {
                                     foreach (Button item in _planBt)
                                     {
@@ -650,10 +650,10 @@ namespace VelraDex
                                     }
                                     btn_moreset.IsEnabled = false;
                                     btn_capture.IsEnabled = false;
-                                }), null);
+                                }, null);
                                 List<string> filePathCollection = CapturePicture();
 
-                                this.Dispatcher.Invoke((Action)(() =>
+                                this.Dispatcher.Invoke(() =>
                                 {
 
 
@@ -675,9 +675,9 @@ namespace VelraDex
                                     {
                                         Fun(filePathCollection, Capture_FunType);
                                     }
-                                }), null);
+                                }, null);
 
-                                this.Dispatcher.Invoke((Action)(() =>
+                                this.Dispatcher.Invoke(() =>
                                 {
                                     if (Capture_LBI.CaptureStyle == 1 && img_combine.Source != null)
                                     {
@@ -708,7 +708,7 @@ namespace VelraDex
                                         btn_moreset.IsEnabled = true;
                                         btn_capture.IsEnabled = true;
                                     }
-                                }), null);
+                                }, null);
 
                             });
                         }
@@ -739,10 +739,10 @@ namespace VelraDex
 
                     if (GlobalHelper.g_main._bIsShowTray)
                     {
-                        w_floatTray.Dispatcher.BeginInvoke((Action)(() =>
+                        w_floatTray.Dispatcher.BeginInvoke(() =>
                         {
                             w_floatTray.Activate();
-                        }));
+                        });
 
                         //隐藏全部，显示悬浮窗(隐藏到桌面)
                         if (!win_FloatTray.bTrayState)
@@ -796,7 +796,7 @@ namespace VelraDex
 
                             Task.Factory.StartNew(() =>
                             {
-                                this.Dispatcher.Invoke((Action)(() =>
+                                this.Dispatcher.Invoke(() =>
                                 {
                                     foreach (Button item in _planBt)
                                     {
@@ -804,10 +804,10 @@ namespace VelraDex
                                     }
                                     btn_moreset.IsEnabled = false;
                                     btn_capture.IsEnabled = false;
-                                }), null);
+                                }, null);
                                 List<string> filePathCollection = CapturePicture();
 
-                                this.Dispatcher.Invoke((Action)(() =>
+                                this.Dispatcher.Invoke(() =>
                                 {
 
 
@@ -830,9 +830,9 @@ namespace VelraDex
                                     {
                                         Fun(filePathCollection, Capture_FunType);
                                     }
-                                }), null);
+                                }, null);
 
-                                this.Dispatcher.Invoke((Action)(() =>
+                                this.Dispatcher.Invoke(() =>
                                 {
                                     if (Capture_LBI.CaptureStyle == 1 && img_combine.Source != null)
                                     {
@@ -863,7 +863,7 @@ namespace VelraDex
                                         btn_moreset.IsEnabled = true;
                                         btn_capture.IsEnabled = true;
                                     }
-                                }), null);
+                                }, null);
 
                             });
                         }

@@ -69,7 +69,7 @@ namespace VelraDex
                     // Images wider than 1.2:1 are scaled to width 120 and the rest to height 100.
                     // For example, 1600x900 gives 120x67 and 800x1000 gives 80x100. Multiplying
                     // before dividing keeps integer truncation to the last step.
-                    if (((double)image.Width / (double)image.Height) > 1.2)
+                    if ((image.Width / (double)image.Height) > 1.2)
                     {
                         wid = 120;
                         heig = image.Height * 120 / image.Width;
@@ -144,14 +144,14 @@ namespace VelraDex
             if (scale > boatscale)
             {
                 double sca = height / 100.0;
-                int wid = (int)((double)width / sca);
+                int wid = (int)(width / sca);
                 size.Width = wid;
                 size.Height = 100;
             }
             else
             {
                 double sca = width / 120.0;
-                int high = (int)((double)height / sca);
+                int high = (int)(height / sca);
                 size.Width = 120;
                 size.Height = high;
             }

@@ -353,14 +353,14 @@ namespace VelraDex
             dx = screenWidth / 2;
             // The preview keeps a 4:3 ratio from 1024x768. On a 1920x1080 screen dx is 960 and dy
             // is 720, which exceeds 540, so dy becomes 540 and dx 720.
-            dy = (int)(dx * ((float)y / (float)x));
+            dy = (int)(dx * (y / (float)x));
 
             int screenH = System.Convert.ToInt32(SystemParameters.PrimaryScreenHeight) / 2;
 
             if (dy > screenH)
             {
                 dy = screenH;
-                dx = (int)(dy * ((float)x / (float)y));
+                dx = (int)(dy * (x / (float)y));
             }
             
             this.grid_singlePreview.Width = dx;
