@@ -79,8 +79,6 @@ namespace VelraDex
 			GlobalHelper.g_main = this;
 			this.Load();
 			this.InitEvent();
-			// The value is discarded; only the getter call is kept.
-			_ = this.IPI;
 			if (this.isOpenRight)
 			{
 				this.isOpenRight = false;
@@ -115,8 +113,8 @@ namespace VelraDex
 					this.menu_namerule.IsEnabled = true;
 					return;
 				}
-				bool flag = true;
-				bool flag2 = true;
+				bool allImages = true;
+				bool allExist = true;
 				// The enumerator is walked by hand and disposed in finally, exactly as a foreach
 				// would do.
 				IEnumerator enumerator = this.listbox_img.SelectedItems.GetEnumerator();
@@ -124,20 +122,19 @@ namespace VelraDex
 				{
 					while (enumerator.MoveNext())
 					{
-						object obj = enumerator.Current;
-						Photo photo = obj as Photo;
+						Photo photo = enumerator.Current as Photo;
 						string path = photo.Path;
 						if (!File.Exists(path))
 						{
-							flag2 = false;
+							allExist = false;
 						}
-						string text = Path.GetExtension(path).ToLower();
+						string extension = Path.GetExtension(path).ToLower();
 						// The extension is lower-cased first, so ".JPG" counts as an image. A
 						// single non-image file disables the image-only actions (PDF, TIFF, print,
 						// contrast).
-						if (!(".jpg" == text) && !(text == ".bmp") && !(".tif" == text) && !(".png" == text))
+						if (!(".jpg" == extension) && !(extension == ".bmp") && !(".tif" == extension) && !(".png" == extension))
 						{
-							flag = false;
+							allImages = false;
 						}
 					}
 				}
@@ -150,9 +147,9 @@ namespace VelraDex
 					}
 				}
 				// Menu states are set only when every selected file exists on disk.
-				if (flag2)
+				if (allExist)
 				{
-					if (flag)
+					if (allImages)
 					{
 						this.menu_copy.IsEnabled = true;
 						this.menu_open.IsEnabled = true;
@@ -212,7 +209,7 @@ namespace VelraDex
 					{
 						LogHelper.WriteLog("定时拍摄*********");
 						this.CapturePicture();
-					}), new object[0]);
+					}));
 				}
 			};
 			this.listbox_img.SelectionChanged += delegate (object a, SelectionChangedEventArgs b)
@@ -285,15 +282,13 @@ namespace VelraDex
 
 		public bool OnAutoCapture(int state)
 		{
-			ImageProcessInfo ipi;
-			ImageProcessInfo ipi2;
 			if (this.uSC.Visibility == Visibility.Visible)
 			{
 				this.Dispatcher.BeginInvoke(new Action(delegate ()
 				{
 					// Shows the seconds left: with Sec 5 and state 2 the label reads "3".
 					this.uSC.lbl_sc.Content = (this.uSC.Sec - state).ToString();
-				}), new object[0]);
+				}));
 				// A state of 0 reports false and never captures; any other state reports true.
 				if (state == 0)
 				{
@@ -303,7 +298,7 @@ namespace VelraDex
 				// yields exactly one picture.
 				if (state == this.Capture_MI.Sec)
 				{
-					ipi = this.SetCaptureParameter();
+					ImageProcessInfo ipi = this.SetCaptureParameter();
 					CaptureSound();
 					GetPictures(ipi, _listFilePath);
 					this.uSC.CurCount++;
@@ -321,7 +316,7 @@ namespace VelraDex
 					this.uAC.pro_load.Maximum = this.Capture_MI.Sensitivity;
 					this.uAC.pro_load.Value = state;
 					this.uAC.lbl_curcount.Content = this.uAC.CurCount;
-				}), new object[0]);
+				}));
 				if (state == 0)
 				{
 					// State 0 swaps the progress display for the page-change hint. Invoke blocks
@@ -331,15 +326,15 @@ namespace VelraDex
 						this.uAC.pro_load.Visibility = Visibility.Collapsed;
 						this.uAC.lbl_acStaic.Visibility = Visibility.Collapsed;
 						this.uAC.lb_HintChangePage.Visibility = Visibility.Visible;
-					}), new object[0]);
+					}));
 					return false;
 				}
 				// One picture per time state reaches Sensitivity; CurCount counts these captures.
 				if (state == this.Capture_MI.Sensitivity)
 				{
-					ipi2 = this.SetCaptureParameter();
+					ImageProcessInfo ipi = this.SetCaptureParameter();
 					CaptureSound();
-					GetPictures(ipi2, _listFilePath);
+					GetPictures(ipi, _listFilePath);
 					this.uAC.CurCount++;
 				}
 			}
@@ -375,7 +370,7 @@ namespace VelraDex
 			{
 				this.sp_cap.IsEnabled = true;
 				this._bIsMulCap = true;
-			}), new object[0]);
+			}));
 			this.uSC.Visibility = Visibility.Collapsed;
 			if (this._listFilePath.Count > 0)
 			{
@@ -394,12 +389,11 @@ namespace VelraDex
 					{
 						this.Dispatcher.BeginInvoke(new Action(delegate ()
 						{
-							win_Tip win_Tip = new win_Tip(Application.Current.Resources["string_main_image_processing"] as string, true);
-							win_Tip.Show();
-							this.winMutiTip = win_Tip;
+							this.winMutiTip = new win_Tip(Application.Current.Resources["string_main_image_processing"] as string, true);
+							this.winMutiTip.Show();
 							this._bIsMulCap = false;
 							this.sp_cap.IsEnabled = false;
-						}), new object[0]);
+						}));
 						// The list is rebuilt from the merge window's photos, so whatever the user
 						// left there is what gets processed.
 						this._listFilePath.Clear();
@@ -433,10 +427,10 @@ namespace VelraDex
 								// working list is emptied only when _bNewCapture is set.
 								if (this._bNewCapture)
 								{
-									foreach (string path2 in this._listFilePath)
+									foreach (string path in this._listFilePath)
 									{
-										Photo photo2 = new Photo(path2);
-										this.AddToList(photo2);
+										Photo photo = new Photo(path);
+										this.AddToList(photo);
 									}
 									this._listFilePath.Clear();
 								}
@@ -451,8 +445,8 @@ namespace VelraDex
 								{
 									for (int k = 0; k < this._listFilePath.Count; k++)
 									{
-										Photo photo3 = new Photo(this._listFilePath[k]);
-										this.AddToList(photo3);
+										Photo photo = new Photo(this._listFilePath[k]);
+										this.AddToList(photo);
 									}
 									this.Fun(this._listFilePath, this.Capture_FunType);
 									this._listFilePath.Clear();
@@ -470,8 +464,8 @@ namespace VelraDex
 								{
 									this.sp_cap.IsEnabled = true;
 									this._bIsMulCap = true;
-								}), new object[0]);
-							}), new object[0]);
+								}));
+							}));
 							this.wb = null;
 						}).Start();
 					};
@@ -481,12 +475,11 @@ namespace VelraDex
 				{
 					this.Dispatcher.BeginInvoke(new Action(delegate ()
 					{
-						win_Tip win_Tip = new win_Tip(Application.Current.Resources["string_main_image_processing"] as string, true);
-						win_Tip.Show();
-						this.winMutiTip = win_Tip;
+						this.winMutiTip = new win_Tip(Application.Current.Resources["string_main_image_processing"] as string, true);
+						this.winMutiTip.Show();
 						this._bIsMulCap = false;
 						this.sp_cap.IsEnabled = false;
-					}), new object[0]);
+					}));
 					new Thread(delegate ()
 					{
 						if (this.Capture_FunType == 8)
@@ -516,8 +509,8 @@ namespace VelraDex
 							{
 								for (int i = 0; i < this._listFilePath.Count; i++)
 								{
-									Photo photo2 = new Photo(this._listFilePath[i]);
-									this.AddToList(photo2);
+									Photo photo = new Photo(this._listFilePath[i]);
+									this.AddToList(photo);
 								}
 								this.Fun(this._listFilePath, this.Capture_FunType);
 								this._listFilePath.Clear();
@@ -535,8 +528,8 @@ namespace VelraDex
 							{
 								this.sp_cap.IsEnabled = true;
 								this._bIsMulCap = true;
-							}), new object[0]);
-						}), new object[0]);
+							}));
+						}));
 					}).Start();
 				}
 				// Reset here while the worker thread may still be running.
@@ -548,14 +541,14 @@ namespace VelraDex
 				{
 					this.sp_cap.IsEnabled = true;
 					this._bIsMulCap = true;
-				}), new object[0]);
+				}));
 			}
 			this.Dispatcher.Invoke(new Action(delegate ()
 			{
 				this.btn_capture.IsEnabled = true;
 				this.btn_moreset.IsEnabled = true;
 				this.btn_vSet.IsEnabled = true;
-			}), new object[0]);
+			}));
 			// Clears the shot counter so the next timed session starts from zero.
 			this.uSC.CurCount = 0;
 		}
@@ -588,12 +581,11 @@ namespace VelraDex
 					{
 						this.Dispatcher.BeginInvoke(new Action(delegate ()
 						{
-							win_Tip win_Tip = new win_Tip(Application.Current.Resources["string_main_image_processing"] as string, true);
-							win_Tip.Show();
-							this.winMutiTip = win_Tip;
+							this.winMutiTip = new win_Tip(Application.Current.Resources["string_main_image_processing"] as string, true);
+							this.winMutiTip.Show();
 							this._bIsMulCap = false;
 							this.sp_cap.IsEnabled = false;
-						}), new object[0]);
+						}));
 						this._listFilePath.Clear();
 						if (this.wb.uc_fi._photos.Count > 0)
 						{
@@ -618,10 +610,10 @@ namespace VelraDex
 								}
 								if (this._bNewCapture)
 								{
-									foreach (string path2 in this._listFilePath)
+									foreach (string path in this._listFilePath)
 									{
-										Photo photo2 = new Photo(path2);
-										this.AddToList(photo2);
+										Photo photo = new Photo(path);
+										this.AddToList(photo);
 									}
 									this._listFilePath.Clear();
 								}
@@ -634,10 +626,10 @@ namespace VelraDex
 								}
 								if (this._bNewCapture)
 								{
-									foreach (string path3 in this._listFilePath)
+									foreach (string path in this._listFilePath)
 									{
-										Photo photo3 = new Photo(path3);
-										this.AddToList(photo3);
+										Photo photo = new Photo(path);
+										this.AddToList(photo);
 									}
 									this.Fun(this._listFilePath, this.Capture_FunType);
 									this._listFilePath.Clear();
@@ -655,8 +647,8 @@ namespace VelraDex
 								{
 									this.sp_cap.IsEnabled = true;
 									this._bIsMulCap = true;
-								}), new object[0]);
-							}), new object[0]);
+								}));
+							}));
 							this.wb = null;
 						}).Start();
 					};
@@ -666,12 +658,11 @@ namespace VelraDex
 				{
 					this.Dispatcher.BeginInvoke(new Action(delegate ()
 					{
-						win_Tip win_Tip = new win_Tip(Application.Current.Resources["string_main_image_processing"] as string, true);
-						win_Tip.Show();
-						this.winMutiTip = win_Tip;
+						this.winMutiTip = new win_Tip(Application.Current.Resources["string_main_image_processing"] as string, true);
+						this.winMutiTip.Show();
 						this._bIsMulCap = false;
 						this.sp_cap.IsEnabled = false;
-					}), new object[0]);
+					}));
 					new Thread(delegate ()
 					{
 						if (this.Capture_FunType == 8)
@@ -699,10 +690,10 @@ namespace VelraDex
 							}
 							if (this._bNewCapture)
 							{
-								foreach (string path2 in this._listFilePath)
+								foreach (string path in this._listFilePath)
 								{
-									Photo photo2 = new Photo(path2);
-									this.AddToList(photo2);
+									Photo photo = new Photo(path);
+									this.AddToList(photo);
 								}
 								this.Fun(this._listFilePath, this.Capture_FunType);
 								this._listFilePath.Clear();
@@ -720,8 +711,8 @@ namespace VelraDex
 							{
 								this.sp_cap.IsEnabled = true;
 								this._bIsMulCap = true;
-							}), new object[0]);
-						}), new object[0]);
+							}));
+						}));
 					}).Start();
 				}
 				this._bNewCapture = true;
@@ -732,7 +723,7 @@ namespace VelraDex
 			{
 				this.sp_cap.IsEnabled = true;
 				this._bIsMulCap = true;
-			}), new object[0]);
+			}));
 		}
 
 		public void MergeProcess(string msg)
@@ -750,7 +741,7 @@ namespace VelraDex
 			this.label_capture_tooltip.Dispatcher.Invoke(new Action(delegate ()
 			{
 				this.label_capture_tooltip.Content = "";
-			}), new object[0]);
+			}));
 			this._timerMP = new DispatcherTimer();
 			this._timerMP.Interval = new TimeSpan(0, 0, 0, 0, 500);
 			this._timerMP.Tick += delegate (object a, EventArgs b)
@@ -776,7 +767,7 @@ namespace VelraDex
 						this.label_capture_tooltip.Content = msg + ". . . ";
 					}
 					this._nMP++;
-				}), new object[0]);
+				}));
 			};
 			this._timerMP.Start();
 		}

@@ -102,17 +102,16 @@ namespace VelraDex
 							imgInfo.LeftBordInformation.Skew = 1;
 							// In merge mode the radio button is also switched, so the UI shows the
 							// lowered skew setting.
-							rb_dantucaiqie.IsChecked = new bool?(true);
+							rb_dantucaiqie.IsChecked = true;
 						}));
 					}
 					// The temp files go inside the TEMP folder, whether or not it ends in a backslash.
-					string tempDirectory3 = Environment.GetEnvironmentVariable("TEMP");
-					System.IO.Path.GetTempPath();
-					string imgFilePath_SubVideo_temp = Path.Combine(tempDirectory3, Guid.NewGuid().ToString().ToUpper() + ".JPG");
-					string imgFilePath_Pip_temp = Path.Combine(tempDirectory3, Guid.NewGuid().ToString().ToUpper() + ".JPG");
-					SnapShotHelper.SnapshotCapture(DeviceType.MainVideo, imgInfo, new StringBuilder(imgFilePath_SubVideo_temp, 1024));
+					string tempDirectory = Environment.GetEnvironmentVariable("TEMP");
+					string imgFilePath_MainVideo_temp = Path.Combine(tempDirectory, Guid.NewGuid().ToString().ToUpper() + ".JPG");
+					string imgFilePath_SubVideo_temp = Path.Combine(tempDirectory, Guid.NewGuid().ToString().ToUpper() + ".JPG");
+					SnapShotHelper.SnapshotCapture(DeviceType.MainVideo, imgInfo, new StringBuilder(imgFilePath_MainVideo_temp, 1024));
 					string imgFilePath_Pip = GetFilePath(Capture_SI, Capture_IPI);
-					SnapShotHelper.SnapshotCapture(DeviceType.SubVideo, imgInfo, new StringBuilder(imgFilePath_Pip_temp, 1024));
+					SnapShotHelper.SnapshotCapture(DeviceType.SubVideo, imgInfo, new StringBuilder(imgFilePath_SubVideo_temp, 1024));
 					double left = 0.0;
 					double top = 0.0;
 					base.Dispatcher.Invoke(new Action(delegate
@@ -120,9 +119,9 @@ namespace VelraDex
 						left = Canvas.GetLeft(con_vcap);
 						top = Canvas.GetTop(con_vcap);
 					}));
-					float s = 0f;
-					float s2 = 0f;
-					GlobalHelper.VideoControl.GetCaptureScale(GlobalHelper.VideoControl.CurrentDevice.Key, out s, out s2);
+					float scaleX = 0f;
+					float scaleY = 0f;
+					GlobalHelper.VideoControl.GetCaptureScale(GlobalHelper.VideoControl.CurrentDevice.Key, out scaleX, out scaleY);
 					double vcapWidth = 0.0;
 					double vcapHeight = 0.0;
 					double vcapScale = 0.0;
@@ -141,7 +140,7 @@ namespace VelraDex
 					// becomes 200.
 					left *= vcapScale;
 					top *= vcapScaleY;
-					CombineFileHelper.CombineImage(imgFilePath_SubVideo_temp, imgFilePath_Pip_temp, imgFilePath_Pip, imgInfo.ViceVideoInfo.PosType, (int)left, (int)top, (int)vcapWidth, (int)vcapHeight);
+					CombineFileHelper.CombineImage(imgFilePath_MainVideo_temp, imgFilePath_SubVideo_temp, imgFilePath_Pip, imgInfo.ViceVideoInfo.PosType, (int)left, (int)top, (int)vcapWidth, (int)vcapHeight);
 					FilePathList.Add(imgFilePath_Pip);
 				}
 				if ((Capture_MI.FileMergeType == 1 && FilePathList.Count > 0) || Capture_IPI.Format == 4)
@@ -149,10 +148,10 @@ namespace VelraDex
 					{
 						// Merging writes one PDF of every image, named after the first; the PDF
 						// format alone writes one PDF per image, named after it.
-						foreach (string fp2 in FilePathList)
+						foreach (string fp in FilePathList)
 						{
-							string outpath = string.Concat(fp2.Substring(0, fp2.LastIndexOf(".")), ".PDF");
-							CombineFileHelper.CombinePDF(Capture_MI.FileMergeType == 1 ? FilePathList : new List<string> { fp2 }, outpath, Capture_IPI.PDFP);
+							string outpath = string.Concat(fp.Substring(0, fp.LastIndexOf(".")), ".PDF");
+							CombineFileHelper.CombinePDF(Capture_MI.FileMergeType == 1 ? FilePathList : new List<string> { fp }, outpath, Capture_IPI.PDFP);
 							Photo photo = new Photo(outpath);
 							AddToList(photo);
 							if (Capture_MI.FileMergeType == 1)
@@ -168,9 +167,9 @@ namespace VelraDex
 					{
 						foreach (string path in FilePathList)
 						{
-							Photo photo2 = new Photo(path);
-							photo2.IsGif = Visibility.Hidden;
-							AddToList(photo2);
+							Photo photo = new Photo(path);
+							photo.IsGif = Visibility.Hidden;
+							AddToList(photo);
 						}
 						return FilePathList;
 					}
@@ -212,29 +211,29 @@ namespace VelraDex
 						this.sp_combine.Margin = new Thickness(this.dPreviewMarginLeft, 0.0, 0.0, 0.0);
 						return;
 					}
-					string ImgFilePath_Pip_Temp = Path.Combine(tempDirectory, System.Guid.NewGuid().ToString().ToUpper() + ".JPG");
+					string imgFilePath_Second_temp = Path.Combine(tempDirectory, System.Guid.NewGuid().ToString().ToUpper() + ".JPG");
 					this.CaptureSound();
-					SnapShotHelper.SnapshotCapture(DeviceType.MainVideo, imgInfo, new StringBuilder(ImgFilePath_Pip_Temp, 1024));
+					SnapShotHelper.SnapshotCapture(DeviceType.MainVideo, imgInfo, new StringBuilder(imgFilePath_Second_temp, 1024));
 					string imgFilePath = this.GetFilePath(this.Capture_SI, this.Capture_IPI);
 					// MergerType 1 passes layout code 4. MergerType 0 passes 9 for function type 2
 					// and 7 otherwise.
 					if (this.Capture_MI.MergerType == 1)
 					{
-						CombineFileHelper.CombineImage(MainWindow.DoubleCapture_FirstImg, ImgFilePath_Pip_Temp, imgFilePath, 4, (int)imgInfo.ViceVideoInfo.X, (int)imgInfo.ViceVideoInfo.Y, 0, 0);
+						CombineFileHelper.CombineImage(MainWindow.DoubleCapture_FirstImg, imgFilePath_Second_temp, imgFilePath, 4, (int)imgInfo.ViceVideoInfo.X, (int)imgInfo.ViceVideoInfo.Y, 0, 0);
 					}
 					else if (this.Capture_MI.MergerType == 0)
 					{
 						if (this.Capture_FunType == 2)
 						{
-							CombineFileHelper.CombineImage(MainWindow.DoubleCapture_FirstImg, ImgFilePath_Pip_Temp, imgFilePath, 9, (int)imgInfo.ViceVideoInfo.X, (int)imgInfo.ViceVideoInfo.Y, 0, 0);
+							CombineFileHelper.CombineImage(MainWindow.DoubleCapture_FirstImg, imgFilePath_Second_temp, imgFilePath, 9, (int)imgInfo.ViceVideoInfo.X, (int)imgInfo.ViceVideoInfo.Y, 0, 0);
 						}
 						else
 						{
-							CombineFileHelper.CombineImage(MainWindow.DoubleCapture_FirstImg, ImgFilePath_Pip_Temp, imgFilePath, 7, (int)imgInfo.ViceVideoInfo.X, (int)imgInfo.ViceVideoInfo.Y, 0, 0);
+							CombineFileHelper.CombineImage(MainWindow.DoubleCapture_FirstImg, imgFilePath_Second_temp, imgFilePath, 7, (int)imgInfo.ViceVideoInfo.X, (int)imgInfo.ViceVideoInfo.Y, 0, 0);
 						}
 					}
-					Photo photo3 = new Photo(imgFilePath);
-					this.AddToList(photo3);
+					Photo photo = new Photo(imgFilePath);
+					this.AddToList(photo);
 					this.FilePathList.Add(imgFilePath);
 					this.sp_combine.Visibility = Visibility.Collapsed;
 					// Clearing Source and the stored path returns the next call to the first-shot
@@ -434,12 +433,12 @@ namespace VelraDex
 				{
 					encoder.Save(fileStream);
 				}
-				int fileCount = 1;
+				int attempt = 1;
 				// Waits up to about 1.8 seconds, at 200 ms per step, for the file to appear before
 				// adding the placeholder.
-				while (fileCount != 10 && !File.Exists(this.strPreviewPath))
+				while (attempt != 10 && !File.Exists(this.strPreviewPath))
 				{
-					fileCount++;
+					attempt++;
 					Thread.Sleep(200);
 				}
 				this.ph.IsDistort = Visibility.Collapsed;
@@ -454,7 +453,7 @@ namespace VelraDex
 		/// Runs recognition on the captured files. DoubleCapture_FirstImg is reused here as the
 		/// output CSV path and is cleared after each file.
 		/// </summary>
-		private void OCRPicture2(List<string> filePath)
+		private void OCRPicture(List<string> filePath)
 		{
 			ImageProcessInfo imgInfo = this.SetCaptureParameter();
 			imgInfo.CaptureFunctionType = this.Capture_FunType;
@@ -467,8 +466,8 @@ namespace VelraDex
 						{
 							// The ID-card CSV is named after the first file, so each pass writes
 							// to the same CSV.
-							string pidf_outpath = Path.GetDirectoryName(filePath[0]) + "\\" + Path.GetFileNameWithoutExtension(filePath[0]);
-							MainWindow.DoubleCapture_FirstImg = pidf_outpath + ".csv";
+							string idcard_outpath = Path.GetDirectoryName(filePath[0]) + "\\" + Path.GetFileNameWithoutExtension(filePath[0]);
+							MainWindow.DoubleCapture_FirstImg = idcard_outpath + ".csv";
 							OCRHelper.IDCardOCR(filePath[i], MainWindow.DoubleCapture_FirstImg);
 							if (File.Exists(MainWindow.DoubleCapture_FirstImg))
 							{
@@ -484,14 +483,14 @@ namespace VelraDex
 					case 2:
 						string path = Path.GetDirectoryName(filePath[0]);
 						// Picks the first free name among BarCode.csv, BarCode1.csv, and so on.
-						string xmlPath = path + "\\BarCode.csv";
+						string csvPath = path + "\\BarCode.csv";
 						int n = 1;
-						while (File.Exists(xmlPath))
+						while (File.Exists(csvPath))
 						{
-							xmlPath = path + "\\BarCode" + n + ".csv";
+							csvPath = path + "\\BarCode" + n + ".csv";
 							n++;
 						}
-						MainWindow.DoubleCapture_FirstImg = xmlPath;
+						MainWindow.DoubleCapture_FirstImg = csvPath;
 						if (!this.TempBarCodeResult)
 						{
 							this.CaptureTooltip(System.Windows.Application.Current.Resources["string_main_OCR_Fail"] as string, 2);
@@ -507,9 +506,9 @@ namespace VelraDex
 									// A leading apostrophe makes spreadsheet programs keep the
 									// code as text, which preserves leading zeros.
 									this.TempBarCode[j] = "'" + this.TempBarCode[j];
-									using (FileStream fileStream2 = new FileStream(MainWindow.DoubleCapture_FirstImg, FileMode.Append))
+									using (FileStream fileStream = new FileStream(MainWindow.DoubleCapture_FirstImg, FileMode.Append))
 									{
-										using (StreamWriter sw = new StreamWriter(fileStream2, Encoding.Default))
+										using (StreamWriter sw = new StreamWriter(fileStream, Encoding.Default))
 										{
 											sw.WriteLine(this.TempBarCode[j]);
 										}

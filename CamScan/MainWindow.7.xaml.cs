@@ -283,8 +283,8 @@ namespace VelraDex
         /// <summary>
         /// 拍照后处理: funType 0 is a plain capture (the capture button) with no after-capture work.
         /// Otherwise Capture_RI decides: barcodes (RcoType 2) are read from each file into
-        /// TempBarCode, and OCRPicture2 writes them to a CSV per file; the ID card and the rest go
-        /// to OCRPicture2 with all files.
+        /// TempBarCode, and OCRPicture writes them to a CSV per file; the ID card and the rest go
+        /// to OCRPicture with all files.
         /// </summary>
         public void Fun(List<string> files, int funType)
         {
@@ -310,12 +310,12 @@ namespace VelraDex
                         // Not a picture (e.g. a merged PDF): no code.
                     }
                     TempBarCodeResult = TempBarCode.Count > 0;
-                    OCRPicture2(new List<string> { file });
+                    OCRPicture(new List<string> { file });
                 }
             }
             else
             {
-                OCRPicture2(files);
+                OCRPicture(files);
             }
         }
         #endregion
