@@ -197,7 +197,7 @@ namespace VelraDex
 
             GlobalHelper.VideoControl.OnError += (a, b) =>
             {
-                CaptureTooltip(Application.Current.Resources["string_main_USB_Fail"] as string, 2);
+                CaptureTooltip(Application.Current.Resources["string_main_USB_Fail"] as string, MessageType.Information);
                 // The cleanup is posted from a new task, so the error handler does not block on
                 // the UI thread.
                 Task.Factory.StartNew(() =>
@@ -279,7 +279,7 @@ namespace VelraDex
                 // back to closed.
                 if (GlobalHelper.VideoControl.DeputyCollection.Count == 0)
                 {
-                    CaptureTooltip(Application.Current.Resources["string_main_NoSubCamera"] as string, 2);
+                    CaptureTooltip(Application.Current.Resources["string_main_NoSubCamera"] as string, MessageType.Information);
                     UpdateSubCamera(false);
                     return;
                 }

@@ -392,7 +392,7 @@ namespace VelraDex
 			}
 			else
 			{
-				CaptureTooltip(System.Windows.Application.Current.Resources["string_wMerge_tooltip_Capture_Error"] as string, 2);
+				CaptureTooltip(System.Windows.Application.Current.Resources["string_wMerge_tooltip_Capture_Error"] as string, MessageType.Information);
 				imgIndex--;
 			}
 			return filePath;
@@ -493,7 +493,7 @@ namespace VelraDex
 						MainWindow.DoubleCapture_FirstImg = csvPath;
 						if (!this.TempBarCodeResult)
 						{
-							this.CaptureTooltip(System.Windows.Application.Current.Resources["string_main_OCR_Fail"] as string, 2);
+							this.CaptureTooltip(System.Windows.Application.Current.Resources["string_main_OCR_Fail"] as string, MessageType.Information);
 						}
 						else
 						{

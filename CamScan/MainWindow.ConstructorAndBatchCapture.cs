@@ -855,7 +855,7 @@ namespace VelraDex
 
 		public int _nAutoCaptureResult = -1;
 
-		public int SpecialControl = -1000;
+		public int SpecialControl = GlobalHelper.SpecialControl;
 
 		public int imgIndex = 1;
 

@@ -531,7 +531,7 @@ namespace VelraDex
                         foreach (Photo photo in listbox_img.SelectedItems)
                         {
                             if(!File.Exists(photo.Path)){
-                                CaptureTooltip(Application.Current.Resources["string_main_OpenPicFault"] as string, 2);
+                                CaptureTooltip(Application.Current.Resources["string_main_OpenPicFault"] as string, MessageType.Information);
                                 return;
                             }
                             this.Dispatcher.Invoke(new Action(() =>
@@ -543,7 +543,7 @@ namespace VelraDex
                 }
                 catch (System.Exception)
                 {
-                    CaptureTooltip(Application.Current.Resources["string_main_OpenPicFault"] as string, 2);
+                    CaptureTooltip(Application.Current.Resources["string_main_OpenPicFault"] as string, MessageType.Information);
                 }
             };
             // ListOperation(3) is queued once for every selected item. The success tooltip is
@@ -556,7 +556,7 @@ namespace VelraDex
                     {
                         if (!File.Exists(photo.Path))
                         {
-                            CaptureTooltip(Application.Current.Resources["string_main_CopyFault"] as string, 2);
+                            CaptureTooltip(Application.Current.Resources["string_main_CopyFault"] as string, MessageType.Information);
                             return;
                         }
                         this.Dispatcher.BeginInvoke(new Action(() =>
@@ -564,11 +564,11 @@ namespace VelraDex
                             this.ListOperation(3);
                         }));   
                     }
-                    CaptureTooltip(Application.Current.Resources["string_main_CopySuccess"] as string, 2);
+                    CaptureTooltip(Application.Current.Resources["string_main_CopySuccess"] as string, MessageType.Information);
                 }
                 catch (System.Exception)
                 {
-                    CaptureTooltip(Application.Current.Resources["string_main_CopyFault"] as string, 2);
+                    CaptureTooltip(Application.Current.Resources["string_main_CopyFault"] as string, MessageType.Information);
                 }
             };
             this.menu_rename.Click += delegate(object a, RoutedEventArgs b)
@@ -576,7 +576,7 @@ namespace VelraDex
                 if (listbox_img.SelectedItems.Count > 0)
                 {
                     if(!File.Exists(_photos[listbox_img.SelectedIndex].Path)){
-                        CaptureTooltip(Application.Current.Resources["string_main_NoFile"] as string, 2);
+                        CaptureTooltip(Application.Current.Resources["string_main_NoFile"] as string, MessageType.Information);
                         return;
                     }
                     GlobalHelper.RenamePhoto = _photos[listbox_img.SelectedIndex];
@@ -609,7 +609,7 @@ namespace VelraDex
                                     }
                                     catch (System.Exception)
                                     {
-                                        CaptureTooltip(Application.Current.Resources["string_main_DeleteFault"] as string, 2);
+                                        CaptureTooltip(Application.Current.Resources["string_main_DeleteFault"] as string, MessageType.Information);
                                     }
                                 }
                                 else
@@ -637,7 +637,7 @@ namespace VelraDex
                     {
                         if (!File.Exists(photo.Path))
                         {
-                            CaptureTooltip(Application.Current.Resources["string_main_NoFile"] as string, 2);
+                            CaptureTooltip(Application.Current.Resources["string_main_NoFile"] as string, MessageType.Information);
                             return;
                         }
                         this.Dispatcher.BeginInvoke(new Action(() =>
@@ -669,7 +669,7 @@ namespace VelraDex
                     Photo photo = p as Photo;
                     if (!File.Exists(photo.Path))
                     {
-                        CaptureTooltip(Application.Current.Resources["string_main_NoFile"] as string, 2);
+                        CaptureTooltip(Application.Current.Resources["string_main_NoFile"] as string, MessageType.Information);
                     }
                     else
                     {
@@ -707,7 +707,7 @@ namespace VelraDex
                         catch (System.Exception)
                         {
                             // Background priority: shown after the block below has hidden the progress.
-                            this.Dispatcher.BeginInvoke(new Action(() => CaptureTooltip(Application.Current.Resources["string_main_MergeFault"] as string, 2)), DispatcherPriority.Background);
+                            this.Dispatcher.BeginInvoke(new Action(() => CaptureTooltip(Application.Current.Resources["string_main_MergeFault"] as string, MessageType.Information)), DispatcherPriority.Background);
                         }
                         this.grid_capture_tooltip.Dispatcher.BeginInvoke(new Action(() =>
                         {
@@ -732,7 +732,7 @@ namespace VelraDex
                     Photo photo = p as Photo;
                     if (!File.Exists(photo.Path))
                     {
-                        CaptureTooltip(Application.Current.Resources["string_main_NoFile"] as string, 2);
+                        CaptureTooltip(Application.Current.Resources["string_main_NoFile"] as string, MessageType.Information);
                     }
                     else
                     {
@@ -765,7 +765,7 @@ namespace VelraDex
                     }
                     catch (System.Exception)
                     {
-                        this.Dispatcher.BeginInvoke(new Action(() => CaptureTooltip(Application.Current.Resources["string_main_MergeFault"] as string, 2)), DispatcherPriority.Background);
+                        this.Dispatcher.BeginInvoke(new Action(() => CaptureTooltip(Application.Current.Resources["string_main_MergeFault"] as string, MessageType.Information)), DispatcherPriority.Background);
                     }
                     this.grid_capture_tooltip.Dispatcher.BeginInvoke(new Action(() =>
                     {
@@ -791,7 +791,7 @@ namespace VelraDex
                 }
                 catch (System.Exception)
                 {
-                    CaptureTooltip(Application.Current.Resources["string_main_PrintFault"] as string, 2);
+                    CaptureTooltip(Application.Current.Resources["string_main_PrintFault"] as string, MessageType.Information);
                 }
             };
             // Restores the sub-camera box to the size and position saved in VI.

@@ -110,7 +110,7 @@ namespace VelraDex
             }
             catch (Exception)
             {
-                CaptureTooltip(Application.Current.Resources["string_main_PrintFault"] as string, 2);
+                CaptureTooltip(Application.Current.Resources["string_main_PrintFault"] as string, MessageType.Information);
             }
         }
 
@@ -414,7 +414,7 @@ namespace VelraDex
             }
             catch (Exception ex)
             {
-                CaptureTooltip(ex.Message, 2);
+                CaptureTooltip(ex.Message, MessageType.Information);
             }
         }
     }

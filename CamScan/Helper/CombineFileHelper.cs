@@ -79,7 +79,7 @@ namespace VelraDex.Helper
             {
                 // When both tries fail, the user is told, and image1 is moved to output so a file
                 // still exists under that name; image2 is left where it is.
-                GlobalHelper.g_main.CaptureTooltip(Application.Current.Resources["string_SubMerge_Fail"] as String, 2);
+                GlobalHelper.g_main.CaptureTooltip(Application.Current.Resources["string_SubMerge_Fail"] as String, MessageType.Information);
                 if (System.IO.File.Exists(image1))
                 {
                     // File.Move throws if output already exists, but that cannot happen here

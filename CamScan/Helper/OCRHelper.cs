@@ -15,7 +15,7 @@ namespace VelraDex.Helper
             string[] fields;
             if (IDCardOCREngine.Recognize(image, out fields) != 0)
             {
-                GlobalHelper.g_main.CaptureTooltip(System.Windows.Application.Current.Resources["string_main_OCR_Fail"] as string, 2);
+                GlobalHelper.g_main.CaptureTooltip(System.Windows.Application.Current.Resources["string_main_OCR_Fail"] as string, MessageType.Information);
                 return false;
             }
             return ExcelHelper.WriteIDInfo(string.Join("|", fields), outPath);
