@@ -9,9 +9,9 @@ namespace VelraDex
         public DataTemplate BtnTemplate { get; set; }
         public override DataTemplate SelectTemplate(object item, DependencyObject container)
         {
-            // An item that is not a ButtonInfo throws here. An EffecName other than Grid or Button
+            // An item that is not a ButtonInfo throws here. An EffectName other than Grid or Button
             // yields no template.
-            string type =(item as ButtonInfo).EffecName;
+            string type =(item as ButtonInfo).EffectName;
             switch (type)
             {
                 case "Grid":

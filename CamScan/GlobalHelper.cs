@@ -21,7 +21,7 @@ namespace VelraDex
         /// <summary>
         /// 1: timed capture hands its pictures to the merge window first.
         /// </summary>
-        public static int _MI_ChechkedSelectd;
+        public static int _MI_CheckedSelected;
 
         public static win_FloatTray _Wwin_FloatTray;
 

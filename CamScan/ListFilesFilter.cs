@@ -13,9 +13,9 @@ namespace VelraDex
         static ListFilesFilter()
         {
             ImageFilesFilter = ".jpg,.jpeg,.png,.gif,.bmp,.tif";
-            ExeFilesFilter = ".docx,.pdf,.txt";
+            DocFilesFilter = ".docx,.pdf,.txt";
             ImageEnable = true;
-            ExeFilesEnable = false;
+            DocFilesEnable = false;
             FolderEnable = false;
         }
 
@@ -32,8 +32,8 @@ namespace VelraDex
                 {
                     tmp += ImageFilesFilter;
                 }
-                if(ExeFilesEnable)
-                    tmp += (tmp == "" ? "" : ",") + ExeFilesFilter;
+                if(DocFilesEnable)
+                    tmp += (tmp == "" ? "" : ",") + DocFilesFilter;
                 return tmp;
             }
         }
@@ -54,11 +54,11 @@ namespace VelraDex
         }
 
         public static string ImageFilesFilter { get; set; }
-        public static string ExeFilesFilter { get; set; }
+        public static string DocFilesFilter { get; set; }
 
         public static bool ImageEnable { get; set; }
 
-        public static bool ExeFilesEnable { get; set; }
+        public static bool DocFilesEnable { get; set; }
         public static bool FolderEnable { get; set; }
 
     }

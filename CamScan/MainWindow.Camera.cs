@@ -75,7 +75,7 @@ namespace VelraDex
             {
                 // This handler runs before the device list changes. It sets isUninitFinish so the
                 // touch-key thread stops polling until DeviceCollectionChanged clears it.
-                CmRecongizeHelper.cardOCRInitIDCardOCR();
+                CmRecognizeHelper.cardOCRInitIDCardOCR();
                 isUninitFinish = true;
                 // The event may arrive off the UI thread, so the controls are changed through the
                 // dispatcher.
@@ -626,7 +626,7 @@ namespace VelraDex
                                         Capture_SI = SelBTI[0].SI;
 
                                         /// 无论抓拍不抓拍先设置默认值
-                                        IsPlanCaperture = false;
+                                        IsPlanCapture = false;
                                         GlobalHelper._strCapBtnName = "";
                                         SetPlanCaptureParameter(SelBTI[0]);
 

@@ -71,14 +71,14 @@ namespace VelraDex
 			if (Capture_LBI.CaptureStyle == 0)
 			{
 				CaptureSound();
-				// Takes a single main-camera shot when there is no secondary device or bSubIsOff
+				// Takes a single main-camera shot when there is no secondary device or bSubIsOn
 				// is false. Otherwise it takes two separate files, or one merged
-				// picture-in-picture image when IsMeger is set.
-				if (GlobalHelper.VideoControl.CurrentDeputyDevice == null || !Capture_LBI.bSubIsOff)
+				// picture-in-picture image when IsMerge is set.
+				if (GlobalHelper.VideoControl.CurrentDeputyDevice == null || !Capture_LBI.bSubIsOn)
 				{
 					FilePathList = GetPictures(imgInfo, FilePathList);
 				}
-				else if (!Capture_VI.IsMeger)
+				else if (!Capture_VI.IsMerge)
 				{
 					string fp = GetFilePath(Capture_SI, Capture_IPI);
 					// Skew 2 is lowered to 1 for the two-camera paths, so each camera yields
@@ -324,7 +324,7 @@ namespace VelraDex
 				nBarcodeIndex = 1;
 				if (File.Exists(fp))
 				{
-					string code = CmRecongizeHelper.RecognizeBarcode(fp, 0, 0, 0, 0);
+					string code = CmRecognizeHelper.RecognizeBarcode(fp, 0, 0, 0, 0);
 					// Characters not allowed in Windows file names are replaced so the barcode can
 					// be used as the file name.
 					code = code.Replace('\\', '_');
@@ -377,13 +377,13 @@ namespace VelraDex
 					// capture order.
 					for (int i = ps.Length - 1; i >= 0; i--)
 					{
-						MainWindow.ConvertMutiplePaths(filePath, ps, i);
+						MainWindow.ConvertMultiplePaths(filePath, ps, i);
 					}
 					filePath.Reverse();
 				}
 				else if (Capture_LBI.Skew == 2 && isLicense)
 				{
-					MainWindow.ConvertMutiplePaths(filePath, ps, 0);
+					MainWindow.ConvertMultiplePaths(filePath, ps, 0);
 				}
 				else
 				{
@@ -402,7 +402,7 @@ namespace VelraDex
 		/// C:\a\img_0.jpg at i = 2 becomes C:\a\img_3.jpg. It throws if the path has no '_' or '.',
 		/// or if the target exists.
 		/// </summary>
-		private static void ConvertMutiplePaths(List<string> filePath, string[] paths, int i)
+		private static void ConvertMultiplePaths(List<string> filePath, string[] paths, int i)
 		{
 			int index = paths[i].LastIndexOf("_");
 			int point = paths[i].LastIndexOf(".");

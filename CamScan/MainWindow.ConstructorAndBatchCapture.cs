@@ -24,7 +24,7 @@ namespace VelraDex
 		public MainWindow()
 		{
 			this.InitializeComponent();
-			CmRecongizeHelper.cardOCRInitIDCardOCR();
+			CmRecognizeHelper.cardOCRInitIDCardOCR();
 			XMLHelper.ReadXML(XMLHelper.strSoftInfoXMLPath);
 			string currentLanguageFile = Common.CurrentLanguageFile;
 			// Only the Chinese dictionary file selects the first pair of names; every other
@@ -56,7 +56,7 @@ namespace VelraDex
 			base.Topmost = true;
 			base.Loaded += this.MainWindow_Loaded;
 			this.btn_capture.Click += this.btn_capture_Click;
-			this.ExceuteBat(AppDomain.CurrentDomain.BaseDirectory + "/cfg/bat/CloseService.bat");
+			this.ExecuteBat(AppDomain.CurrentDomain.BaseDirectory + "/cfg/bat/CloseService.bat");
 			this.InstallKeyBoardHook();
 			this.dvi = new DevInfo();
 			this.ipi = new ImgProInfo();
@@ -87,7 +87,7 @@ namespace VelraDex
 			{
 				this.isOpenRight = true;
 			}
-			this.UpdataRightBord();
+			this.UpdateRightBord();
 			this.border_proportion.MouseLeftButtonUp += delegate (object a, MouseButtonEventArgs b)
 			{
 				this.popup_proportion.IsOpen = true;
@@ -187,12 +187,12 @@ namespace VelraDex
 			this.uAC.btn_stop.Click += delegate (object a, RoutedEventArgs b)
 			{
 				// Either stop button marks the next multi-capture as the first one again.
-				this.b_MutlCap_IsFirst = true;
+				this.b_MultiCap_IsFirst = true;
 				this.CloseACCapture();
 			};
 			this.uSC.btn_stop.Click += delegate (object a, RoutedEventArgs b)
 			{
-				this.b_MutlCap_IsFirst = true;
+				this.b_MultiCap_IsFirst = true;
 				this.CloseSCCapture();
 			};
 			this.uSC.EventCapture_ByTime += delegate (object a, EventArgs b)
@@ -309,7 +309,7 @@ namespace VelraDex
 				this.Dispatcher.BeginInvoke(new Action(delegate ()
 				{
 					this.uAC.pro_load.Visibility = Visibility.Visible;
-					this.uAC.lbl_acStaic.Visibility = Visibility.Visible;
+					this.uAC.lbl_acStatic.Visibility = Visibility.Visible;
 					this.uAC.lb_HintChangePage.Visibility = Visibility.Collapsed;
 					// The bar fills as state climbs toward Sensitivity: with Sensitivity 4 and
 					// state 2 it is half full.
@@ -324,7 +324,7 @@ namespace VelraDex
 					this.Dispatcher.Invoke(new Action(delegate ()
 					{
 						this.uAC.pro_load.Visibility = Visibility.Collapsed;
-						this.uAC.lbl_acStaic.Visibility = Visibility.Collapsed;
+						this.uAC.lbl_acStatic.Visibility = Visibility.Collapsed;
 						this.uAC.lb_HintChangePage.Visibility = Visibility.Visible;
 					}));
 					return false;
@@ -376,7 +376,7 @@ namespace VelraDex
 			{
 				// With merge selected, the batch goes through the wMerge window first; otherwise
 				// it is processed straight away.
-				if (GlobalHelper._MI_ChechkedSelectd == 1)
+				if (GlobalHelper._MI_CheckedSelected == 1)
 				{
 					this.wb = new wMerge();
 					this.wb.MI = this.Capture_MI;
@@ -389,8 +389,8 @@ namespace VelraDex
 					{
 						this.Dispatcher.BeginInvoke(new Action(delegate ()
 						{
-							this.winMutiTip = new win_Tip(Application.Current.Resources["string_main_image_processing"] as string, true);
-							this.winMutiTip.Show();
+							this.winMultiTip = new win_Tip(Application.Current.Resources["string_main_image_processing"] as string, true);
+							this.winMultiTip.Show();
 							this._bIsMulCap = false;
 							this.sp_cap.IsEnabled = false;
 						}));
@@ -414,14 +414,14 @@ namespace VelraDex
 						new Thread(delegate ()
 						{
 							// For type 8, Fun gets the raw captured files before
-							// MutiCaptureImgPro; for other types it gets the processed list after
+							// MultiCaptureImgPro; for other types it gets the processed list after
 							// the photos are added.
 							if (this.Capture_FunType == 8)
 							{
 								this.Fun(this._listFilePath, this.Capture_FunType);
 								if (this._listFilePath.Count > 0)
 								{
-									this._listFilePath = this.MutiCaptureImgPro(this._listFilePath[0], this.Capture_MI, this._listFilePath);
+									this._listFilePath = this.MultiCaptureImgPro(this._listFilePath[0], this.Capture_MI, this._listFilePath);
 								}
 								// The processed files are added to the picture list and the
 								// working list is emptied only when _bNewCapture is set.
@@ -439,7 +439,7 @@ namespace VelraDex
 							{
 								if (this._listFilePath.Count > 0)
 								{
-									this._listFilePath = this.MutiCaptureImgPro(this._listFilePath[0], this.Capture_MI, this._listFilePath);
+									this._listFilePath = this.MultiCaptureImgPro(this._listFilePath[0], this.Capture_MI, this._listFilePath);
 								}
 								if (this._bNewCapture)
 								{
@@ -459,7 +459,7 @@ namespace VelraDex
 									this._timerMP.Stop();
 									this._timerMP = null;
 								}
-								this.winMutiTip.Close();
+								this.winMultiTip.Close();
 								this.sp_cap.Dispatcher.Invoke(new Action(delegate ()
 								{
 									this.sp_cap.IsEnabled = true;
@@ -475,8 +475,8 @@ namespace VelraDex
 				{
 					this.Dispatcher.BeginInvoke(new Action(delegate ()
 					{
-						this.winMutiTip = new win_Tip(Application.Current.Resources["string_main_image_processing"] as string, true);
-						this.winMutiTip.Show();
+						this.winMultiTip = new win_Tip(Application.Current.Resources["string_main_image_processing"] as string, true);
+						this.winMultiTip.Show();
 						this._bIsMulCap = false;
 						this.sp_cap.IsEnabled = false;
 					}));
@@ -487,7 +487,7 @@ namespace VelraDex
 							this.Fun(this._listFilePath, this.Capture_FunType);
 							if (this._listFilePath.Count > 0)
 							{
-								this._listFilePath = this.MutiCaptureImgPro(this._listFilePath[0], this.Capture_MI, this._listFilePath);
+								this._listFilePath = this.MultiCaptureImgPro(this._listFilePath[0], this.Capture_MI, this._listFilePath);
 							}
 							if (this._bNewCapture)
 							{
@@ -503,7 +503,7 @@ namespace VelraDex
 						{
 							if (this._listFilePath.Count > 0)
 							{
-								this._listFilePath = this.MutiCaptureImgPro(this._listFilePath[0], this.Capture_MI, this._listFilePath);
+								this._listFilePath = this.MultiCaptureImgPro(this._listFilePath[0], this.Capture_MI, this._listFilePath);
 							}
 							if (this._bNewCapture)
 							{
@@ -523,7 +523,7 @@ namespace VelraDex
 								this._timerMP.Stop();
 								this._timerMP = null;
 							}
-							this.winMutiTip.Close();
+							this.winMultiTip.Close();
 							this.sp_cap.Dispatcher.Invoke(new Action(delegate ()
 							{
 								this.sp_cap.IsEnabled = true;
@@ -567,7 +567,7 @@ namespace VelraDex
 			if (this._listFilePath.Count > 0)
 			{
 				// Auto capture chooses the merge window from MI.OpenAF, while timed capture uses
-				// GlobalHelper._MI_ChechkedSelectd.
+				// GlobalHelper._MI_CheckedSelected.
 				if (this.MI.OpenAF == 1)
 				{
 					this.wb = new wMerge();
@@ -581,8 +581,8 @@ namespace VelraDex
 					{
 						this.Dispatcher.BeginInvoke(new Action(delegate ()
 						{
-							this.winMutiTip = new win_Tip(Application.Current.Resources["string_main_image_processing"] as string, true);
-							this.winMutiTip.Show();
+							this.winMultiTip = new win_Tip(Application.Current.Resources["string_main_image_processing"] as string, true);
+							this.winMultiTip.Show();
 							this._bIsMulCap = false;
 							this.sp_cap.IsEnabled = false;
 						}));
@@ -606,7 +606,7 @@ namespace VelraDex
 								this.Fun(this._listFilePath, this.Capture_FunType);
 								if (this._listFilePath.Count > 0)
 								{
-									this._listFilePath = this.MutiCaptureImgPro(this._listFilePath[0], this.Capture_MI, this._listFilePath);
+									this._listFilePath = this.MultiCaptureImgPro(this._listFilePath[0], this.Capture_MI, this._listFilePath);
 								}
 								if (this._bNewCapture)
 								{
@@ -622,7 +622,7 @@ namespace VelraDex
 							{
 								if (this._listFilePath.Count > 0)
 								{
-									this._listFilePath = this.MutiCaptureImgPro(this._listFilePath[0], this.Capture_MI, this._listFilePath);
+									this._listFilePath = this.MultiCaptureImgPro(this._listFilePath[0], this.Capture_MI, this._listFilePath);
 								}
 								if (this._bNewCapture)
 								{
@@ -642,7 +642,7 @@ namespace VelraDex
 									this._timerMP.Stop();
 									this._timerMP = null;
 								}
-								this.winMutiTip.Close();
+								this.winMultiTip.Close();
 								this.sp_cap.Dispatcher.Invoke(new Action(delegate ()
 								{
 									this.sp_cap.IsEnabled = true;
@@ -658,8 +658,8 @@ namespace VelraDex
 				{
 					this.Dispatcher.BeginInvoke(new Action(delegate ()
 					{
-						this.winMutiTip = new win_Tip(Application.Current.Resources["string_main_image_processing"] as string, true);
-						this.winMutiTip.Show();
+						this.winMultiTip = new win_Tip(Application.Current.Resources["string_main_image_processing"] as string, true);
+						this.winMultiTip.Show();
 						this._bIsMulCap = false;
 						this.sp_cap.IsEnabled = false;
 					}));
@@ -670,7 +670,7 @@ namespace VelraDex
 							this.Fun(this._listFilePath, this.Capture_FunType);
 							if (this._listFilePath.Count > 0)
 							{
-								this._listFilePath = this.MutiCaptureImgPro(this._listFilePath[0], this.Capture_MI, this._listFilePath);
+								this._listFilePath = this.MultiCaptureImgPro(this._listFilePath[0], this.Capture_MI, this._listFilePath);
 							}
 							if (this._bNewCapture)
 							{
@@ -686,7 +686,7 @@ namespace VelraDex
 						{
 							if (this._listFilePath.Count > 0)
 							{
-								this._listFilePath = this.MutiCaptureImgPro(this._listFilePath[0], this.Capture_MI, this._listFilePath);
+								this._listFilePath = this.MultiCaptureImgPro(this._listFilePath[0], this.Capture_MI, this._listFilePath);
 							}
 							if (this._bNewCapture)
 							{
@@ -706,7 +706,7 @@ namespace VelraDex
 								this._timerMP.Stop();
 								this._timerMP = null;
 							}
-							this.winMutiTip.Close();
+							this.winMultiTip.Close();
 							this.sp_cap.Dispatcher.Invoke(new Action(delegate ()
 							{
 								this.sp_cap.IsEnabled = true;
@@ -778,9 +778,9 @@ namespace VelraDex
 			this.sp_cap.IsEnabled = false;
 			// DoEvents lets the disabled buttons repaint before the capture work starts.
 			this.DoEvents();
-			// If the sub camera is off and has shown no frame, the capture is refused and the
+			// If the sub camera is on but has shown no frame, the capture is refused and the
 			// buttons are re-enabled straight away.
-			if (this.LeftBorderInfo.bSubIsOff && this.img_capture_vcapvideo.Source == null)
+			if (this.LeftBorderInfo.bSubIsOn && this.img_capture_vcapvideo.Source == null)
 			{
 				this.CaptureTooltip(Application.Current.Resources["string_main_SubCaptureFault"] as string, 1);
 				this.btn_capture.IsEnabled = true;
@@ -801,7 +801,7 @@ namespace VelraDex
 				this.Capture_SI = this.SI;
 				this.Capture_RI = this.RI;
 				this.Capture_DI = this.DVI;
-				this.IsPlanCaperture = false;
+				this.IsPlanCapture = false;
 				GlobalHelper._strCapBtnName = "";
 				this.CapturePicture();
 			};
@@ -829,7 +829,7 @@ namespace VelraDex
 
 		public List<DevResInfo> _listDevRes = new List<DevResInfo>();
 
-		private bool b_MutlCap_IsFirst = true;
+		private bool b_MultiCap_IsFirst = true;
 
 		public string strOCRTitleName = "";
 

@@ -228,7 +228,7 @@ namespace VelraDex
             {
                 this.Scale += 0.1;
             };
-            this.btn_tosmail.Click += delegate(object a, RoutedEventArgs b)
+            this.btn_tosmall.Click += delegate(object a, RoutedEventArgs b)
             {
                 this.Scale -= 0.1;
             };
@@ -445,9 +445,9 @@ namespace VelraDex
                         {
                             _leftBorderInfo.Skew = 2;
                             _leftBorderInfo.CaptureStyle = 0;
-                            // When the sub-camera is set to switch off for multi-image crop, the
+                            // When the sub-camera is on, multi-image crop switches it off: the
                             // deputy stream is stopped and disabled and its overlay is hidden.
-                            if (_leftBorderInfo.bSubIsOff)
+                            if (_leftBorderInfo.bSubIsOn)
                             {
                                 _bIsVcapOpen = false;
                                 UpdateSubCamera(false);

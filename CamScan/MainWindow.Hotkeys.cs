@@ -123,7 +123,7 @@ namespace VelraDex
 
             // The options popup is closed in both cases.
             popup_vcaps.IsOpen = false;
-            _leftBorderInfo.bSubIsOff = b;
+            _leftBorderInfo.bSubIsOn = b;
         }
 
         private void SetPicSize()
@@ -204,7 +204,7 @@ namespace VelraDex
         /// <param name="mi"></param>
         /// <param name="listFilePath"></param>
         /// <returns></returns>
-        public List<String> MutiCaptureImgPro(String strFilePath, MergerInfo mi, List<String> listFilePath)
+        public List<String> MultiCaptureImgPro(String strFilePath, MergerInfo mi, List<String> listFilePath)
         {
             // 文件合并
             if (mi.FileMergeType != 0)
@@ -308,7 +308,7 @@ namespace VelraDex
                 SaveInfo saveInfo = new SaveInfo();
                 // The prefix uses null, not SpecialControl, to mean "keep the global value".
                 // Folder always comes from the global settings.
-                saveInfo.Proix = (bntInfo.SI.Proix == null) ? SI.Proix : bntInfo.SI.Proix;
+                saveInfo.Prefix = (bntInfo.SI.Prefix == null) ? SI.Prefix : bntInfo.SI.Prefix;
                 saveInfo.Barcode = ((bntInfo.SI.Barcode == SpecialControl) ? SI.Barcode : bntInfo.SI.Barcode);
                 saveInfo.Data = ((bntInfo.SI.Data == SpecialControl) ? SI.Data : bntInfo.SI.Data);
                 saveInfo.SN = ((bntInfo.SI.SN == SpecialControl) ? SI.SN : bntInfo.SI.SN);
@@ -452,7 +452,7 @@ namespace VelraDex
                             Capture_MI = SelBTI[0].MI;
                             Capture_FunType = SelBTI[0].FunType;
                             Capture_SI = SelBTI[0].SI;
-                            IsPlanCaperture = false;
+                            IsPlanCapture = false;
                             GlobalHelper._strCapBtnName = "";
 
                             SetPlanCaptureParameter(SelBTI[0]);
@@ -620,7 +620,7 @@ namespace VelraDex
                             Capture_MI = SelBTI[1].MI;
                             Capture_FunType = SelBTI[1].FunType;
                             Capture_SI = SelBTI[1].SI;
-                            IsPlanCaperture = false;
+                            IsPlanCapture = false;
                             GlobalHelper._strCapBtnName = "";
 
                             SetPlanCaptureParameter(SelBTI[1]);
@@ -772,7 +772,7 @@ namespace VelraDex
                             Capture_MI = SelBTI[2].MI;
                             Capture_FunType = SelBTI[2].FunType;
                             Capture_SI = SelBTI[2].SI;
-                            IsPlanCaperture = false;
+                            IsPlanCapture = false;
                             GlobalHelper._strCapBtnName = "";
 
                             SetPlanCaptureParameter(SelBTI[2]);

@@ -134,7 +134,7 @@ namespace VelraDex
         /// </summary>
         private void menu_namerule_Click(object sender, RoutedEventArgs e)
         {
-            uProgremSet ups = new uProgremSet();
+            uProgramSet ups = new uProgramSet();
             ups.DVI = this.DVI;
             ups.IPI = this.IPI;
             ups.SI = this.SI;
@@ -304,7 +304,7 @@ namespace VelraDex
         /// constructor flips the loaded isOpenRight once before its call, so the saved state is
         /// what shows at start.
         /// </summary>
-        private void UpdataRightBord()
+        private void UpdateRightBord()
         {
             isOpenRight = !isOpenRight;
             grid_main.ColumnDefinitions[2].Width = isOpenRight ? rightListLength : new GridLength(0);
@@ -312,7 +312,7 @@ namespace VelraDex
 
         private void btn_right_exp_Click(object sender, RoutedEventArgs e)
         {
-            UpdataRightBord();
+            UpdateRightBord();
         }
         #endregion
 
@@ -374,12 +374,12 @@ namespace VelraDex
             {
                 if (IsTouchKeyBlock)
                 {
-                    wtpNocamer = null;
+                    wtpNoCamera = null;
                 }
-                else if (!bLastBlock && wtpNocamer == null && !isUninitFinish)
+                else if (!bLastBlock && wtpNoCamera == null && !isUninitFinish)
                 {
-                    wtpNocamer = new win_Tip(Application.Current.Resources["string_main_USB_Fail"] as string);
-                    wtpNocamer.Show();
+                    wtpNoCamera = new win_Tip(Application.Current.Resources["string_main_USB_Fail"] as string);
+                    wtpNoCamera.Show();
                 }
                 bLastBlock = IsTouchKeyBlock;
             };

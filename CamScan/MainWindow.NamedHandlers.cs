@@ -146,7 +146,7 @@ private void OnDeviceReleased(object sender, DeviceCollectionChangedEventArgs e)
         {
             // The release path marks the uninit as finished here, while OnDeviceCollectionChanged
             // clears the same flag. The two handlers must keep this opposite order.
-            CmRecongizeHelper.cardOCRInitIDCardOCR();
+            CmRecognizeHelper.cardOCRInitIDCardOCR();
             isUninitFinish = true;
 
             // The closing below touches controls, so it is marshalled onto the UI thread with a

@@ -124,7 +124,7 @@ namespace VelraDex
             }
             UpdateImgprocessBtn(LeftBorderInfo.CaptureSize);
             // MainWindow_Loaded keeps a saved open second camera only when one is connected.
-            UpdateSubCamera(LeftBorderInfo.bSubIsOff);
+            UpdateSubCamera(LeftBorderInfo.bSubIsOn);
         }
 
         /// <summary>
@@ -224,13 +224,13 @@ namespace VelraDex
         public string GetFilePath(SaveInfo saveInfo, ImgProInfo imgProInfo)
         {
             string strFolder = saveInfo.Folder;
-            if (SI.SaveByPlan == 1 && IsPlanCaperture && !string.IsNullOrEmpty(GlobalHelper._strCapBtnName))
+            if (SI.SaveByPlan == 1 && IsPlanCapture && !string.IsNullOrEmpty(GlobalHelper._strCapBtnName))
             {
                 strFolder = strFolder + "\\" + GlobalHelper._strCapBtnName;
             }
             Directory.CreateDirectory(strFolder);
 
-            string strName = saveInfo.Proix;
+            string strName = saveInfo.Prefix;
             if (saveInfo.Data == 1)
             {
                 strName += DateTime.Now.ToString("yyyyMMddHHmmss");
@@ -299,7 +299,7 @@ namespace VelraDex
                     TempBarCode = new List<string>();
                     try
                     {
-                        string code = CmRecongizeHelper.RecognizeBarcode(file, 0, 0, 0, 0);
+                        string code = CmRecognizeHelper.RecognizeBarcode(file, 0, 0, 0, 0);
                         if (code.Length > 0)
                         {
                             TempBarCode.Add(code);
@@ -323,7 +323,7 @@ namespace VelraDex
         #region 方案按钮
         /// <summary>
         /// A plan button in sp_plan (kept in _planBt): captures with the plan as Ctrl+1 does, as
-        /// a plan capture (IsPlanCaperture, GlobalHelper._strCapBtnName) for GetFilePath.
+        /// a plan capture (IsPlanCapture, GlobalHelper._strCapBtnName) for GetFilePath.
         /// </summary>
         public void AddPlanBT(ButtonInfo bi)
         {
@@ -333,7 +333,7 @@ namespace VelraDex
             img.Height = 30;
             img.Source = new BitmapImage(new Uri(bi.Path ?? AppDomain.CurrentDomain.BaseDirectory + "\\PlanImgs\\capDefault.png", UriKind.RelativeOrAbsolute));
             TextBlock tb = new TextBlock();
-            tb.Text = bi.EffecName;
+            tb.Text = bi.EffectName;
             tb.HorizontalAlignment = HorizontalAlignment.Center;
             sp.Children.Add(img);
             sp.Children.Add(tb);
@@ -343,7 +343,7 @@ namespace VelraDex
             bt.Margin = new Thickness(2);
             bt.Click += (a, b) =>
             {
-                IsPlanCaperture = false;
+                IsPlanCapture = false;
                 GlobalHelper._strCapBtnName = "";
                 if (!SetPlanCaptureParameter(bi))
                 {
@@ -357,8 +357,8 @@ namespace VelraDex
                 {
                     return;
                 }
-                IsPlanCaperture = true;
-                GlobalHelper._strCapBtnName = bi.EffecName;
+                IsPlanCapture = true;
+                GlobalHelper._strCapBtnName = bi.EffectName;
                 if (Capture_LBI.CaptureStyle == 0)
                 {
                     SetPreviewPicture();
@@ -510,7 +510,7 @@ namespace VelraDex
             UpdateAutoCut(LeftBorderInfo.Skew);
             UpdateCaps(LeftBorderInfo.Exp);
             UpdateImgprocessBtn(LeftBorderInfo.CaptureSize);
-            btn_vis_Txt.Text = LeftBorderInfo.bSubIsOff ? rb_开启副头_text.Text : rb_关闭副头_text.Text;
+            btn_vis_Txt.Text = LeftBorderInfo.bSubIsOn ? rb_开启副头_text.Text : rb_关闭副头_text.Text;
 
             // ButtonInfo.strLanguage picks the name and tips; a plan without names keeps its own.
             foreach (ButtonInfo bi in ListBTI.Concat(SelBTI))
@@ -572,7 +572,7 @@ namespace VelraDex
         /// <summary>
         /// Runs a batch file without a window and waits for it, if it exists.
         /// </summary>
-        public void ExceuteBat(string strBatPath)
+        public void ExecuteBat(string strBatPath)
         {
             if (!File.Exists(strBatPath))
             {

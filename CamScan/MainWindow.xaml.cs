@@ -126,7 +126,7 @@ namespace VelraDex
         public Line _lineBC;
         public Line _lineCD;
         public Line _lineDA;
-        public win_Tip winMutiTip;
+        public win_Tip winMultiTip;
         private System.Windows.Point _pointDown;
         private System.Windows.Point _pointDownInImg;
         private wSet ws;
@@ -246,7 +246,7 @@ namespace VelraDex
         /// <summary>
         /// 是否通过方案进入采集  true：通过方案    false：直接进入的
         /// </summary>
-        public bool IsPlanCaperture { get; set; }
+        public bool IsPlanCapture { get; set; }
         #endregion
         #region 工具
         [DllImport("user32.dll", CharSet = CharSet.Auto, CallingConvention = CallingConvention.StdCall)]
@@ -428,7 +428,7 @@ namespace VelraDex
         #region 绑定属性
 
         public MToolkit.Controls.VideoManager.SDK.AutoCaptureHandler autoCapture;
-        private win_Tip wtpNocamer = null;
+        private win_Tip wtpNoCamera = null;
         private System.Windows.Threading.DispatcherTimer TouchKeyTimer = null;
 
         #endregion

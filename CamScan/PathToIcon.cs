@@ -140,8 +140,8 @@ namespace VelraDex
             Size size = new Size();
 
             double scale = width / height;
-            double boatscale = 1.2;
-            if (scale > boatscale)
+            double wideRatio = 1.2;
+            if (scale > wideRatio)
             {
                 double sca = height / 100.0;
                 int wid = (int)(width / sca);

@@ -6,13 +6,13 @@ namespace VelraDex
     /// </summary>
     public class VMInfo
     {
-        public bool IsMeger { get; set; }
+        public bool IsMerge { get; set; }
         public int PosType { get; set; }
         public double X { get; set; }
         public double Y { get; set; }
         public double Width { get; set; }
         public double Height { get; set; }
-        public int nSolutionWidth { get; set; }
-        public int nSolutionHeight { get; set; }
+        public int nResolutionWidth { get; set; }
+        public int nResolutionHeight { get; set; }
     }
 }

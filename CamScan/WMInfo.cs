@@ -47,11 +47,11 @@ namespace VelraDex
             get { return _bold; }
             set { _bold = value; }
         }
-        private bool _itaic;
-        public bool Itaic
+        private bool _italic;
+        public bool Italic
         {
-            get { return _itaic; }
-            set { _itaic = value; }
+            get { return _italic; }
+            set { _italic = value; }
         }
 
         private bool _underline;
@@ -80,7 +80,7 @@ namespace VelraDex
         }
 
         /// <summary>
-        /// Rotate, nOpacity, Time, Bold, Itaic and Underline all start at zero or false.
+        /// Rotate, nOpacity, Time, Bold, Italic and Underline all start at zero or false.
         /// </summary>
         private int _rotate;
         public int Rotate

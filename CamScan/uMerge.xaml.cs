@@ -206,7 +206,7 @@ namespace VelraDex
                 GlobalHelper.g_main.Capture_FunType = 0;
                 GlobalHelper.g_main.Capture_SI = GlobalHelper.g_main.SI;
                 GlobalHelper.g_main.Capture_RI = GlobalHelper.g_main.RI;
-                GlobalHelper.g_main.IsPlanCaperture = false;
+                GlobalHelper.g_main.IsPlanCapture = false;
                 GlobalHelper._strCapBtnName = "";
 
                 List<string> filePath;
@@ -318,7 +318,7 @@ namespace VelraDex
                 GlobalHelper.g_main.Capture_FunType = 0;
                 GlobalHelper.g_main.Capture_SI = GlobalHelper.g_main.SI;
                 GlobalHelper.g_main.Capture_RI = GlobalHelper.g_main.RI;
-                GlobalHelper.g_main.IsPlanCaperture = false;
+                GlobalHelper.g_main.IsPlanCapture = false;
                 GlobalHelper._strCapBtnName = "";
 
                 List<string> filePath;

@@ -23,7 +23,7 @@ namespace VelraDex
                 mi = value;
                 this.DataContext = mi;
                 this.ck_OpenAF.IsChecked = (mi.OpenAF == 1);
-                this.ck_OpenSC.IsChecked = (GlobalHelper._MI_ChechkedSelectd == 1);
+                this.ck_OpenSC.IsChecked = (GlobalHelper._MI_CheckedSelected == 1);
             }
         }
 
@@ -44,11 +44,11 @@ namespace VelraDex
             //定时拍摄结束后打开合并窗口
             this.ck_OpenSC.Checked += (a, b) =>
             {
-                GlobalHelper._MI_ChechkedSelectd = 1;
+                GlobalHelper._MI_CheckedSelected = 1;
             };
             this.ck_OpenSC.Unchecked += (a, b) =>
             {
-                GlobalHelper._MI_ChechkedSelectd = 0;
+                GlobalHelper._MI_CheckedSelected = 0;
             };
         }
     }

@@ -26,7 +26,7 @@ namespace VelraDex
             {
                 si = value;
 
-                this.txt_proix.Text = SI.Proix;
+                this.txt_proix.Text = SI.Prefix;
                 this.txt_folder.Text = SI.Folder;
                 // A missing or empty folder shows the Documents folder in the text box, which
                 // through TextChanged also becomes si.Folder.
@@ -98,12 +98,12 @@ namespace VelraDex
             // Folder.
             this.txt_folder.Text = SI.Folder;
             //默认保存
-            this.si.Proix = this.txt_proix.Text;
+            this.si.Prefix = this.txt_proix.Text;
             this.si.Folder = this.txt_folder.Text;
 
             this.txt_proix.TextChanged += (a, b) =>
             {
-                this.si.Proix = this.txt_proix.Text;
+                this.si.Prefix = this.txt_proix.Text;
             };
             this.txt_folder.TextChanged += (a, b) =>
             {

@@ -198,7 +198,7 @@ namespace VelraDex
                 try
                 {
                     // Setting strLanguage runs the ButtonInfo setter, which already picks
-                    // EffecName from the names. Here the names are still unread, so the switch
+                    // EffectName from the names. Here the names are still unread, so the switch
                     // below assigns it again once they are loaded.
                     bi.strLanguage = Common.CurrentLanguageFile;
                     bi.Name_CN = config_doc.DocumentElement["CapName"].Attributes["CN"].Value;
@@ -206,10 +206,10 @@ namespace VelraDex
                     switch (bi.strLanguage)
                     {
                         case "Dictionary_Language_CN.xaml":
-                            bi.EffecName = bi.Name_CN;
+                            bi.EffectName = bi.Name_CN;
                             break;
                         default:
-                            bi.EffecName = bi.Name_EN;
+                            bi.EffectName = bi.Name_EN;
                             break;
                     }
                 }
@@ -217,7 +217,7 @@ namespace VelraDex
                 {
                     // "Capture" is used only when CapName or one of its attributes is missing. The
                     // language file has already been stored at this point.
-                    bi.EffecName = "Capture";
+                    bi.EffectName = "Capture";
                 }
 
                 //读取图片路径
@@ -323,7 +323,7 @@ namespace VelraDex
                 #region 存档信息
                 try
                 {
-                    bi.SI.Proix = config_doc.DocumentElement["SaveFile"].Attributes["Proix"].Value;
+                    bi.SI.Prefix = config_doc.DocumentElement["SaveFile"].Attributes["Proix"].Value;
                     bi.SI.Barcode = Convert.ToInt32(config_doc.DocumentElement["SaveFile"].Attributes["Barcode"].Value);
                     // SN comes from its own element, yet a missing SN node also resets the
                     // SaveFile values to their defaults.
@@ -333,7 +333,7 @@ namespace VelraDex
                 }
                 catch (Exception ex)
                 {
-                    bi.SI.Proix = "IMG_";
+                    bi.SI.Prefix = "IMG_";
                     bi.SI.Barcode = 0;
                     bi.SI.SN = 0;
                     bi.SI.Data = 0;
@@ -431,7 +431,7 @@ namespace VelraDex
                 {
                     // Ticking the box while it is built is matched by display name. It happens
                     // before the Checked handler is attached, so it never adds to SelBTI twice.
-                    if (ListBTI[i].EffecName == SelBTI[j].EffecName)
+                    if (ListBTI[i].EffectName == SelBTI[j].EffectName)
                     {
                         cb.IsChecked = true;
                     }
@@ -446,7 +446,7 @@ namespace VelraDex
                 Label lb = new Label();
                 lb.Foreground = System.Windows.Media.Brushes.White;
                 lb.HorizontalAlignment = System.Windows.HorizontalAlignment.Center;
-                lb.Content = ListBTI[i].EffecName;
+                lb.Content = ListBTI[i].EffectName;
                 spMain.Children.Add(cb);
                 spMain.Children.Add(image);
                 spMain.Children.Add(lb);
@@ -613,22 +613,22 @@ namespace VelraDex
                 // with it counts as English. A null value throws here.
                 if (language.IndexOf("_CN.xaml") > 0)
                 {
-                    EffecName = Name_CN;
+                    EffectName = Name_CN;
                     EffectTips = Tips_CN;
                 }
                 else
                 {
-                    EffecName = Name_EN;
+                    EffectName = Name_EN;
                     EffectTips = Tips_EN;
                 }
             }
         }
-        private string _effecName;
+        private string _effectName;
 
-        public string EffecName { get { return _effecName; } set { _effecName = value; } }
-        private string _effecTips;
+        public string EffectName { get { return _effectName; } set { _effectName = value; } }
+        private string _effectTips;
 
-        public string EffectTips { get { return _effecTips; } set { _effecTips = value; } }
+        public string EffectTips { get { return _effectTips; } set { _effectTips = value; } }
 
         public bool bResult = true;
         private int _id;
@@ -740,12 +740,12 @@ namespace VelraDex
         private int _capturesize;
 
         public int CaptureSize { get { return _capturesize; } set { _capturesize = value; } }
-        private bool _bSubIsOff;
+        private bool _bSubIsOn;
 
-        public bool bSubIsOff
+        public bool bSubIsOn
         {
-            get { return _bSubIsOff; }
-            set { _bSubIsOff = value; }
+            get { return _bSubIsOn; }
+            set { _bSubIsOn = value; }
         }
 
 

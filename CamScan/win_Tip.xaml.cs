@@ -40,7 +40,7 @@ namespace VelraDex
         /// Wide, thin tip that animates trailing dots every 500 ms and stays open until closed from
         /// outside.
         /// </summary>
-        public win_Tip(string msg, bool isMutiCapture)
+        public win_Tip(string msg, bool isMultiCapture)
         {
             this.InitializeComponent();
             this.Width = 400;

@@ -1,4 +1,4 @@
-// Stand-in for the native ID-card OCR engine behind OCRHelper and CmRecongizeHelper: no package
+// Stand-in for the native ID-card OCR engine behind OCRHelper and CmRecognizeHelper: no package
 // served here reads ID cards, so this engine starts and always reports that it recognised nothing,
 // and the program's own failure path runs.
 namespace IDCardEngine

@@ -16,7 +16,7 @@ namespace CamScan.Tests
         private readonly SoftInfo softInfo = XMLHelper.si;
         private readonly string home = Environment.GetEnvironmentVariable("HOME");
         private readonly bool imageEnable = ListFilesFilter.ImageEnable;
-        private readonly bool exeFilesEnable = ListFilesFilter.ExeFilesEnable;
+        private readonly bool exeFilesEnable = ListFilesFilter.DocFilesEnable;
 
         public HelperTests()
         {
@@ -30,7 +30,7 @@ namespace CamScan.Tests
             XMLHelper.si = softInfo;
             Environment.SetEnvironmentVariable("HOME", home);
             ListFilesFilter.ImageEnable = imageEnable;
-            ListFilesFilter.ExeFilesEnable = exeFilesEnable;
+            ListFilesFilter.DocFilesEnable = exeFilesEnable;
             base.Dispose();
         }
 
@@ -160,7 +160,7 @@ namespace CamScan.Tests
         public void ListFilesFilter_FilterOfTheEnabledGroups(bool images, bool documents, string expected)
         {
             ListFilesFilter.ImageEnable = images;
-            ListFilesFilter.ExeFilesEnable = documents;
+            ListFilesFilter.DocFilesEnable = documents;
 
             Assert.Equal(expected.Split(','), ListFilesFilter.FilesFilter.Split(','));
         }

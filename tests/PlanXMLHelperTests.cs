@@ -76,19 +76,19 @@ namespace CamScan.Tests
             Assert.Equal(path, b.strXMLPath);
             Assert.Equal(2, b.CurSelectTab);
             Assert.Equal((7, 3, true), (b.ID, b.nIsSelectedID, b.IsSelected));
-            Assert.Equal(("身份证", "ID card", "身份证"), (b.Name_CN, b.Name_EN, b.EffecName));
+            Assert.Equal(("身份证", "ID card", "身份证"), (b.Name_CN, b.Name_EN, b.EffectName));
             Assert.Equal(("放入证件", "Place the card", "放入证件"), (b.Tips_CN, b.Tips_EN, b.EffectTips));
             Assert.Equal(2, b.FunType);
             Assert.Equal(1, b.DI.PhotoModel);
-            Assert.Equal((1, 2, 3, 4, true, true), (b.LBI.Skew, b.LBI.CaptureStyle, b.LBI.Exp, b.LBI.CaptureSize, b.LBI.bSubIsOff, b.LBI.IsLeftBoardOpen));
+            Assert.Equal((1, 2, 3, 4, true, true), (b.LBI.Skew, b.LBI.CaptureStyle, b.LBI.Exp, b.LBI.CaptureSize, b.LBI.bSubIsOn, b.LBI.IsLeftBoardOpen));
             Assert.Equal((10d, 20d, 300d, 200d), (b.AutoArea_Top, b.AutoArea_Left, b.AutoArea_Width, b.AutoArea_Height));
             Assert.True(b.isOpenRight);
             Assert.Equal((1, 3, 4, 1, 0, 2), (b.MI.CaptureType, b.MI.Sec, b.MI.Sensitivity, b.MI.OpenAF, b.MI.MergerType, b.MI.FileMergeType));
-            Assert.Equal((Dir, "DOC_", 1, 1, 0, 1), (b.SI.Folder, b.SI.Proix, b.SI.Barcode, b.SI.SN, b.SI.Data, b.SI.SaveByPlan));
+            Assert.Equal((Dir, "DOC_", 1, 1, 0, 1), (b.SI.Folder, b.SI.Prefix, b.SI.Barcode, b.SI.SN, b.SI.Data, b.SI.SaveByPlan));
             Assert.Equal((2, 1, 3, 1), (b.RI.RcoType, b.RI.PassportType, b.RI.OcrType, b.RI.IsOpenResult));
             Assert.Equal((1, 4, 80, 1, 2, 1), (b.IPI.Type, b.IPI.Format, b.IPI.JpgP, b.IPI.Word, b.IPI.Font, b.IPI.Bk));
             Assert.Equal((true, 1, 1, 1, 1, 90), (b.IPI.Noisy, b.IPI.Distort, b.IPI.FontHV, b.IPI.AdjustSkew, b.IPI.WM, b.IPI.PDFP));
-            Assert.Equal((false, 2, 10d, 20d, 300d, 200d, 1920, 1080), (b.VI.IsMeger, b.VI.PosType, b.VI.X, b.VI.Y, b.VI.Width, b.VI.Height, b.VI.nSolutionWidth, b.VI.nSolutionHeight));
+            Assert.Equal((false, 2, 10d, 20d, 300d, 200d, 1920, 1080), (b.VI.IsMerge, b.VI.PosType, b.VI.X, b.VI.Y, b.VI.Width, b.VI.Height, b.VI.nResolutionWidth, b.VI.nResolutionHeight));
             Assert.Equal((5, true, true, true, true, true), (b.CSI.nTrayHideTime, b.CSI.bHighProfile, b.CSI.bOpenSound, b.CSI.bCaptureTip, b.CSI.bShowModel, b.CSI.bExitWay));
             Assert.Equal(("http://docs", "u", "p"), (b.LI.Url, b.LI.User, b.LI.Pwd));
             Assert.Equal((true, "W", "Arial", 45, 2), (b.WMINFO.bIsWaterMark, b.WMINFO.Text, b.WMINFO.Font, b.WMINFO.Rotate, b.WMINFO.Pos));
@@ -120,11 +120,11 @@ namespace CamScan.Tests
             Assert.Equal((0, 0, false), (b.ID, b.nIsSelectedID, b.IsSelected));
             // A name or tip needs both CN and EN: the name falls back to "Capture", the tip to the
             // unread English tip.
-            Assert.Equal("Capture", b.EffecName);
+            Assert.Equal("Capture", b.EffectName);
             Assert.Null(b.EffectTips);
             Assert.Equal(AppDomain.CurrentDomain.BaseDirectory + "\\PlanImgs\\capDefault.png", b.Path);
             // No ViaMeger: the second camera's picture is merged.
-            Assert.True(b.VI.IsMeger);
+            Assert.True(b.VI.IsMerge);
         }
 
         [Fact]
@@ -134,7 +134,7 @@ namespace CamScan.Tests
 
             ButtonInfo b = PlanXMLHelper.GetPlanInfo(WritePlan(Dir));
 
-            Assert.Equal("ID card", b.EffecName);
+            Assert.Equal("ID card", b.EffectName);
             Assert.Equal("Place the card", b.EffectTips);
         }
 

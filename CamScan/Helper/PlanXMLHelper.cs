@@ -104,16 +104,16 @@ namespace VelraDex.Helper
                     // and every other language gets the EN text.
                     if (strLanguageType.IndexOf("_CN.xaml") > 0)
                     {
-                        btnInfo.EffecName = btnInfo.Name_CN;
+                        btnInfo.EffectName = btnInfo.Name_CN;
                     }
                     else
                     {
-                        btnInfo.EffecName = btnInfo.Name_EN;
+                        btnInfo.EffectName = btnInfo.Name_EN;
                     }
                 }
                 else
                 {
-                    btnInfo.EffecName = "Capture";
+                    btnInfo.EffectName = "Capture";
                 }
             }
 
@@ -242,7 +242,7 @@ namespace VelraDex.Helper
                 }
                 if (xdl.DocumentElement["LeftBordInfo"].HasAttribute("subOff"))
                 {
-                    btnInfo.LBI.bSubIsOff = Convert.ToBoolean(xdl.DocumentElement["LeftBordInfo"].Attributes["subOff"].Value);
+                    btnInfo.LBI.bSubIsOn = Convert.ToBoolean(xdl.DocumentElement["LeftBordInfo"].Attributes["subOff"].Value);
                 }
 
                 if (xdl.DocumentElement["LeftBordInfo"].HasAttribute("AutoArea_Top"))
@@ -329,12 +329,12 @@ namespace VelraDex.Helper
             {
                 if (xdl.DocumentElement["SaveFile"].HasAttribute("Proix"))
                 {
-                    btnInfo.SI.Proix = xdl.DocumentElement["SaveFile"].Attributes["Proix"].Value;
+                    btnInfo.SI.Prefix = xdl.DocumentElement["SaveFile"].Attributes["Proix"].Value;
                     // Attributes[...].Value is not null for an attribute that HasAttribute found,
-                    // so an empty Proix stays empty. The "IMG_" default only applies on a null.
-                    if (btnInfo.SI.Proix == null)
+                    // so an empty Prefix stays empty. The "IMG_" default only applies on a null.
+                    if (btnInfo.SI.Prefix == null)
                     {
-                        btnInfo.SI.Proix = "IMG_";
+                        btnInfo.SI.Prefix = "IMG_";
                     }
                 }
 
@@ -564,13 +564,13 @@ namespace VelraDex.Helper
             }
 
             //加载多景位置
-            btnInfo.VI.IsMeger = Convert.ToBoolean("true");
-            // IsMeger starts as true, so a plan without ViaMeger or without the attribute is
+            btnInfo.VI.IsMerge = Convert.ToBoolean("true");
+            // IsMerge starts as true, so a plan without ViaMeger or without the attribute is
             // treated as merged.
             if (xdl.DocumentElement["ViaMeger"] != null)
             {
                 if (xdl.DocumentElement["ViaMeger"].HasAttribute("IsMeger"))
-                    btnInfo.VI.IsMeger = Convert.ToBoolean(xdl.DocumentElement["ViaMeger"].Attributes["IsMeger"].Value);
+                    btnInfo.VI.IsMerge = Convert.ToBoolean(xdl.DocumentElement["ViaMeger"].Attributes["IsMeger"].Value);
                 if (xdl.DocumentElement["ViaMeger"].HasAttribute("PosType"))
                     btnInfo.VI.PosType = Convert.ToInt32(xdl.DocumentElement["ViaMeger"].Attributes["PosType"].Value);
                 if (xdl.DocumentElement["ViaMeger"].HasAttribute("X"))
@@ -586,7 +586,7 @@ namespace VelraDex.Helper
                 try
                 {
                     if (xdl.DocumentElement["ViaMeger"].HasAttribute("SolutionHeight"))
-                        btnInfo.VI.nSolutionHeight = Convert.ToInt32(xdl.DocumentElement["ViaMeger"].Attributes["SolutionHeight"].Value);
+                        btnInfo.VI.nResolutionHeight = Convert.ToInt32(xdl.DocumentElement["ViaMeger"].Attributes["SolutionHeight"].Value);
                 }
                 catch (Exception)
                 {
@@ -595,7 +595,7 @@ namespace VelraDex.Helper
                 try
                 {
                     if (xdl.DocumentElement["ViaMeger"].HasAttribute("SolutionWidth"))
-                        btnInfo.VI.nSolutionWidth = Convert.ToInt32(xdl.DocumentElement["ViaMeger"].Attributes["SolutionWidth"].Value);
+                        btnInfo.VI.nResolutionWidth = Convert.ToInt32(xdl.DocumentElement["ViaMeger"].Attributes["SolutionWidth"].Value);
                 }
                 catch (Exception)
                 {
@@ -603,13 +603,13 @@ namespace VelraDex.Helper
             }
 
             //加载多景位置
-            btnInfo.VI.IsMeger = Convert.ToBoolean("true");
+            btnInfo.VI.IsMerge = Convert.ToBoolean("true");
             // This block reads the same ViaMeger attributes a second time with identical results.
             // It leaves the Solution sizes read above untouched.
             if (xdl.DocumentElement["ViaMeger"] != null)
             {
                 if (xdl.DocumentElement["ViaMeger"].HasAttribute("IsMeger"))
-                    btnInfo.VI.IsMeger = Convert.ToBoolean(xdl.DocumentElement["ViaMeger"].Attributes["IsMeger"].Value);
+                    btnInfo.VI.IsMerge = Convert.ToBoolean(xdl.DocumentElement["ViaMeger"].Attributes["IsMeger"].Value);
                 if (xdl.DocumentElement["ViaMeger"].HasAttribute("PosType"))
                     btnInfo.VI.PosType = Convert.ToInt32(xdl.DocumentElement["ViaMeger"].Attributes["PosType"].Value);
                 if (xdl.DocumentElement["ViaMeger"].HasAttribute("X"))
@@ -855,7 +855,7 @@ namespace VelraDex.Helper
                 leftEle.SetAttribute("captureStyle", GlobalHelper.g_main.LeftBorderInfo.CaptureStyle.ToString());
                 leftEle.SetAttribute("exp", GlobalHelper.g_main.LeftBorderInfo.Exp.ToString());
                 leftEle.SetAttribute("captureSize", GlobalHelper.g_main.LeftBorderInfo.CaptureSize.ToString());
-                leftEle.SetAttribute("subOff", GlobalHelper.g_main.LeftBorderInfo.bSubIsOff.ToString());
+                leftEle.SetAttribute("subOff", GlobalHelper.g_main.LeftBorderInfo.bSubIsOn.ToString());
                 leftEle.SetAttribute("IsLeftBoardOpen", GlobalHelper.g_main.LeftBorderInfo.IsLeftBoardOpen.ToString());
 
                 leftEle.SetAttribute("AutoArea_Top", GlobalHelper.g_main.AutoArea_Top.ToString());
@@ -881,12 +881,12 @@ namespace VelraDex.Helper
 
                 //文件文件保存状态
                 XmlElement saveEle = xmlDoc.CreateElement("SaveFile");
-                // A null Folder or Proix throws and skips the remaining SaveFile attributes. The
+                // A null Folder or Prefix throws and skips the remaining SaveFile attributes. The
                 // element is still appended with only the attributes written before the failure.
                 try
                 {
                     saveEle.SetAttribute("Folder", GlobalHelper.g_main.SI.Folder.ToString());
-                    saveEle.SetAttribute("Proix", GlobalHelper.g_main.SI.Proix.ToString());
+                    saveEle.SetAttribute("Proix", GlobalHelper.g_main.SI.Prefix.ToString());
                     saveEle.SetAttribute("Barcode", GlobalHelper.g_main.SI.Barcode.ToString());
                     saveEle.SetAttribute("SN", GlobalHelper.g_main.SI.SN.ToString());
                     saveEle.SetAttribute("Data", GlobalHelper.g_main.SI.Data.ToString());
@@ -926,7 +926,7 @@ namespace VelraDex.Helper
                 
                 //多景拍位置
                 XmlElement viaMEle = xmlDoc.CreateElement("ViaMeger");
-                viaMEle.SetAttribute("IsMeger", GlobalHelper.g_main.VI.IsMeger.ToString());
+                viaMEle.SetAttribute("IsMeger", GlobalHelper.g_main.VI.IsMerge.ToString());
                 viaMEle.SetAttribute("PosType", GlobalHelper.g_main.VI.PosType.ToString());
                 viaMEle.SetAttribute("X", GlobalHelper.g_main.VI.X.ToString());
                 viaMEle.SetAttribute("Y", GlobalHelper.g_main.VI.Y.ToString());
@@ -934,8 +934,8 @@ namespace VelraDex.Helper
                 viaMEle.SetAttribute("Height", GlobalHelper.g_main.VI.Height.ToString());
 
 
-                viaMEle.SetAttribute("SolutionWidth", GlobalHelper.g_main.VI.nSolutionWidth.ToString());
-                viaMEle.SetAttribute("SolutionHeight", GlobalHelper.g_main.VI.nSolutionHeight.ToString());
+                viaMEle.SetAttribute("SolutionWidth", GlobalHelper.g_main.VI.nResolutionWidth.ToString());
+                viaMEle.SetAttribute("SolutionHeight", GlobalHelper.g_main.VI.nResolutionHeight.ToString());
 
 
                 root.AppendChild(viaMEle);

@@ -10,7 +10,7 @@ namespace VelraDex.Helper
     /// <summary>
     /// 识别: starts the ID-card engine and decodes barcodes with ZXing.Net.
     /// </summary>
-    public class CmRecongizeHelper
+    public class CmRecognizeHelper
     {
         /// <summary>
         /// The barcode reader, made on first use and kept until Barcode.UnInitBarcoder.
@@ -56,11 +56,11 @@ namespace VelraDex.Helper
     public class Barcode
     {
         /// <summary>
-        /// Lets go of the barcode reader CmRecongizeHelper keeps; the next decode makes a new one.
+        /// Lets go of the barcode reader CmRecognizeHelper keeps; the next decode makes a new one.
         /// </summary>
         public void UnInitBarcoder()
         {
-            CmRecongizeHelper._reader = null;
+            CmRecognizeHelper._reader = null;
         }
     }
 }

@@ -8,9 +8,9 @@ using System.Windows.Threading;
 namespace Scan.UserControls
 {
     /// <summary>
-    /// uProgremSet.xaml 的交互逻辑
+    /// uProgramSet.xaml 的交互逻辑
     /// </summary>
-    public partial class uProgremSet : Window
+    public partial class uProgramSet : Window
     {
         /// <summary>
         /// Forwards to the device tab's control, so reads and writes always reflect what that tab
@@ -76,7 +76,7 @@ namespace Scan.UserControls
             }
         }
 
-        public uProgremSet()
+        public uProgramSet()
         {
             InitializeComponent();
             // Closing here discards edits; only the save button writes them to the custom file.
@@ -166,7 +166,7 @@ namespace Scan.UserControls
                 try
                 {
                     sfp.SetAttribute("Folder", SI.Folder.ToString());
-                    sfp.SetAttribute("Proix", SI.Proix.ToString());
+                    sfp.SetAttribute("Proix", SI.Prefix.ToString());
                     sfp.SetAttribute("Barcode", SI.Barcode.ToString());
                     sfp.SetAttribute("SN", SI.SN.ToString());
                     sfp.SetAttribute("Data", SI.Data.ToString());
