@@ -164,12 +164,12 @@ namespace VelraDex
             this.btn_moreset.Click += (a, b) =>
             {
                 // wPlan edits copies of the plan button lists. They are written back only when the
-                // dialog reports isClosed, and the panel is then rebuilt from wp.SelBTI in the
+                // dialog reports IsOK, and the panel is then rebuilt from wp.SelBTI in the
                 // dialog's order, with each position stored from 0.
                 wPlan wp = new wPlan(ListBTI, SelBTI);
                 wp.Closed += (d, e) =>
                 {
-                    if (wp.isClosed)
+                    if (wp.IsOK)
                     {
                         if (wp.SelBTI.Count >= 0)
                         {
@@ -838,7 +838,7 @@ namespace VelraDex
                 ws.wminfo = this.WMINFO;
                 ResetViaPositionText();
                 ws.ShowDialog();
-                if (ws.wSetIsClosed)
+                if (ws.IsOK)
                 {
                     this.con_vcap.Width = VI.Width;
                     this.con_vcap.Height = VI.Height;
@@ -875,13 +875,13 @@ namespace VelraDex
                 ws.wminfo = this.WMINFO;
                 ResetViaPositionText();
                 // The last tab is remembered for the next time the dialog opens. Settings are
-                // copied back only when wSetIsClosed is set, and from DVI only PhotoModel is taken
+                // copied back only when IsOK is set, and from DVI only PhotoModel is taken
                 // over.
                 ws.Closed += delegate(object d, EventArgs e)
                 {
                     CurSelectTab = ws.CurSelect;
                     btn_capture.Focus();
-                    if (ws.wSetIsClosed)
+                    if (ws.IsOK)
                     {
                         DVI.PhotoModel = ws.DVI.PhotoModel;
                         IPI = ws.IPI;

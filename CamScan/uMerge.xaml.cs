@@ -209,15 +209,13 @@ namespace VelraDex
                 GlobalHelper.g_main.IsPlanCapture = false;
                 GlobalHelper._strCapBtnName = "";
 
-                List<string> filePath;
-
-                filePath = GlobalHelper.g_main.CapturePicture();
+                List<string> filePath = GlobalHelper.g_main.CapturePicture();
 
                 // The page just captured is taken out of the main window's list so it is held only
                 // by this panel. With no captured path, nothing matches and Remove(null) removes
                 // nothing.
-                Photo a = GlobalHelper.g_main._photos.Where(q => filePath.Count > 0 && q.Path.Equals(filePath[0])).FirstOrDefault();
-                GlobalHelper.g_main._photos.Remove(a);
+                Photo photo = GlobalHelper.g_main._photos.Where(q => filePath.Count > 0 && q.Path.Equals(filePath[0])).FirstOrDefault();
+                GlobalHelper.g_main._photos.Remove(photo);
 
                 // Only the first returned path is used.
                 if (filePath.Count > 0)
@@ -235,15 +233,15 @@ namespace VelraDex
             if (nSelectIndex == -1)
                 return;
 
-            Photo a = _photos[nSelectIndex];
+            Photo photo = _photos[nSelectIndex];
 
             listBox.DataContext = null;
 
-            if (a != null && nSelectIndex > 0)
+            if (photo != null && nSelectIndex > 0)
             {
                 // Inserting one place earlier pushes the original to nSelectIndex + 1, where it is
                 // removed. Example: index 3 inserts at 2, then removes 4.
-                _photos.Insert(nSelectIndex - 1, a);
+                _photos.Insert(nSelectIndex - 1, photo);
                 if (nSelectIndex + 1 > _photos.Count)
                     _photos.RemoveAt(_photos.Count);
                 else
@@ -258,17 +256,17 @@ namespace VelraDex
             if (nSelectIndex == -1)
                 return;
 
-            Photo a = _photos[nSelectIndex];
+            Photo photo = _photos[nSelectIndex];
 
             listBox.DataContext = null;
 
-            if (a != null && nSelectIndex + 1 < _photos.Count)
+            if (photo != null && nSelectIndex + 1 < _photos.Count)
             {
                 if (nSelectIndex != _photos.Count - 1)
                 {
                     // Inserts after the right-hand neighbour, then removes the original. Example:
                     // index 1 inserts at 3 and removes 1, leaving the photo at 2.
-                    _photos.Insert(nSelectIndex + 2, a);
+                    _photos.Insert(nSelectIndex + 2, photo);
                     _photos.RemoveAt(nSelectIndex);
                 }
                 else
@@ -285,19 +283,19 @@ namespace VelraDex
             if (nSelectIndex == -1)
                 return;
 
-            Photo a = _photos[nSelectIndex];
+            Photo photo = _photos[nSelectIndex];
 
-            if (a != null)
+            if (photo != null)
             {
-                if (RotateLeft_CGarvetiaImagrSDK_MFC(a.Path))
+                if (RotateLeft_CGarvetiaImagrSDK_MFC(photo.Path))
                 {
-                    FileToIcon value = base.Resources["fic"] as FileToIcon;
-                    if (value != null)
+                    FileToIcon converter = base.Resources["fic"] as FileToIcon;
+                    if (converter != null)
                     {
                         // The converter's cached image for this path is cleared before the photo
                         // is refreshed, so the changed file is read again.
-                        FileToIcon.ClearInstanceCacheStatic(a.Path);
-                        a.FreshPath();
+                        FileToIcon.ClearInstanceCacheStatic(photo.Path);
+                        photo.FreshPath();
                     }
                 }
             }
@@ -308,8 +306,8 @@ namespace VelraDex
             if (nSelectIndex == -1)
                 return;
 
-            Photo a = _photos[nSelectIndex];
-            if (a != null)
+            Photo photo = _photos[nSelectIndex];
+            if (photo != null)
             {
                 GlobalHelper.g_main.Capture_IPI = GlobalHelper.g_main.IPI;
                 GlobalHelper.g_main.Capture_LBI = GlobalHelper.g_main.LeftBorderInfo;
@@ -321,24 +319,22 @@ namespace VelraDex
                 GlobalHelper.g_main.IsPlanCapture = false;
                 GlobalHelper._strCapBtnName = "";
 
-                List<string> filePath;
-
-                filePath = GlobalHelper.g_main.CapturePicture();
+                List<string> filePath = GlobalHelper.g_main.CapturePicture();
                 // Nothing captured: the photo keeps its file.
                 if (filePath.Count == 0)
                     return;
 
-                Photo b = GlobalHelper.g_main._photos.Where(q => q.Path.Equals(filePath[0])).FirstOrDefault();
-                GlobalHelper.g_main._photos.Remove(b);
+                Photo mainListPhoto = GlobalHelper.g_main._photos.Where(q => q.Path.Equals(filePath[0])).FirstOrDefault();
+                GlobalHelper.g_main._photos.Remove(mainListPhoto);
 
                 // The Photo keeps its place in the list. Only its file path changes.
-                a.Path = filePath[0];
+                photo.Path = filePath[0];
 
-                FileToIcon value = base.Resources["fic"] as FileToIcon;
-                if (value != null)
+                FileToIcon converter = base.Resources["fic"] as FileToIcon;
+                if (converter != null)
                 {
-                    FileToIcon.ClearInstanceCacheStatic(a.Path);
-                    a.FreshPath();
+                    FileToIcon.ClearInstanceCacheStatic(photo.Path);
+                    photo.FreshPath();
                 }
             }
         }
@@ -348,13 +344,13 @@ namespace VelraDex
             if (nSelectIndex == -1)
                 return;
 
-            Photo a = _photos[nSelectIndex];
-            if (a != null)
+            Photo photo = _photos[nSelectIndex];
+            if (photo != null)
             {
                 this.listBox.DataContext = null;
                 // Removes the first occurrence of the selected photo. The rebinding clears the
                 // selection, and nSelectIndex with it.
-                _photos.Remove(a);
+                _photos.Remove(photo);
                 nSelectIndex = -1;
                 this.listBox.DataContext = this._photos;
             }
@@ -370,13 +366,13 @@ namespace VelraDex
             // The list is unbound while the collection is changed and rebound afterwards.
             this.listBox.DataContext = null;
 
-            Photo a = null;
+            Photo photo = null;
             if (nSelIndex_Move > nSelectIndex)
             {
                 // Moving left, the insert shifts the source one place right. Example: moving 4 to
                 // 1 inserts at 1, the old entry is now at 5, and 5 is removed.
-                a = new Photo(this._photos[nSelIndex_Move].Path);
-                this._photos.Insert(nSelectIndex, a);
+                photo = new Photo(this._photos[nSelIndex_Move].Path);
+                this._photos.Insert(nSelectIndex, photo);
                 this._photos.RemoveAt(nSelIndex_Move + 1);
             }
             else if (nSelIndex_Move < nSelectIndex)
@@ -384,8 +380,8 @@ namespace VelraDex
                 // Moving right, the entry is inserted after the target and the source index is not
                 // shifted. Example: moving 1 to 3 inserts at 4 and removes 1, leaving the entry at
                 // 3.
-                a = new Photo(this._photos[nSelIndex_Move].Path);
-                this._photos.Insert(nSelectIndex + 1, a);
+                photo = new Photo(this._photos[nSelIndex_Move].Path);
+                this._photos.Insert(nSelectIndex + 1, photo);
                 this._photos.RemoveAt(nSelIndex_Move);
             }
             else

@@ -21,8 +21,8 @@ namespace VelraDex
         public List<ButtonInfo> ListBTI;
         public List<ButtonInfo> SelBTI;
         #region
-        public bool isClosed = false;
-        StackPanel st = new StackPanel();
+        public bool IsOK = false;
+        StackPanel lastTile = new StackPanel();
         DispatcherTimer _timerMP = new DispatcherTimer();
         #endregion
         public wPlan(List<ButtonInfo> listBTI,List<ButtonInfo> selBTI)
@@ -47,39 +47,39 @@ namespace VelraDex
                 this.Dispatcher.Invoke(new Action(() =>
                 {
                     gridGif.Children.Clear();
-                    // st is the last tile AddItem built, and its Tag holds that tile's index into
+                    // lastTile is the last tile AddItem built, and its Tag holds that tile's index into
                     // ListBTI, so the preview opens on the last preset in the list. The Count
-                    // check keeps this from indexing an empty list, where st would still be the
+                    // check keeps this from indexing an empty list, where lastTile would still be the
                     // blank initial panel.
-                    GifImage gif = new GifImage() { Source = ListBTI[Convert.ToInt32(st.Tag)].Gif };
+                    GifImage gif = new GifImage() { Source = ListBTI[Convert.ToInt32(lastTile.Tag)].Gif };
                     gridGif.Children.Add(gif);
-                    string language = ListBTI[Convert.ToInt32(st.Tag)].strLanguage;
+                    string language = ListBTI[Convert.ToInt32(lastTile.Tag)].strLanguage;
                     // Only the exact Chinese dictionary file name shows the CN texts; every other
                     // language file falls back to the EN name and tips.
                     switch (language)
                     {
                         case "Dictionary_Language_CN.xaml":
-                            tbl_CapBtn_Info.Text = ListBTI[Convert.ToInt32(st.Tag)].Tips_CN;
-                            lbl_CapBtn_Tip.Content = ListBTI[Convert.ToInt32(st.Tag)].Name_CN;
+                            tbl_CapBtn_Info.Text = ListBTI[Convert.ToInt32(lastTile.Tag)].Tips_CN;
+                            lbl_CapBtn_Tip.Content = ListBTI[Convert.ToInt32(lastTile.Tag)].Name_CN;
                             break;
                         default:
-                            tbl_CapBtn_Info.Text = ListBTI[Convert.ToInt32(st.Tag)].Tips_EN;
-                            lbl_CapBtn_Tip.Content = ListBTI[Convert.ToInt32(st.Tag)].Name_EN;
+                            tbl_CapBtn_Info.Text = ListBTI[Convert.ToInt32(lastTile.Tag)].Tips_EN;
+                            lbl_CapBtn_Tip.Content = ListBTI[Convert.ToInt32(lastTile.Tag)].Name_EN;
                             break;
                     }
                 }));
             }
             btn_ok.Click += ((a, b) =>
             {
-                // isClosed is what the caller reads afterwards: true only after OK, false after
+                // IsOK is what the caller reads afterwards: true only after OK, false after
                 // Cancel.
-                isClosed = true;
+                IsOK = true;
                 this.Close();
                 GC.Collect();
             });
             btn_no.Click += ((a, b) =>
             {
-                isClosed = false;
+                IsOK = false;
                 this.Close();
                 GC.Collect();
             });
@@ -99,8 +99,7 @@ namespace VelraDex
             //打开文件夹路径
             if (ofd.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
-                string[] strFilePath = ofd.FileNames;
-                foreach (string item in strFilePath)
+                foreach (string item in ofd.FileNames)
                 {
                     string strXMLPathTemp = AppDomain.CurrentDomain.BaseDirectory + "PlanInfo\\" + Path.GetFileName(item);
                     string strXmlPath = XMLHelper.strPlanXMLFolderPath + "\\" + Path.GetFileName(item);
@@ -167,8 +166,8 @@ namespace VelraDex
         {
             // Every .xml file in the folder is loaded. Load sits outside any try, so one unreadable
             // plan file aborts the rest of the scan.
-            string strXMLPathTemp = AppDomain.CurrentDomain.BaseDirectory + "\\PlanInfo";
-            DirectoryInfo info = new DirectoryInfo(strXMLPathTemp);
+            string strPlanInfoFolder = AppDomain.CurrentDomain.BaseDirectory + "\\PlanInfo";
+            DirectoryInfo info = new DirectoryInfo(strPlanInfoFolder);
             foreach (FileInfo item in info.GetFiles("*.xml"))
             {
                 ButtonInfo bi = new ButtonInfo();
@@ -186,8 +185,7 @@ namespace VelraDex
                     // Each section below is read on its own. A missing element or attribute only
                     // resets that section to its defaults, so a partial file still becomes a
                     // usable preset.
-                    int id = Convert.ToInt32(config_doc.DocumentElement["State"].Attributes["ID"].Value);
-                    bi.ID = id;
+                    bi.ID = Convert.ToInt32(config_doc.DocumentElement["State"].Attributes["ID"].Value);
                 }
                 catch (Exception ex)
                 {
@@ -382,8 +380,7 @@ namespace VelraDex
                     {
                         // isSelected is lower-cased first, so "True" and "TRUE" parse the same;
                         // any other text counts as not selected.
-                        bool isSelID = Convert.ToBoolean(config_doc.DocumentElement["State"].Attributes["isSelected"].Value.ToLower());
-                        bi.IsSelected = isSelID;
+                        bi.IsSelected = Convert.ToBoolean(config_doc.DocumentElement["State"].Attributes["isSelected"].Value.ToLower());
                     }
                     catch(Exception ex)
                     {
@@ -507,7 +504,7 @@ namespace VelraDex
                     }));
                 });
                 wp_plan.Children.Add(spMain);
-                st = spMain;
+                lastTile = spMain;
             }
             // The add tile always comes after the presets. If its image cannot be loaded, the
             // exception is swallowed and the window shows no add tile.
@@ -608,10 +605,9 @@ namespace VelraDex
             set 
             {
                 _strLanguage = value;
-                string language = _strLanguage;
                 // The match needs "_CN.xaml" after at least one character, so a name that starts
                 // with it counts as English. A null value throws here.
-                if (language.IndexOf("_CN.xaml") > 0)
+                if (_strLanguage.IndexOf("_CN.xaml") > 0)
                 {
                     EffectName = Name_CN;
                     EffectTips = Tips_CN;

@@ -41,7 +41,7 @@ namespace VelraDex
         }
 
         //是否点击确定关闭
-        public bool wSetIsClosed = false;
+        public bool IsOK = false;
 
         public wSet(int tab)
         {
@@ -57,7 +57,7 @@ namespace VelraDex
             };
             this.btn_ok.Click += (a, b) =>
             {
-                wSetIsClosed = true;
+                IsOK = true;
                 this.Close();
             };
             this.btn_cancel.Click += (a, b) =>

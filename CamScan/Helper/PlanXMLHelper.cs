@@ -67,8 +67,7 @@ namespace VelraDex.Helper
                 // values.
                 if (xdl.DocumentElement["State"].HasAttribute("ID"))
                 {
-                    int ID = Convert.ToInt32(xdl.DocumentElement["State"].Attributes["ID"].Value);
-                    btnInfo.ID = ID;
+                    btnInfo.ID = Convert.ToInt32(xdl.DocumentElement["State"].Attributes["ID"].Value);
                 }
                 else
                 {
@@ -79,8 +78,7 @@ namespace VelraDex.Helper
             {
                 if (xdl.DocumentElement["State"].HasAttribute("nSelectedID"))
                 {
-                    int ID = Convert.ToInt32(xdl.DocumentElement["State"].Attributes["nSelectedID"].Value);
-                    btnInfo.nIsSelectedID = ID;
+                    btnInfo.nIsSelectedID = Convert.ToInt32(xdl.DocumentElement["State"].Attributes["nSelectedID"].Value);
                 }
                 else
                 {
@@ -98,11 +96,10 @@ namespace VelraDex.Helper
                     btnInfo.strLanguage = Common.CurrentLanguageFile;
                     btnInfo.Name_CN = xdl.DocumentElement["CapName"].Attributes["CN"].Value;
                     btnInfo.Name_EN = xdl.DocumentElement["CapName"].Attributes["EN"].Value;
-                    string strLanguageType = btnInfo.strLanguage;
                     // The language is chosen by a "_CN.xaml" substring in the current language
                     // file name. The test is "> 0", so a match at index 0 counts as not Chinese,
                     // and every other language gets the EN text.
-                    if (strLanguageType.IndexOf("_CN.xaml") > 0)
+                    if (btnInfo.strLanguage.IndexOf("_CN.xaml") > 0)
                     {
                         btnInfo.EffectName = btnInfo.Name_CN;
                     }
@@ -526,8 +523,7 @@ namespace VelraDex.Helper
                 // "True" or "true", so this also covers mixed-case values.
                 if (xdl.DocumentElement["State"].HasAttribute("isSelected"))
                 {
-                    bool isSelected = Convert.ToBoolean(xdl.DocumentElement["State"].Attributes["isSelected"].Value.ToLower());
-                    btnInfo.IsSelected = isSelected;
+                    btnInfo.IsSelected = Convert.ToBoolean(xdl.DocumentElement["State"].Attributes["isSelected"].Value.ToLower());
 
                 }
                 else
@@ -564,7 +560,7 @@ namespace VelraDex.Helper
             }
 
             //加载多景位置
-            btnInfo.VI.IsMerge = Convert.ToBoolean("true");
+            btnInfo.VI.IsMerge = true;
             // IsMerge starts as true, so a plan without ViaMeger or without the attribute is
             // treated as merged.
             if (xdl.DocumentElement["ViaMeger"] != null)
@@ -603,7 +599,7 @@ namespace VelraDex.Helper
             }
 
             //加载多景位置
-            btnInfo.VI.IsMerge = Convert.ToBoolean("true");
+            btnInfo.VI.IsMerge = true;
             // This block reads the same ViaMeger attributes a second time with identical results.
             // It leaves the Solution sizes read above untouched.
             if (xdl.DocumentElement["ViaMeger"] != null)
@@ -829,7 +825,6 @@ namespace VelraDex.Helper
 
             try
             {
-                string strExePath = AppDomain.CurrentDomain.BaseDirectory;
                 XmlDocument xmlDoc = new XmlDocument();
                 //创建类型声明节点  
                 XmlNode node = xmlDoc.CreateXmlDeclaration("1.0", "GB2312", null);
@@ -1104,8 +1099,7 @@ namespace VelraDex.Helper
             // SelectSingleNode with a bare name finds DevConfig only as the root element. Any
             // other root gives null, and the next line throws.
             XmlNode xn = xmlDoc.SelectSingleNode("DevConfig");
-            XmlNodeList xnFatherlist = xn.ChildNodes;
-            foreach (XmlNode xmlnode in xnFatherlist)
+            foreach (XmlNode xmlnode in xn.ChildNodes)
             {
                 DevResInfo  devResInfo = new DevResInfo();
                 XmlElement xe = (XmlElement)xmlnode;
