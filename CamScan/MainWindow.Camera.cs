@@ -40,10 +40,10 @@ namespace VelraDex
             VideoControllerWorkspace.clickHandler += ClickExecute;
 
             GlobalHelper.VideoControl.InitializedBeeBird();
-            GlobalHelper.VideoControl.GetVideoParameter(0, 0, 0, ref min, ref max, ref lvalue, ref ldefault, ref flag);
+            GlobalHelper.VideoControl.GetVideoParameter(0, 0, 0, ref brightmin, ref brightmax, ref brightlvalue, ref brightldefault, ref brightflag);
             GlobalHelper.VideoControl.GetVideoParameter(0, 0, 3, ref satmin, ref satmax, ref satlvalue, ref satldefault, ref satflag);
 
-            GlobalHelper.VideoControl.ResolutionChanged += (sed, args) =>
+            GlobalHelper.VideoControl.ResolutionChanged += (s, args) =>
             {
                 img_capture_video.Height = args.RealHeight;
                 img_capture_video.Width = args.RealWidth;
@@ -119,13 +119,13 @@ namespace VelraDex
                      {
                          // The PDF and TIF options are enabled only when the camera is licensed,
                          // and isLicense keeps that result.
-                         wb.radio_PDF.IsEnabled = isLicense = args.IsCameraLicense;
+                         wb.radio_PDF.IsEnabled = args.IsCameraLicense;
                          wb.radio_TIF.IsEnabled = isLicense = args.IsCameraLicense;
                      });
                 }
                 // The brightness (index 0) and saturation (index 3) ranges are read again, because
                 // the new device can report different limits.
-                GlobalHelper.VideoControl.GetVideoParameter(0, 0, 0, ref min, ref max, ref lvalue, ref ldefault, ref flag);
+                GlobalHelper.VideoControl.GetVideoParameter(0, 0, 0, ref brightmin, ref brightmax, ref brightlvalue, ref brightldefault, ref brightflag);
                 GlobalHelper.VideoControl.GetVideoParameter(0, 0, 3, ref satmin, ref satmax, ref satlvalue, ref satldefault, ref satflag);
                 if (ws != null)
                 {
@@ -136,15 +136,15 @@ namespace VelraDex
                      });
                 }
 
-                if (ph != null)
+                if (loadingPhoto != null)
                 {
                     this.Dispatcher.Invoke(() =>
                     {
-                        // The placeholder photo ph is removed from the list when the device
+                        // The placeholder photo loadingPhoto is removed from the list when the device
                         // changes.
-                        if (_photos.Contains(ph))
+                        if (_photos.Contains(loadingPhoto))
                         {
-                            _photos.Remove(ph);
+                            _photos.Remove(loadingPhoto);
                         }
 
                     });
@@ -406,11 +406,11 @@ namespace VelraDex
                 Image_Select_MouseDown.Visibility = Visibility.Visible;
                 Image_fengefu.Visibility = Visibility.Hidden;
 
-                System.Windows.Forms.FolderBrowserDialog path = new System.Windows.Forms.FolderBrowserDialog();
-                path.ShowNewFolderButton = true;
-                if (path.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+                System.Windows.Forms.FolderBrowserDialog fbd = new System.Windows.Forms.FolderBrowserDialog();
+                fbd.ShowNewFolderButton = true;
+                if (fbd.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                 {
-                    string originalStr2 = path.SelectedPath;
+                    string originalStr2 = fbd.SelectedPath;
                     txt_folder.ToolTip = originalStr2;
                     si.Folder = originalStr2;
                     // Same shortening as the initial folder label, and the full path goes in the
@@ -545,7 +545,7 @@ namespace VelraDex
         /// </summary>
         private void TouchKey()
         {
-            t = new Thread(() =>
+            _threadTouchKey = new Thread(() =>
             {
 
                 /// 纪录上一次的摄像头
@@ -586,9 +586,9 @@ namespace VelraDex
                     }
 
                     /// 摄像头屏蔽了的话获取不到信号
-                    IsTouchKeyBlock = false;
+                    IsTouchKeyAnswered = false;
                     touchKeyState = GlobalHelper.VideoControl.GetSnapState(nCurDev);
-                    IsTouchKeyBlock = true;
+                    IsTouchKeyAnswered = true;
 
                     System.Console.WriteLine(touchKeyState.ToString());
                     // State 1 means the touch key is pressed. Both branches wait below until it
@@ -746,7 +746,7 @@ namespace VelraDex
                     }
                 }
             });
-            t.Start();
+            _threadTouchKey.Start();
         }
 
         #endregion

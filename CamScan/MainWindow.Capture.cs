@@ -174,11 +174,11 @@ namespace VelraDex
 						return FilePathList;
 					}
 				}
-				// Reached only when nothing was captured. It removes the preview placeholder ph
+				// Reached only when nothing was captured. It removes the preview placeholder loadingPhoto
 				// from the photo list.
 				base.Dispatcher.Invoke(new Action(delegate
 				{
-					_photos.Remove(ph);
+					_photos.Remove(loadingPhoto);
 				}));
 				return FilePathList;
 			}
@@ -441,10 +441,10 @@ namespace VelraDex
 					attempt++;
 					Thread.Sleep(200);
 				}
-				this.ph.IsDistort = Visibility.Collapsed;
-				this.ph.Path = this.strPreviewPath;
-				this.ph.IsGif = Visibility.Visible;
-				this._photos.Add(this.ph);
+				this.loadingPhoto.IsDistort = Visibility.Collapsed;
+				this.loadingPhoto.Path = this.strPreviewPath;
+				this.loadingPhoto.IsGif = Visibility.Visible;
+				this._photos.Add(this.loadingPhoto);
 				this.listbox_img.SelectedIndex = this.listbox_img.Items.Count - 1;
 				this.listbox_img.ScrollIntoView(this.listbox_img.Items[this.listbox_img.Items.Count - 1]);
 			}));

@@ -298,9 +298,9 @@ namespace VelraDex
 				// yields exactly one picture.
 				if (state == this.Capture_MI.Sec)
 				{
-					ImageProcessInfo ipi = this.SetCaptureParameter();
+					ImageProcessInfo imgInfo = this.SetCaptureParameter();
 					CaptureSound();
-					GetPictures(ipi, _listFilePath);
+					GetPictures(imgInfo, _listFilePath);
 					this.uSC.CurCount++;
 				}
 			}
@@ -332,9 +332,9 @@ namespace VelraDex
 				// One picture per time state reaches Sensitivity; CurCount counts these captures.
 				if (state == this.Capture_MI.Sensitivity)
 				{
-					ImageProcessInfo ipi = this.SetCaptureParameter();
+					ImageProcessInfo imgInfo = this.SetCaptureParameter();
 					CaptureSound();
-					GetPictures(ipi, _listFilePath);
+					GetPictures(imgInfo, _listFilePath);
 					this.uAC.CurCount++;
 				}
 			}
@@ -817,7 +817,7 @@ namespace VelraDex
 
 		private List<string> FilePathList = new List<string>();
 
-		private Photo ph = new Photo(AppDomain.CurrentDomain.BaseDirectory + "\\Format\\Format_Null.png", "loading");
+		private Photo loadingPhoto = new Photo(AppDomain.CurrentDomain.BaseDirectory + "\\Format\\Format_Null.png", "loading");
 
 		private string strfilePath = Directory.GetCurrentDirectory();
 

@@ -84,7 +84,6 @@ namespace VelraDex
                 WindowsClosedFun();
             };
             // The cursor file sits under resource\ico in the program's folder, wherever it is started from.
-            Cursor customHand = new Cursor(AppDomain.CurrentDomain.BaseDirectory + "\\resource\\ico\\hand-open.cur");
             this.img_capture_video.Cursor = customHand;
             this.btn_close.Click += (a, b) =>
             {
@@ -185,7 +184,7 @@ namespace VelraDex
                             ListBTI = wp.ListBTI;
                             SelBTI = wp.SelBTI;
                         }
-                    };
+                    }
                 };
                 wp.ShowDialog();
             };
@@ -281,23 +280,23 @@ namespace VelraDex
                 {
                     this.canvas_vcap.Width = border_Video.Width;
                     this.canvas_vcap.Height = border_Video.Height;
-                    var left2 = Canvas.GetLeft(border_Video);
-                    var top2 = Canvas.GetTop(border_Video);
-                    Canvas.SetLeft(this.canvas_vcap, left2);
-                    Canvas.SetTop(this.canvas_vcap, top2);
+                    var left = Canvas.GetLeft(border_Video);
+                    var top = Canvas.GetTop(border_Video);
+                    Canvas.SetLeft(this.canvas_vcap, left);
+                    Canvas.SetTop(this.canvas_vcap, top);
                 }
                 //调整裁剪位置
                 var topCon_vcap = Canvas.GetTop(con_vcap) + con_vcap.Height;
                 var leftCon_vcap = Canvas.GetLeft(con_vcap) + con_vcap.Width;
                 if(topCon_vcap > canvas_vcap.Height)
                 {
-                    var vcapHeight = canvas_vcap.Height - con_vcap.Height;
-                    Canvas.SetTop(con_vcap, vcapHeight);
+                    var maxTop = canvas_vcap.Height - con_vcap.Height;
+                    Canvas.SetTop(con_vcap, maxTop);
                 }
                 if (leftCon_vcap > canvas_vcap.Width)
                 {
-                    var vcapWidth = canvas_vcap.Width - con_vcap.ActualWidth;
-                    Canvas.SetLeft(con_vcap, vcapWidth);
+                    var maxLeft = canvas_vcap.Width - con_vcap.ActualWidth;
+                    Canvas.SetLeft(con_vcap, maxLeft);
                 }
             };
             this.btn_toright.Click += delegate(object a, RoutedEventArgs b)
@@ -320,32 +319,32 @@ namespace VelraDex
                 {
                     this.canvas_vcap.Height = border_Video.Width;
                     this.canvas_vcap.Width = border_Video.Height;
-                    var left1 = Canvas.GetLeft(border_Video);
-                    var top1 = Canvas.GetTop(border_Video);
-                    Canvas.SetLeft(this.canvas_vcap, left1);
-                    Canvas.SetTop(this.canvas_vcap, top1);
+                    var left = Canvas.GetLeft(border_Video);
+                    var top = Canvas.GetTop(border_Video);
+                    Canvas.SetLeft(this.canvas_vcap, left);
+                    Canvas.SetTop(this.canvas_vcap, top);
                 }
                 else
                 {
                     this.canvas_vcap.Width = border_Video.Width;
                     this.canvas_vcap.Height = border_Video.Height;
-                    var left2 = Canvas.GetLeft(border_Video);
-                    var top2 = Canvas.GetTop(border_Video);
-                    Canvas.SetLeft(this.canvas_vcap, left2);
-                    Canvas.SetTop(this.canvas_vcap, top2);
+                    var left = Canvas.GetLeft(border_Video);
+                    var top = Canvas.GetTop(border_Video);
+                    Canvas.SetLeft(this.canvas_vcap, left);
+                    Canvas.SetTop(this.canvas_vcap, top);
                 }
                 //调整裁剪位置
                 var topCon_vcap = Canvas.GetTop(con_vcap) + con_vcap.ActualHeight;
                 var leftCon_vcap = Canvas.GetLeft(con_vcap) + con_vcap.ActualWidth;
                 if (topCon_vcap > canvas_vcap.Height)
                 {
-                    var vcapHeight = canvas_vcap.Height - con_vcap.Height;
-                    Canvas.SetTop(con_vcap, vcapHeight);
+                    var maxTop = canvas_vcap.Height - con_vcap.Height;
+                    Canvas.SetTop(con_vcap, maxTop);
                 }
                 if (leftCon_vcap > canvas_vcap.Width)
                 {
-                    var vcapWidth = canvas_vcap.Width - con_vcap.ActualWidth;
-                    Canvas.SetLeft(con_vcap, vcapWidth);
+                    var maxLeft = canvas_vcap.Width - con_vcap.ActualWidth;
+                    Canvas.SetLeft(con_vcap, maxLeft);
                 }
             };
             this.listbox_proportion.SelectionChanged += delegate(object a, SelectionChangedEventArgs b)
@@ -356,10 +355,9 @@ namespace VelraDex
                 // throws here.
                 String str = listbox_proportion.SelectedItem.ToString();
                 str = str.Substring(str.LastIndexOf(":") + 2);
-                String[] sArray = str.Split(new char[] { '%' });
-                str = sArray[0];
-                double scale = Convert.ToInt32(str) / 100.0;
-                this.Scale = scale;
+                String[] parts = str.Split(new char[] { '%' });
+                str = parts[0];
+                this.Scale = Convert.ToInt32(str) / 100.0;
                 ZoomTooltip(str + "%");
             };
             this.btn_autocut.MouseEnter += delegate(object a, MouseEventArgs b)
@@ -408,7 +406,7 @@ namespace VelraDex
             };
             this.MouseMove += delegate(object sender, MouseEventArgs e)
             {
-                UpdateLeftBord(0.5f);
+                UpdateLeftBord(0.5);
             };
             this.rb_huifumoren.Checked += delegate(object a, RoutedEventArgs b)
             {
@@ -687,7 +685,7 @@ namespace VelraDex
                 // The merge runs on a separate thread so the window stays responsive. Every change
                 // to the tooltip is sent back through the Dispatcher, because WPF controls may
                 // only be touched on the UI thread.
-                System.Threading.Thread t = new System.Threading.Thread(new ThreadStart(delegate()
+                System.Threading.Thread threadMerge = new System.Threading.Thread(new ThreadStart(delegate()
                     {
                         this.grid_capture_tooltip.Dispatcher.BeginInvoke(new Action(() =>
                         {
@@ -722,7 +720,7 @@ namespace VelraDex
                             this.grid_capture_tooltip.Visibility = Visibility.Hidden;
                         }));
                     })); 
-                    t.Start();
+                    threadMerge.Start();
             };
             this.menu_TIF.Click += delegate(object a, RoutedEventArgs b)
             {
@@ -746,7 +744,7 @@ namespace VelraDex
                 {
                     return;
                 }
-                System.Threading.Thread t = new System.Threading.Thread(new ThreadStart(delegate()
+                System.Threading.Thread threadMerge = new System.Threading.Thread(new ThreadStart(delegate()
                 {                    
                     this.grid_capture_tooltip.Dispatcher.BeginInvoke(new Action(() =>
                     {
@@ -778,7 +776,7 @@ namespace VelraDex
                         this.grid_capture_tooltip.Visibility = Visibility.Hidden;
                     }));
                 }));
-                t.Start();
+                threadMerge.Start();
             };
             this.menu_print.Click += delegate(object a, RoutedEventArgs b)
             {

@@ -91,9 +91,9 @@ namespace VelraDex
         /// true shows the second camera's capture canvas and settings, and false hides them. Hidden
         /// keeps their layout space.
         /// </summary>
-        private void UpdateSubCamera(bool b)
+        private void UpdateSubCamera(bool bOpen)
         {
-            if (b == true)
+            if (bOpen == true)
             {
                 img_sub.Source = img_OpenSub.Source;
                 btn_vis_Txt.Text = rb_开启副头_text.Text;
@@ -123,7 +123,7 @@ namespace VelraDex
 
             // The options popup is closed in both cases.
             popup_vcaps.IsOpen = false;
-            _leftBorderInfo.bSubIsOn = b;
+            _leftBorderInfo.bSubIsOn = bOpen;
         }
 
         private void SetPicSize()
@@ -145,8 +145,8 @@ namespace VelraDex
                     String strpath = _photos[listbox_img.SelectedIndex].Path;
                     if (File.Exists(strpath))
                     {
-                        String extent = Path.GetExtension(strpath).ToLower();
-                        if (extent == ".jpg" || extent == ".bmp" || extent == ".tif" || extent == ".png")
+                        String extension = Path.GetExtension(strpath).ToLower();
+                        if (extension == ".jpg" || extension == ".bmp" || extension == ".tif" || extension == ".png")
                         {
 
                             FileInfo filInfo = new FileInfo(strpath);
@@ -162,7 +162,6 @@ namespace VelraDex
                             }
                             catch (Exception)
                             {
-                                bitmap = null;
                                 return;
                             }
                             text_size.Visibility = Visibility.Visible;
@@ -171,7 +170,7 @@ namespace VelraDex
 
 
                         }
-                        else if (extent == ".pdf" || extent == ".csv" || extent == ".rtf")
+                        else if (extension == ".pdf" || extension == ".csv" || extension == ".rtf")
                         {
                             FileInfo filInfo = new FileInfo(strpath);
                             long fileLength = filInfo.Length / 1024;
@@ -250,7 +249,7 @@ namespace VelraDex
             }
             return listFilePath;
         }
-        public bool SetPlanCaptureParameter(ButtonInfo bntInfo)
+        public bool SetPlanCaptureParameter(ButtonInfo btnInfo)
         {
             try
             {
@@ -259,46 +258,46 @@ namespace VelraDex
                 // SpecialControl in a plan field means "keep the current global setting". Any
                 // other value overrides it. Noisy and PDFP never come from the plan, only from the
                 // global settings.
-                imgproinfo.Word = (bntInfo.IPI.Word == SpecialControl) ? IPI.Word : bntInfo.IPI.Word;
-                imgproinfo.WM = (bntInfo.IPI.WM == SpecialControl) ? IPI.WM : bntInfo.IPI.WM;
-                imgproinfo.Type = (bntInfo.IPI.Type == SpecialControl) ? IPI.Type : bntInfo.IPI.Type;
+                imgproinfo.Word = (btnInfo.IPI.Word == SpecialControl) ? IPI.Word : btnInfo.IPI.Word;
+                imgproinfo.WM = (btnInfo.IPI.WM == SpecialControl) ? IPI.WM : btnInfo.IPI.WM;
+                imgproinfo.Type = (btnInfo.IPI.Type == SpecialControl) ? IPI.Type : btnInfo.IPI.Type;
                 imgproinfo.Noisy = IPI.Noisy;
-                imgproinfo.JpgP = (bntInfo.IPI.JpgP == SpecialControl) ? IPI.JpgP : bntInfo.IPI.JpgP;
-                imgproinfo.Format = (bntInfo.IPI.Format == SpecialControl) ? IPI.Format : bntInfo.IPI.Format;
-                imgproinfo.FontHV = (bntInfo.IPI.FontHV == SpecialControl) ? IPI.FontHV : bntInfo.IPI.FontHV;
-                imgproinfo.Font = (bntInfo.IPI.Font == SpecialControl) ? IPI.Font : bntInfo.IPI.Font;
-                imgproinfo.Distort = (bntInfo.IPI.Distort == SpecialControl) ? IPI.Distort : bntInfo.IPI.Distort;
-                imgproinfo.Bk = (bntInfo.IPI.Bk == SpecialControl) ? IPI.Bk : bntInfo.IPI.Bk;
-                imgproinfo.AdjustSkew = (bntInfo.IPI.AdjustSkew == SpecialControl) ? IPI.AdjustSkew : bntInfo.IPI.AdjustSkew;
+                imgproinfo.JpgP = (btnInfo.IPI.JpgP == SpecialControl) ? IPI.JpgP : btnInfo.IPI.JpgP;
+                imgproinfo.Format = (btnInfo.IPI.Format == SpecialControl) ? IPI.Format : btnInfo.IPI.Format;
+                imgproinfo.FontHV = (btnInfo.IPI.FontHV == SpecialControl) ? IPI.FontHV : btnInfo.IPI.FontHV;
+                imgproinfo.Font = (btnInfo.IPI.Font == SpecialControl) ? IPI.Font : btnInfo.IPI.Font;
+                imgproinfo.Distort = (btnInfo.IPI.Distort == SpecialControl) ? IPI.Distort : btnInfo.IPI.Distort;
+                imgproinfo.Bk = (btnInfo.IPI.Bk == SpecialControl) ? IPI.Bk : btnInfo.IPI.Bk;
+                imgproinfo.AdjustSkew = (btnInfo.IPI.AdjustSkew == SpecialControl) ? IPI.AdjustSkew : btnInfo.IPI.AdjustSkew;
                 imgproinfo.PDFP = IPI.PDFP;
                 Capture_IPI = imgproinfo;
 
                 RcoInfo rcoinfo = new RcoInfo();
-                rcoinfo.RcoType = ((bntInfo.RI.RcoType == SpecialControl) ? RI.RcoType : bntInfo.RI.RcoType);
-                rcoinfo.PassportType = ((bntInfo.RI.PassportType == SpecialControl) ? RI.PassportType : bntInfo.RI.PassportType);
+                rcoinfo.RcoType = ((btnInfo.RI.RcoType == SpecialControl) ? RI.RcoType : btnInfo.RI.RcoType);
+                rcoinfo.PassportType = ((btnInfo.RI.PassportType == SpecialControl) ? RI.PassportType : btnInfo.RI.PassportType);
                 Capture_RI = rcoinfo;
 
                 //获取左边栏的信息
                 LeftBordInfo leftbordinfo = new LeftBordInfo();
-                leftbordinfo.CaptureSize = ((bntInfo.LBI.CaptureSize == SpecialControl) ? LeftBorderInfo.CaptureSize : bntInfo.LBI.CaptureSize);
-                leftbordinfo.CaptureStyle = ((bntInfo.LBI.CaptureStyle == SpecialControl) ? LeftBorderInfo.CaptureStyle : bntInfo.LBI.CaptureStyle);
-                leftbordinfo.Exp = ((bntInfo.LBI.Exp == SpecialControl) ? LeftBorderInfo.Exp : bntInfo.LBI.Exp);
-                leftbordinfo.Skew = ((bntInfo.LBI.Skew == SpecialControl) ? LeftBorderInfo.Skew : bntInfo.LBI.Skew);
+                leftbordinfo.CaptureSize = ((btnInfo.LBI.CaptureSize == SpecialControl) ? LeftBorderInfo.CaptureSize : btnInfo.LBI.CaptureSize);
+                leftbordinfo.CaptureStyle = ((btnInfo.LBI.CaptureStyle == SpecialControl) ? LeftBorderInfo.CaptureStyle : btnInfo.LBI.CaptureStyle);
+                leftbordinfo.Exp = ((btnInfo.LBI.Exp == SpecialControl) ? LeftBorderInfo.Exp : btnInfo.LBI.Exp);
+                leftbordinfo.Skew = ((btnInfo.LBI.Skew == SpecialControl) ? LeftBorderInfo.Skew : btnInfo.LBI.Skew);
 
                 Capture_LBI = leftbordinfo;
 
                 //合并参数
                 MergerInfo mergerinfo = new MergerInfo();
-                mergerinfo.CaptureType = ((bntInfo.MI.CaptureType == SpecialControl) ? MI.CaptureType : bntInfo.MI.CaptureType);
-                mergerinfo.FileMergeType = ((bntInfo.MI.FileMergeType == SpecialControl) ? MI.FileMergeType : bntInfo.MI.FileMergeType);
-                mergerinfo.MergerType = ((bntInfo.MI.MergerType == SpecialControl) ? MI.MergerType : bntInfo.MI.MergerType);
-                mergerinfo.OpenAF = ((bntInfo.MI.OpenAF == SpecialControl) ? MI.OpenAF : bntInfo.MI.OpenAF);
-                mergerinfo.Sec = ((bntInfo.MI.Sec == SpecialControl) ? MI.Sec : bntInfo.MI.Sec);
-                mergerinfo.Sensitivity = ((bntInfo.MI.Sensitivity == SpecialControl) ? MI.Sensitivity : bntInfo.MI.Sensitivity);
+                mergerinfo.CaptureType = ((btnInfo.MI.CaptureType == SpecialControl) ? MI.CaptureType : btnInfo.MI.CaptureType);
+                mergerinfo.FileMergeType = ((btnInfo.MI.FileMergeType == SpecialControl) ? MI.FileMergeType : btnInfo.MI.FileMergeType);
+                mergerinfo.MergerType = ((btnInfo.MI.MergerType == SpecialControl) ? MI.MergerType : btnInfo.MI.MergerType);
+                mergerinfo.OpenAF = ((btnInfo.MI.OpenAF == SpecialControl) ? MI.OpenAF : btnInfo.MI.OpenAF);
+                mergerinfo.Sec = ((btnInfo.MI.Sec == SpecialControl) ? MI.Sec : btnInfo.MI.Sec);
+                mergerinfo.Sensitivity = ((btnInfo.MI.Sensitivity == SpecialControl) ? MI.Sensitivity : btnInfo.MI.Sensitivity);
                 Capture_MI = mergerinfo;
 
                 // A SpecialControl FunType becomes 0, not the current global value.
-                Capture_FunType = ((bntInfo.FunType == SpecialControl) ? 0 : bntInfo.FunType);
+                Capture_FunType = ((btnInfo.FunType == SpecialControl) ? 0 : btnInfo.FunType);
 
                 // This copies the VI reference itself, so later changes to either name affect the
                 // same object.
@@ -308,19 +307,19 @@ namespace VelraDex
                 SaveInfo saveInfo = new SaveInfo();
                 // The prefix uses null, not SpecialControl, to mean "keep the global value".
                 // Folder always comes from the global settings.
-                saveInfo.Prefix = (bntInfo.SI.Prefix == null) ? SI.Prefix : bntInfo.SI.Prefix;
-                saveInfo.Barcode = ((bntInfo.SI.Barcode == SpecialControl) ? SI.Barcode : bntInfo.SI.Barcode);
-                saveInfo.Data = ((bntInfo.SI.Data == SpecialControl) ? SI.Data : bntInfo.SI.Data);
-                saveInfo.SN = ((bntInfo.SI.SN == SpecialControl) ? SI.SN : bntInfo.SI.SN);
+                saveInfo.Prefix = (btnInfo.SI.Prefix == null) ? SI.Prefix : btnInfo.SI.Prefix;
+                saveInfo.Barcode = ((btnInfo.SI.Barcode == SpecialControl) ? SI.Barcode : btnInfo.SI.Barcode);
+                saveInfo.Data = ((btnInfo.SI.Data == SpecialControl) ? SI.Data : btnInfo.SI.Data);
+                saveInfo.SN = ((btnInfo.SI.SN == SpecialControl) ? SI.SN : btnInfo.SI.SN);
                 saveInfo.Folder = SI.Folder;
                 Capture_SI = saveInfo;
 
 
                 //设备通道
                 DevInfo devinfo = new DevInfo();
-                devinfo.CurDev = (bntInfo.DI.CurDev == SpecialControl) ? DVI.CurDev : bntInfo.DI.CurDev;
-                devinfo.CurRes = (bntInfo.DI.CurRes == SpecialControl) ? DVI.CurRes : bntInfo.DI.CurRes;
-                devinfo.PhotoModel = ((bntInfo.DI.PhotoModel == SpecialControl) ? DVI.PhotoModel : bntInfo.DI.PhotoModel);
+                devinfo.CurDev = (btnInfo.DI.CurDev == SpecialControl) ? DVI.CurDev : btnInfo.DI.CurDev;
+                devinfo.CurRes = (btnInfo.DI.CurRes == SpecialControl) ? DVI.CurRes : btnInfo.DI.CurRes;
+                devinfo.PhotoModel = ((btnInfo.DI.PhotoModel == SpecialControl) ? DVI.PhotoModel : btnInfo.DI.PhotoModel);
                 Capture_DI = devinfo;
                 
                 return true;
@@ -340,10 +339,9 @@ namespace VelraDex
             {
                 // A missing subkey or value throws, and the catch turns that into "". Callers
                 // cannot tell a missing entry from an empty value.
-                RegistryKey rk = Registry.LocalMachine;
-                using (RegistryKey rk2 = rk.OpenSubKey(path))
+                using (RegistryKey subKey = Registry.LocalMachine.OpenSubKey(path))
                 {
-                    return rk2.GetValue(name).ToString();
+                    return subKey.GetValue(name).ToString();
                 }
             }
             catch (Exception)
@@ -491,7 +489,7 @@ namespace VelraDex
                                     }
                                     btn_moreset.IsEnabled = false;
                                     btn_capture.IsEnabled = false;
-                                }, null);
+                                });
                                 List<string> filePathCollection = CapturePicture();
 
                                 this.Dispatcher.Invoke(() =>
@@ -522,7 +520,7 @@ namespace VelraDex
                                     {
                                         Fun(filePathCollection, Capture_FunType);
                                     }
-                                }, null);
+                                });
 
                                 this.Dispatcher.Invoke(() =>
                                 {
@@ -558,7 +556,7 @@ namespace VelraDex
                                         btn_moreset.IsEnabled = true;
                                         btn_capture.IsEnabled = true;
                                     }
-                                }, null);
+                                });
                             });
                         }
                     }
@@ -650,7 +648,7 @@ namespace VelraDex
                                     }
                                     btn_moreset.IsEnabled = false;
                                     btn_capture.IsEnabled = false;
-                                }, null);
+                                });
                                 List<string> filePathCollection = CapturePicture();
 
                                 this.Dispatcher.Invoke(() =>
@@ -675,7 +673,7 @@ namespace VelraDex
                                     {
                                         Fun(filePathCollection, Capture_FunType);
                                     }
-                                }, null);
+                                });
 
                                 this.Dispatcher.Invoke(() =>
                                 {
@@ -708,7 +706,7 @@ namespace VelraDex
                                         btn_moreset.IsEnabled = true;
                                         btn_capture.IsEnabled = true;
                                     }
-                                }, null);
+                                });
 
                             });
                         }
@@ -804,7 +802,7 @@ namespace VelraDex
                                     }
                                     btn_moreset.IsEnabled = false;
                                     btn_capture.IsEnabled = false;
-                                }, null);
+                                });
                                 List<string> filePathCollection = CapturePicture();
 
                                 this.Dispatcher.Invoke(() =>
@@ -830,7 +828,7 @@ namespace VelraDex
                                     {
                                         Fun(filePathCollection, Capture_FunType);
                                     }
-                                }, null);
+                                });
 
                                 this.Dispatcher.Invoke(() =>
                                 {
@@ -863,7 +861,7 @@ namespace VelraDex
                                         btn_moreset.IsEnabled = true;
                                         btn_capture.IsEnabled = true;
                                     }
-                                }, null);
+                                });
 
                             });
                         }
@@ -890,11 +888,10 @@ namespace VelraDex
 
         public static double GetJPGSize(double ratio)
         {
-            double size = 0;
             // Estimated JPEG size from the quality ratio (0 to 100) and the current resolution.
             // For example, ratio 80 at 1920x1080 gives 0.8 × 2073600 × 0.6853739 ≈ 1136953, then
             // divided by 1000 gives about 1137.
-            size = ((ratio / 100.0) * GlobalHelper.VideoControl.CurrentResolution.Height * GlobalHelper.VideoControl.CurrentResolution.Width * 0.6853739);
+            double size = ((ratio / 100.0) * GlobalHelper.VideoControl.CurrentResolution.Height * GlobalHelper.VideoControl.CurrentResolution.Width * 0.6853739);
             return size / 1000.0;  // Kb
         }
 

@@ -360,28 +360,28 @@ namespace VelraDex
         }
 
         /// <summary>
-        /// 触控信号监视: the touch-key thread (TouchKey) clears IsTouchKeyBlock while it waits in
+        /// 触控信号监视: the touch-key thread (TouchKey) clears IsTouchKeyAnswered while it waits in
         /// GetSnapState and sets it when the read comes back. No read back over two ticks means no
         /// camera signal (none there, or a shielded one); the tip is shown once, as a window so it
         /// is seen in tray mode too, and again only after reads have come back.
         /// </summary>
         private void SetTouchKeyTimer()
         {
-            bool bLastBlock = true;
+            bool bLastAnswered = true;
             TouchKeyTimer = new DispatcherTimer();
             TouchKeyTimer.Interval = TimeSpan.FromSeconds(1);
             TouchKeyTimer.Tick += (a, b) =>
             {
-                if (IsTouchKeyBlock)
+                if (IsTouchKeyAnswered)
                 {
                     wtpNoCamera = null;
                 }
-                else if (!bLastBlock && wtpNoCamera == null && !isUninitFinish)
+                else if (!bLastAnswered && wtpNoCamera == null && !isUninitFinish)
                 {
                     wtpNoCamera = new win_Tip(Application.Current.Resources["string_main_USB_Fail"] as string);
                     wtpNoCamera.Show();
                 }
-                bLastBlock = IsTouchKeyBlock;
+                bLastAnswered = IsTouchKeyAnswered;
             };
             TouchKeyTimer.Start();
         }

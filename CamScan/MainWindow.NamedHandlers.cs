@@ -47,11 +47,11 @@ namespace VelraDex
         public static bool codeResult = false;
         public static int touchKeyState = 0;
         public static bool IsFingerUp = true;
-        public static int min = 0;
-        public static int max = 0;
-        public static int lvalue = 0;
-        public static int ldefault = 0;
-        public static int flag = 0;
+        public static int brightmin = 0;
+        public static int brightmax = 0;
+        public static int brightlvalue = 0;
+        public static int brightldefault = 0;
+        public static int brightflag = 0;
 
 
         public static int satmin = 0;
@@ -73,7 +73,7 @@ namespace VelraDex
         //删除照片
         private void DeletePhoto()
         {
-            _photos.Remove(ph);
+            _photos.Remove(loadingPhoto);
         }
         #region 定时拍照
         //开始定时拍照倒计时
@@ -104,9 +104,9 @@ private void StartAutoCaptureCountdown()
         /// <summary>
         /// 获取预览图分辨率变化事件处理
         /// </summary>
-        /// <param name="sed"></param>
+        /// <param name="sender"></param>
         /// <param name="args"></param>
-private void OnResolutionChanged(object sed, ResolutionChangedEventArgs args)
+private void OnResolutionChanged(object sender, ResolutionChangedEventArgs args)
         {
             img_capture_video.Height = args.RealHeight;
             img_capture_video.Width = args.RealWidth;
@@ -123,8 +123,8 @@ private void OnResolutionChanged(object sed, ResolutionChangedEventArgs args)
 
             // A zero result from AutoFocus is the only case that shows the auto focus button; any
             // other return hides it.
-            int nflag = SnapShotHelper.AutoFocus(DeviceType.Camera, 0);
-            if (nflag == 0)
+            int nRslt = SnapShotHelper.AutoFocus(DeviceType.Camera, 0);
+            if (nRslt == 0)
             {
                 btn_AutoFocus.Visibility = Visibility.Visible;
             }
@@ -195,13 +195,13 @@ private void OnDeviceReleased(object sender, DeviceCollectionChangedEventArgs e)
                 {
                     // Both format options follow the license flag, and isLicense ends up holding
                     // that same flag.
-                    isLicense = wb.radio_PDF.IsEnabled = args.IsCameraLicense;
+                    wb.radio_PDF.IsEnabled = args.IsCameraLicense;
                     isLicense = wb.radio_TIF.IsEnabled = args.IsCameraLicense;
                 }));
             }
             //亮度
             GlobalHelper.VideoControl.GetVideoParameter(
-         (int)DeviceType.Camera, 0, 0, ref min, ref max, ref lvalue, ref ldefault, ref flag);
+         (int)DeviceType.Camera, 0, 0, ref brightmin, ref brightmax, ref brightlvalue, ref brightldefault, ref brightflag);
             //饱和度
             GlobalHelper.VideoControl.GetVideoParameter(
           (int)DeviceType.Camera, 0, 3, ref satmin, ref satmax, ref satlvalue, ref satldefault, ref satflag);
@@ -216,13 +216,13 @@ private void OnDeviceReleased(object sender, DeviceCollectionChangedEventArgs e)
             }
             // The current photo is removed only if it is still in the collection. Removing it
             // twice is harmless.
-            if (null != ph)
+            if (null != loadingPhoto)
             {
                 this.Dispatcher.Invoke(new Action(delegate
                 {
-                    if (_photos.Contains(ph))
+                    if (_photos.Contains(loadingPhoto))
                     {
-                        _photos.Remove(ph);
+                        _photos.Remove(loadingPhoto);
                     }
                 }));
             }
@@ -333,21 +333,21 @@ private void OnCameraError(object sender, ErrorEventArgs e)
 private void StatusBar_Toggle(object sender, RoutedEventArgs e)
         {
 
-            GridLength gl = new GridLength(31);
-            GridLength gl2 = new GridLength(0);
+            GridLength glMax = new GridLength(31);
+            GridLength glMin = new GridLength(0);
             // Row 3 acts as a toggle between 31 pixels (shown) and 0 (hidden). Any height other
             // than exactly 31 is treated as hidden, and the toggle shows the row.
-            if (grid_main.RowDefinitions[3].Height == gl)
+            if (grid_main.RowDefinitions[3].Height == glMax)
             {
                 img_StatusBar1.Visibility = Visibility.Collapsed;
                 img_StatusBar2.Visibility = Visibility.Visible;
-                grid_main.RowDefinitions[3].Height = gl2;
+                grid_main.RowDefinitions[3].Height = glMin;
             }
             else
             {
                 img_StatusBar1.Visibility = Visibility.Visible;
                 img_StatusBar2.Visibility = Visibility.Collapsed;
-                grid_main.RowDefinitions[3].Height = gl;
+                grid_main.RowDefinitions[3].Height = glMax;
             }
         }
 
@@ -534,9 +534,9 @@ private void OpenFolder_MouseLeave(object sender, MouseEventArgs e)
         }
         void RemoveCurrentPhoto()
         {
-            if (_photos.Contains(ph))
+            if (_photos.Contains(loadingPhoto))
             {
-                _photos.Remove(ph);
+                _photos.Remove(loadingPhoto);
 
 
             }

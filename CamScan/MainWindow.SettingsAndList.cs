@@ -262,17 +262,17 @@ namespace VelraDex
         }
 
         /// <summary>
-        /// Adds the entry from any thread, in place of the loading placeholder ph, and selects it
+        /// Adds the entry from any thread, in place of the loading placeholder loadingPhoto, and selects it
         /// (the list's SelectionChanged shows its size).
         /// </summary>
         public void AddToList(Photo photo)
         {
             this.Dispatcher.Invoke(new Action(() =>
             {
-                // A double capture's two clicks each put ph in the list.
-                while (_photos.Contains(ph))
+                // A double capture's two clicks each put loadingPhoto in the list.
+                while (_photos.Contains(loadingPhoto))
                 {
-                    _photos.Remove(ph);
+                    _photos.Remove(loadingPhoto);
                 }
                 _photos.Add(photo);
                 listbox_img.SelectedItem = photo;

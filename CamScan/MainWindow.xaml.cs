@@ -120,7 +120,7 @@ namespace VelraDex
         /// </summary>
         public bool IsDeputyCapture = false;
 
-        private Thread t;
+        private Thread _threadTouchKey;
         private bool isLicense;
         public Line _lineAB;
         public Line _lineBC;
@@ -152,7 +152,7 @@ namespace VelraDex
         private LoginInfo _li;
         private wMerge wb;
         private DispatcherTimer _timerMP;
-        private bool IsTouchKeyBlock;
+        private bool IsTouchKeyAnswered;
         public double dPreviewMarginLeft;
         private bool _isMouseDown;
         public bool _bIsShowTray;
@@ -381,8 +381,8 @@ namespace VelraDex
                 }
                 // The label is rounded to two places. For example, 0.756 shows as "76%", while
                 // Scale itself keeps 0.756.
-                double dLog = Math.Round(scale, 2);
-                ScaleNumber = (dLog * 100).ToString() + "%";
+                double dRounded = Math.Round(scale, 2);
+                ScaleNumber = (dRounded * 100).ToString() + "%";
                 // Invoke is synchronous, so the setter can be used from a worker thread. The zoom
                 // tooltip is then updated before PropertyChanged fires.
                 Dispatcher.Invoke(new Action(() =>
