@@ -27,14 +27,14 @@ namespace VelraDex
             get
             {
                 // Yields an empty string when neither group is enabled.
-                string tmp = "";
+                string filter = "";
                 if (ImageEnable)
                 {
-                    tmp += ImageFilesFilter;
+                    filter += ImageFilesFilter;
                 }
                 if(DocFilesEnable)
-                    tmp += (tmp == "" ? "" : ",") + DocFilesFilter;
-                return tmp;
+                    filter += (filter == "" ? "" : ",") + DocFilesFilter;
+                return filter;
             }
         }
 
@@ -45,10 +45,10 @@ namespace VelraDex
             FileInfo fInfo = new FileInfo(szImg);
             if (fInfo == null)
                 return false;
-            string ExtN = fInfo.Extension;
+            string extension = fInfo.Extension;
             // Extension keeps its leading dot, so it matches entries such as ".jpg"; only the last
             // suffix counts, and the match ignores case, so "scan.JPG" is an image.
-            if (ImageFilesFilter.Split(',').Contains(ExtN, StringComparer.OrdinalIgnoreCase))
+            if (ImageFilesFilter.Split(',').Contains(extension, StringComparer.OrdinalIgnoreCase))
                 return true;
             return false;
         }

@@ -338,28 +338,28 @@ namespace VelraDex
 					code = code.Replace('|', '_');
 					if (code.Length > 0)
 					{
-						string filepath = Path.GetDirectoryName(fp);
+						string folder = Path.GetDirectoryName(fp);
 						string fileType = Path.GetExtension(fp);
-						string fp_temp = filepath + "\\" + code + fileType;
+						string barcodePath = folder + "\\" + code + fileType;
 						// Appends _1, _2, and so on until the name is free. nBarcodeIndex restarts
 						// at 1 on every capture.
-						while (File.Exists(fp_temp))
+						while (File.Exists(barcodePath))
 						{
-							fp_temp = filepath + "\\" + code + "_" + nBarcodeIndex + fileType;
+							barcodePath = folder + "\\" + code + "_" + nBarcodeIndex + fileType;
 							nBarcodeIndex++;
 						}
 						// If the move fails, the file keeps its old name and fp_build points to it.
 						try
 						{
-							File.Move(fp, fp_temp);
+							File.Move(fp, barcodePath);
 						}
 						catch (Exception)
 						{
-							fp_temp = fp;
+							barcodePath = fp;
 						}
 						// This replaces whatever SnapshotCapture wrote into the buffer, so a
 						// ';'-separated multi-path result is reduced to the renamed single path.
-						fp_build = new StringBuilder(fp_temp, 1024);
+						fp_build = new StringBuilder(barcodePath, 1024);
 					}
 				}
 			}
@@ -367,27 +367,27 @@ namespace VelraDex
 			{
 				// The SDK can return several files separated by ';'. Each one is renamed with its
 				// 1-based index.
-				string[] ps = fp_build.ToString().Split(new string[]
+				string[] paths = fp_build.ToString().Split(new string[]
 				{
 					";"
 				}, StringSplitOptions.RemoveEmptyEntries);
-				if (ps.Count<string>() > 1)
+				if (paths.Length > 1)
 				{
 					// Renames from last to first and then reverses the list, so the list ends in
 					// capture order.
-					for (int i = ps.Length - 1; i >= 0; i--)
+					for (int i = paths.Length - 1; i >= 0; i--)
 					{
-						MainWindow.ConvertMultiplePaths(filePath, ps, i);
+						MainWindow.ConvertMultiplePaths(filePath, paths, i);
 					}
 					filePath.Reverse();
 				}
 				else if (Capture_LBI.Skew == 2 && isLicense)
 				{
-					MainWindow.ConvertMultiplePaths(filePath, ps, 0);
+					MainWindow.ConvertMultiplePaths(filePath, paths, 0);
 				}
 				else
 				{
-					filePath.Add(ps[0]);
+					filePath.Add(paths[0]);
 				}
 			}
 			else
@@ -481,13 +481,13 @@ namespace VelraDex
 						}
 						break;
 					case 2:
-						string path = Path.GetDirectoryName(filePath[0]);
+						string folder = Path.GetDirectoryName(filePath[0]);
 						// Picks the first free name among BarCode.csv, BarCode1.csv, and so on.
-						string csvPath = path + "\\BarCode.csv";
+						string csvPath = folder + "\\BarCode.csv";
 						int n = 1;
 						while (File.Exists(csvPath))
 						{
-							csvPath = path + "\\BarCode" + n + ".csv";
+							csvPath = folder + "\\BarCode" + n + ".csv";
 							n++;
 						}
 						MainWindow.DoubleCapture_FirstImg = csvPath;

@@ -21,40 +21,40 @@ namespace VelraDex
 
         object IMultiValueConverter.Convert(object[] values, Type targetType, object parameter, CultureInfo culture)
         {
-            string str = values[0].ToString();
+            string strImagePath = values[0].ToString();
             // For GIF entries, tmp.jpg in the user's Documents folder is shown when it exists.
-            string filepath = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "\\tmp.jpg";
-            if (!File.Exists(str))
+            string strGifPreviewPath = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "\\tmp.jpg";
+            if (!File.Exists(strImagePath))
             {
-                str = AppDomain.CurrentDomain.BaseDirectory + "\\Format\\Format_Null.png";
+                strImagePath = AppDomain.CurrentDomain.BaseDirectory + "\\Format\\Format_Null.png";
             }
 
             // Extensions are matched by substring, and the first match wins. Any path that matches
             // none is loaded as an image itself, including the Format_Null.png substitute.
-            if (Path.GetExtension(str).ToLower().Contains("pdf"))
+            if (Path.GetExtension(strImagePath).ToLower().Contains("pdf"))
             {
-                str = AppDomain.CurrentDomain.BaseDirectory + "\\Format\\Format_pdf.png";
+                strImagePath = AppDomain.CurrentDomain.BaseDirectory + "\\Format\\Format_pdf.png";
             }
-            else if (Path.GetExtension(str).ToLower().Contains("txt"))
+            else if (Path.GetExtension(strImagePath).ToLower().Contains("txt"))
             {
-                str = AppDomain.CurrentDomain.BaseDirectory + "\\Format\\Format_Txt.png";
+                strImagePath = AppDomain.CurrentDomain.BaseDirectory + "\\Format\\Format_Txt.png";
             }
-            else if (Path.GetExtension(str).ToLower().Contains("docx"))
+            else if (Path.GetExtension(strImagePath).ToLower().Contains("docx"))
             {
-                str = AppDomain.CurrentDomain.BaseDirectory + "\\Format\\Format_doc.png";
+                strImagePath = AppDomain.CurrentDomain.BaseDirectory + "\\Format\\Format_doc.png";
             }
-            else if (Path.GetExtension(str).ToLower().Contains("rtf"))
+            else if (Path.GetExtension(strImagePath).ToLower().Contains("rtf"))
             {
-                str = AppDomain.CurrentDomain.BaseDirectory + "\\Format\\Format_Rtf.png";
+                strImagePath = AppDomain.CurrentDomain.BaseDirectory + "\\Format\\Format_Rtf.png";
             }
-            else if (Path.GetExtension(str).ToLower().Contains("csv"))
+            else if (Path.GetExtension(strImagePath).ToLower().Contains("csv"))
             {
-                str = AppDomain.CurrentDomain.BaseDirectory + "\\Format\\Format_csv.png";
+                strImagePath = AppDomain.CurrentDomain.BaseDirectory + "\\Format\\Format_csv.png";
             }
-            else if (Path.GetExtension(str).ToLower().Contains("gif"))
+            else if (Path.GetExtension(strImagePath).ToLower().Contains("gif"))
             {
-                if (File.Exists(filepath)) str = filepath;
-                else str = AppDomain.CurrentDomain.BaseDirectory + "\\Format\\Format_Gif.png";
+                if (File.Exists(strGifPreviewPath)) strImagePath = strGifPreviewPath;
+                else strImagePath = AppDomain.CurrentDomain.BaseDirectory + "\\Format\\Format_Gif.png";
             }
 
 
@@ -63,7 +63,7 @@ namespace VelraDex
             iconDic.Clear();
             try
             {
-                using (System.Drawing.Image image = System.Drawing.Image.FromFile(str))
+                using (System.Drawing.Image image = System.Drawing.Image.FromFile(strImagePath))
                 {
                     int wid = 0; int heig = 0;
                     // Images wider than 1.2:1 are scaled to width 120 and the rest to height 100.
@@ -80,11 +80,11 @@ namespace VelraDex
                         wid = image.Width * 100 / image.Height;
                     }
 
-                    System.Drawing.Image ig = image.GetThumbnailImage(wid, heig, () => false, IntPtr.Zero);
+                    System.Drawing.Image thumbnail = image.GetThumbnailImage(wid, heig, () => false, IntPtr.Zero);
 
                     using (MemoryStream stream = new MemoryStream())
                     {
-                        ig.Save(stream, System.Drawing.Imaging.ImageFormat.Png);
+                        thumbnail.Save(stream, System.Drawing.Imaging.ImageFormat.Png);
                         BitmapImage icns = new BitmapImage();
                         icns.BeginInit();
                         icns.StreamSource = stream;
@@ -94,9 +94,9 @@ namespace VelraDex
                         // height follows the aspect ratio.
                         icns.CacheOption = BitmapCacheOption.OnLoad;
                         icns.EndInit();
-                        iconDic.Add(str, icns);
-                        ig.Dispose();
-                        return iconDic[str];
+                        iconDic.Add(strImagePath, icns);
+                        thumbnail.Dispose();
+                        return iconDic[strImagePath];
                     }
                 }
             }
@@ -112,20 +112,20 @@ namespace VelraDex
                     int wid = image.Width / 3;
                     int heig = wid * image.Height / image.Width;
 
-                    System.Drawing.Image ig = image.GetThumbnailImage(wid, heig, () => false, IntPtr.Zero);
+                    System.Drawing.Image thumbnail = image.GetThumbnailImage(wid, heig, () => false, IntPtr.Zero);
 
                     using (MemoryStream stream = new MemoryStream())
                     {
-                        ig.Save(stream, System.Drawing.Imaging.ImageFormat.Png);
+                        thumbnail.Save(stream, System.Drawing.Imaging.ImageFormat.Png);
                         BitmapImage icns = new BitmapImage();
                         icns.BeginInit();
                         icns.StreamSource = stream;
                         icns.DecodePixelWidth = 100;
                         icns.CacheOption = BitmapCacheOption.OnLoad;
                         icns.EndInit();
-                        iconDic.Add(str, icns);
-                        ig.Dispose();
-                        return iconDic[str];
+                        iconDic.Add(strImagePath, icns);
+                        thumbnail.Dispose();
+                        return iconDic[strImagePath];
                     }
                 }
                 finally

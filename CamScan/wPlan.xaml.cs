@@ -23,7 +23,7 @@ namespace VelraDex
         #region
         public bool IsOK = false;
         StackPanel lastTile = new StackPanel();
-        DispatcherTimer _timerMP = new DispatcherTimer();
+        DispatcherTimer _tooltipTimer = new DispatcherTimer();
         #endregion
         public wPlan(List<ButtonInfo> listBTI,List<ButtonInfo> selBTI)
         {
@@ -453,7 +453,7 @@ namespace VelraDex
                         // Unchecked for this box.
                         if (SelBTI.Count >= 10)
                         {
-                            ZoomTooltip(Application.Current.Resources["string_Plan_Tips"] as string);
+                            ShowTooltip(Application.Current.Resources["string_Plan_Tips"] as string);
                             cb.IsChecked = false;
                             return;
                         }
@@ -539,7 +539,7 @@ namespace VelraDex
         }
 
         #region UI动画
-        public void ZoomTooltip(string tooltips)
+        public void ShowTooltip(string tooltips)
         {
             grid_tooltip.Visibility = Visibility.Visible;
             label_tooltip.Content = tooltips;
@@ -547,19 +547,19 @@ namespace VelraDex
             {
                 // Stopping before Start restarts the two-second window, so a repeated message
                 // stays up for a full two seconds.
-                _timerMP.Stop();
-                _timerMP.Interval = TimeSpan.FromMilliseconds(2000);
+                _tooltipTimer.Stop();
+                _tooltipTimer.Interval = TimeSpan.FromMilliseconds(2000);
                 // Attached once, however often the tooltip is shown.
-                _timerMP.Tick -= TimerMP_Tick;
-                _timerMP.Tick += TimerMP_Tick;
-                _timerMP.Start();
+                _tooltipTimer.Tick -= TooltipTimer_Tick;
+                _tooltipTimer.Tick += TooltipTimer_Tick;
+                _tooltipTimer.Start();
             }
         }
 
-        private void TimerMP_Tick(object sender, EventArgs e)
+        private void TooltipTimer_Tick(object sender, EventArgs e)
         {
             grid_tooltip.Visibility = System.Windows.Visibility.Hidden;
-            _timerMP.Stop();
+            _tooltipTimer.Stop();
         }
         #endregion
     }

@@ -16,7 +16,7 @@ namespace CamScan.Tests
         private readonly SoftInfo softInfo = XMLHelper.si;
         private readonly string home = Environment.GetEnvironmentVariable("HOME");
         private readonly bool imageEnable = ListFilesFilter.ImageEnable;
-        private readonly bool exeFilesEnable = ListFilesFilter.DocFilesEnable;
+        private readonly bool docFilesEnable = ListFilesFilter.DocFilesEnable;
 
         public HelperTests()
         {
@@ -30,7 +30,7 @@ namespace CamScan.Tests
             XMLHelper.si = softInfo;
             Environment.SetEnvironmentVariable("HOME", home);
             ListFilesFilter.ImageEnable = imageEnable;
-            ListFilesFilter.DocFilesEnable = exeFilesEnable;
+            ListFilesFilter.DocFilesEnable = docFilesEnable;
             base.Dispose();
         }
 

@@ -166,7 +166,7 @@ namespace SelvaZa
             
             // http://msdn.microsoft.com/en-us/library/windows/desktop/ms646271(v=vs.85).aspx
             inputs[ 0 ].union.keyboardInput.time = 0; // Windows will provide its own timestamp
-            inputs[ 0 ].union.keyboardInput.dwExtraInfo = new IntPtr(0);
+            inputs[ 0 ].union.keyboardInput.dwExtraInfo = IntPtr.Zero;
             
             // The cbSize argument must equal the marshalled INPUT size, or Windows rejects the
             // call.
