@@ -31,7 +31,7 @@ namespace VelraDex
                 string[] infoArray = info.Split('|');
                 string Name = infoArray[0];
                 string Gender = infoArray[1];
-                string Cethnic = infoArray[2];
+                string Ethnic = infoArray[2];
                 string Birthday = infoArray[3];
                 string Address = infoArray[4];
                 string ID = infoArray[5];
@@ -52,14 +52,13 @@ namespace VelraDex
 
                 xSheet.Cells[2, 1] = Name;
                 xSheet.Cells[2, 2] = Gender;
-                xSheet.Cells[2, 3] = Cethnic;
+                xSheet.Cells[2, 3] = Ethnic;
                 xSheet.Cells[2, 4] = Birthday;
                 xSheet.Cells[2, 5] = Address;
                 xSheet.Cells[2, 6] = ID;
 
-                Microsoft.Office.Interop.Excel.Range rng = null;
                 // Sets the width for columns B to H; column A keeps its default width.
-                rng = xSheet.get_Range("B1", "H1");
+                Microsoft.Office.Interop.Excel.Range rng = xSheet.get_Range("B1", "H1");
                 rng.ColumnWidth = 10;
 
                 try
@@ -76,7 +75,7 @@ namespace VelraDex
                 {
                     // Runs whether or not the save worked, so no Excel instance started here is
                     // left open.
-                    ExcelHelper.KillAllExcel(excel);
+                    ExcelHelper.KillExcel(excel);
                 }
             }
             catch (Exception)
@@ -102,7 +101,7 @@ namespace VelraDex
         /// Quits and releases the COM object, then closes the EXCEL process that excelApp runs in,
         /// and no other.
         /// </summary>
-        public static bool KillAllExcel(Excel.Application excelApp)
+        public static bool KillExcel(Excel.Application excelApp)
         {
             try
             {
@@ -122,8 +121,6 @@ namespace VelraDex
                         }
                     }
 
-                    // This only clears the parameter; the caller's reference is not changed.
-                    excelApp = null;
                     return true;
                 }
             }

@@ -28,7 +28,7 @@ namespace VelraDex
         public static extern int CmOCRSDK_GetLanguageName(int index, ref StringBuilder lan);
 
         [DllImport(@"IRIS\CmOCRSDK_IRIS.dll", CallingConvention = CallingConvention.Cdecl)]
-        public static extern int CmOCRSDK_GetFileTypeCount(ref int index);
+        public static extern int CmOCRSDK_GetFileTypeCount(ref int count);
 
         [DllImport(@"IRIS\CmOCRSDK_IRIS.dll", CallingConvention = CallingConvention.Cdecl)]
         public static extern int CmOCRSDK_GetFileTypeName(int index, ref string fileType);
@@ -75,8 +75,8 @@ namespace VelraDex
             // The output sits beside the input with an .rtf extension, so C:\scan\page1.jpg
             // becomes C:\scan\page1.rtf. The method returns this path on success and "" on every
             // failure.
-            string tmpPath = System.IO.Path.GetDirectoryName(filePath) + "\\" + System.IO.Path.GetFileNameWithoutExtension(filePath);
-            tmpPath = tmpPath + ".rtf";
+            string rtfPath = System.IO.Path.GetDirectoryName(filePath) + "\\" + System.IO.Path.GetFileNameWithoutExtension(filePath);
+            rtfPath = rtfPath + ".rtf";
             try
             {
                 if (IRISSDKHelper.InitResult == -1)
@@ -99,11 +99,11 @@ namespace VelraDex
                         CmOCRSDK_GetPreprocessingParameters(ref isDeskew, ref isDTOrientation, ref isSmoothColorImage, ref isUseFixedThreshold, ref threshold, ref perspective);
 
                         //执行
-                        int result = CmOCRSDK_ConvertToFile(new StringBuilder(tmpPath), new StringBuilder("Simplified chinese+English"));
+                        int result = CmOCRSDK_ConvertToFile(new StringBuilder(rtfPath), new StringBuilder("Simplified chinese+English"));
                         // Only 0 from the engine counts as success; any other code yields "".
                         if (result == 0)
                         {
-                            return tmpPath;
+                            return rtfPath;
                         }
                         else
                         {
@@ -153,9 +153,9 @@ namespace VelraDex
                     {
                         // A fresh 256-character buffer is made for each name so that earlier
                         // results are not reused.
-                        StringBuilder stringBuilder = new StringBuilder(256);
-                        CmOCRSDK_GetLanguageName(i, ref stringBuilder);
-                        list.Add(stringBuilder.ToString());
+                        StringBuilder languageName = new StringBuilder(256);
+                        CmOCRSDK_GetLanguageName(i, ref languageName);
+                        list.Add(languageName.ToString());
                     }
                 }
             }
@@ -182,9 +182,9 @@ namespace VelraDex
                     {
                         // The entry starts as "None", so a slot still gets a value if the engine
                         // does not set it.
-                        string tempString = "None";
-                        CmOCRSDK_GetFileTypeName(i, ref tempString);
-                        list.Add(tempString);
+                        string fileTypeName = "None";
+                        CmOCRSDK_GetFileTypeName(i, ref fileTypeName);
+                        list.Add(fileTypeName);
                     }
                 }
             }

@@ -26,7 +26,7 @@ namespace VelraDex
             {
                 si = value;
 
-                this.txt_proix.Text = SI.Prefix;
+                this.txt_prefix.Text = SI.Prefix;
                 this.txt_folder.Text = SI.Folder;
                 // A missing or empty folder shows the Documents folder in the text box, which
                 // through TextChanged also becomes si.Folder.
@@ -72,38 +72,38 @@ namespace VelraDex
 
                 // This still uses the value from before the fallback above, so a null Folder
                 // throws here, and a path with no backslash gives Substring(-1), which throws.
-                temp = si.Folder.Substring(si.Folder.LastIndexOf("\\"));
+                folderLabel = si.Folder.Substring(si.Folder.LastIndexOf("\\"));
 
-                if (temp.Length > 10)
+                if (folderLabel.Length > 10)
                 {
                     // A last segment longer than 10 characters, backslash included, is cut to its
                     // first 10 and wrapped in dots: "\MyScansFolder" → "...\MyScansFo...".
-                    temp = "..." + temp.Substring(0, 10) + "...";
+                    folderLabel = "..." + folderLabel.Substring(0, 10) + "...";
                 }
                 else
                 {
-                    temp = "..." + temp;
+                    folderLabel = "..." + folderLabel;
                 }
-                GlobalHelper.g_main.txt_folder.Content = temp;
+                GlobalHelper.g_main.txt_folder.Content = folderLabel;
                 GlobalHelper.g_main.txt_folder.ToolTip = si.Folder;
             }
         }
-        string temp = string.Empty;
+        string folderLabel = string.Empty;
         public uSaveSet()
         {
             InitializeComponent();
             this.si = new SaveInfo();
-            this.txt_proix.Text = "IMG_";//默认名
+            this.txt_prefix.Text = "IMG_";//默认名
             // SI is the new, empty SaveInfo at this point, so this sets the box to its default
             // Folder.
             this.txt_folder.Text = SI.Folder;
             //默认保存
-            this.si.Prefix = this.txt_proix.Text;
+            this.si.Prefix = this.txt_prefix.Text;
             this.si.Folder = this.txt_folder.Text;
 
-            this.txt_proix.TextChanged += (a, b) =>
+            this.txt_prefix.TextChanged += (a, b) =>
             {
-                this.si.Prefix = this.txt_proix.Text;
+                this.si.Prefix = this.txt_prefix.Text;
             };
             this.txt_folder.TextChanged += (a, b) =>
             {
@@ -153,17 +153,17 @@ namespace VelraDex
                 }
 
 
-                temp = si.Folder.Substring(si.Folder.LastIndexOf("\\"));
+                folderLabel = si.Folder.Substring(si.Folder.LastIndexOf("\\"));
 
-                if (temp.Length > 10)
+                if (folderLabel.Length > 10)
                 {
-                    temp = "..." + temp.Substring(0, 10) + "...";
+                    folderLabel = "..." + folderLabel.Substring(0, 10) + "...";
                 }
                 else
                 {
-                    temp = "..." + temp;
+                    folderLabel = "..." + folderLabel;
                 }
-                GlobalHelper.g_main.txt_folder.Content = temp;
+                GlobalHelper.g_main.txt_folder.Content = folderLabel;
                 GlobalHelper.g_main.txt_folder.ToolTip = si.Folder;
             };
 

@@ -32,7 +32,7 @@ namespace VelraDex
             get { return _curCount; }
             set { _curCount = value; }
         }
-        public int value = 0;
+        public int nProgress = 0;
         private System.EventArgs _stop;
         public System.EventArgs Stop
         {
@@ -52,9 +52,9 @@ namespace VelraDex
         {
             // The value is shown before the reset, so the bar runs 0, 5, … 105, then 5 again. The
             // ProgressBar clamps anything above its Maximum.
-            pro_load.Value = value;
-            if (value > 100) { value = 0; }
-            value = value + 5;
+            pro_load.Value = nProgress;
+            if (nProgress > 100) { nProgress = 0; }
+            nProgress = nProgress + 5;
         }
     }
 }

@@ -17,7 +17,7 @@ namespace VelraDex
     /// </summary>
     public partial class win_PreviewPhoto : Window
     {
-        public DispatcherTimer myTimer = null;
+        public DispatcherTimer fileWaitTimer = null;
         string filePath;
         int nWait = 0;
         public DispatcherTimer timerWait = null;
@@ -40,10 +40,10 @@ namespace VelraDex
                     timerWait = null;
                 }
 
-                if (myTimer != null)
+                if (fileWaitTimer != null)
                 {
-                    myTimer.Stop();
-                    myTimer = null;
+                    fileWaitTimer.Stop();
+                    fileWaitTimer = null;
                 }
             };
 
@@ -120,10 +120,10 @@ namespace VelraDex
             timerWait.Start();
         }
 
-        public void DoubleCapturePreview(byte[] byteArray, int nDoubleCaptureWidth, int nDoubleCaptureHeight, int nDoubleCaptureBpp, int effectWidth)
+        public void DoubleCapturePreview(byte[] pixels, int nDoubleCaptureWidth, int nDoubleCaptureHeight, int nDoubleCaptureBpp, int stride)
         {
             // A null buffer or a size of zero or less leaves the preview unchanged.
-            if (byteArray == null || nDoubleCaptureWidth <= 0 || nDoubleCaptureHeight <= 0)
+            if (pixels == null || nDoubleCaptureWidth <= 0 || nDoubleCaptureHeight <= 0)
             {
                 return;
             }
@@ -139,20 +139,20 @@ namespace VelraDex
                 pf = PixelFormats.BlackWhite;
             }
 
-            // The last argument is the stride in bytes. byteArray must hold at least stride *
+            // The last argument is the stride in bytes. pixels must hold at least stride *
             // height bytes, for example 3000 per row for a 1000-pixel Bgr24 row.
-            BitmapSource temp = System.Windows.Media.Imaging.BitmapSource.Create(nDoubleCaptureWidth, nDoubleCaptureHeight, 96, 96, pf, null, byteArray, effectWidth);
+            BitmapSource source = System.Windows.Media.Imaging.BitmapSource.Create(nDoubleCaptureWidth, nDoubleCaptureHeight, 96, 96, pf, null, pixels, stride);
             // 圖片上下翻轉 ( 底片數位同層影像序列不穩定 )
             Transform flipTransform = new ScaleTransform(1, -1);
             var tb = new TransformedBitmap();
             tb.BeginInit();
-            tb.Source = temp;
+            tb.Source = source;
             tb.Transform = flipTransform;
             tb.EndInit();
             img_preview.Source = tb;
         }
 
-        public void DoubleCapturePreview2(byte[] byteArray, int nDoubleCaptureWidth, int nDoubleCaptureHeight, int nDoubleCaptureBpp, int effectWidth)
+        public void DoubleCapturePreview2(byte[] pixels, int nDoubleCaptureWidth, int nDoubleCaptureHeight, int nDoubleCaptureBpp, int stride)
         {
             this.Dispatcher.BeginInvoke(new Action(() =>
             {
@@ -173,12 +173,12 @@ namespace VelraDex
                 pf = PixelFormats.BlackWhite;
             }
 
-            BitmapSource temp = System.Windows.Media.Imaging.BitmapSource.Create(nDoubleCaptureWidth, nDoubleCaptureHeight, 96, 96, pf, null, byteArray, effectWidth);
+            BitmapSource source = System.Windows.Media.Imaging.BitmapSource.Create(nDoubleCaptureWidth, nDoubleCaptureHeight, 96, 96, pf, null, pixels, stride);
             // 圖片上下翻轉 ( 底片數位同層影像序列不穩定 )
             Transform flipTransform = new ScaleTransform(1, -1);
             var tb = new TransformedBitmap();
             tb.BeginInit();
-            tb.Source = temp;
+            tb.Source = source;
             tb.Transform = flipTransform;
             tb.EndInit();
 
@@ -187,13 +187,13 @@ namespace VelraDex
 
         public void HideDoubleCapturePreview()
         {
-            DispatcherTimer myTimer = new DispatcherTimer();
+            DispatcherTimer closeTimer = new DispatcherTimer();
 
-            myTimer.Interval = new TimeSpan(0, 0, 1);
+            closeTimer.Interval = new TimeSpan(0, 0, 1);
 
             // Runs once, one second after it starts. It clears both halves, shows "Next page"
             // again and closes the window.
-            myTimer.Tick += delegate
+            closeTimer.Tick += delegate
             {
                 //無論成功失敗，隱藏文件
 
@@ -208,19 +208,19 @@ namespace VelraDex
 
                 this.Close();
 
-                if (myTimer != null)
+                if (closeTimer != null)
                 {
-                    myTimer.Stop();
-                    myTimer = null;
+                    closeTimer.Stop();
+                    closeTimer = null;
                 }
             };
 
-            myTimer.Start();
+            closeTimer.Start();
         }
 
-        public BitmapImage FilePathToBitmapImage(string tmpPath)
+        public BitmapImage FilePathToBitmapImage(string path)
         {
-            if (File.Exists(tmpPath))
+            if (File.Exists(path))
             {
                 BinaryReader binReader = null;
                 try
@@ -228,13 +228,13 @@ namespace VelraDex
                     // Returns null when the file cannot be opened, so callers see the same result
                     // as for a missing file. Read access lets a read-only file or one that another
                     // reader holds open be read.
-                    binReader = new BinaryReader(File.Open(tmpPath, FileMode.Open, FileAccess.Read, FileShare.Read));
+                    binReader = new BinaryReader(File.Open(path, FileMode.Open, FileAccess.Read, FileShare.Read));
                 }
                 catch (Exception)
                 {
                     return null;
                 }
-                FileInfo fileInfo = new FileInfo(tmpPath);
+                FileInfo fileInfo = new FileInfo(path);
                 // The whole file is copied into memory and the reader is closed, so the image does
                 // not hold the file open. The int cast limits this to files under 2 GB.
                 byte[] bytes = binReader.ReadBytes((int)fileInfo.Length);
@@ -266,16 +266,16 @@ namespace VelraDex
             // from another thread.
             this.Dispatcher.Invoke(new Action(() =>
             {
-                BitmapImage bitmap1 = this.FilePathToBitmapImage(path);
+                BitmapImage bitmap = this.FilePathToBitmapImage(path);
 
                 // Tries again every 100 ms, for at most two seconds, until the file exists and
                 // can be opened; a file that never opens is not shown.
-                for (int nTry = 0; bitmap1 == null && nTry < 20; nTry++)
+                for (int nTry = 0; bitmap == null && nTry < 20; nTry++)
                 {
                     System.Threading.Thread.Sleep(100);
-                    bitmap1 = this.FilePathToBitmapImage(path);
+                    bitmap = this.FilePathToBitmapImage(path);
                 }
-                if (bitmap1 == null)
+                if (bitmap == null)
                 {
                     return;
                 }
@@ -284,20 +284,20 @@ namespace VelraDex
                 // set the flat image directly.
                 if (GlobalHelper.g_main.CSI.bHighProfile)
                 {
-                    this.img_singlePreview2.Source = bitmap1;
-                    double imgWidth = bitmap1.Width;
-                    double imgHeight = bitmap1.Height;
-                    int screenWidth = System.Convert.ToInt32(SystemParameters.PrimaryScreenWidth) / 2;
-                    screenWidth = screenWidth > 400 ? 400 : screenWidth;
+                    this.img_singlePreview2.Source = bitmap;
+                    double imgWidth = bitmap.Width;
+                    double imgHeight = bitmap.Height;
+                    int previewWidth = System.Convert.ToInt32(SystemParameters.PrimaryScreenWidth) / 2;
+                    previewWidth = previewWidth > 400 ? 400 : previewWidth;
                     // Example: a 1920-pixel-wide screen gives 960, capped to 400; a 2480x3508 page
                     // then gives 400 * 3508 / 2480 = 565, which exceeds 300, so the height becomes
                     // 300 and the width 300 * 2480 / 3508 = 212.
-                    int representH = (int)(screenWidth * ((float)imgHeight / (float)imgWidth));
+                    int previewHeight = (int)(previewWidth * ((float)imgHeight / (float)imgWidth));
 
-                    if (representH > 300)
+                    if (previewHeight > 300)
                     {
-                        representH = 300;
-                        screenWidth = (int)(representH * ((float)imgWidth / (float)imgHeight));
+                        previewHeight = 300;
+                        previewWidth = (int)(previewHeight * ((float)imgWidth / (float)imgHeight));
                     }
 
                     Point3D p0 = new Point3D();
@@ -308,14 +308,14 @@ namespace VelraDex
                     // Corners are placed at plus and minus half the size, in the same order as the
                     // mesh in the XAML, so the texture coordinates still match; integer division
                     // drops one unit from odd sizes.
-                    p0.X = screenWidth / 2;
-                    p0.Y = representH / 2;
-                    p1.X = screenWidth / 2;
-                    p1.Y = -representH / 2;
-                    p2.X = -screenWidth / 2;
-                    p2.Y = -representH / 2;
-                    p3.X = -screenWidth / 2;
-                    p3.Y = representH / 2;
+                    p0.X = previewWidth / 2;
+                    p0.Y = previewHeight / 2;
+                    p1.X = previewWidth / 2;
+                    p1.Y = -previewHeight / 2;
+                    p2.X = -previewWidth / 2;
+                    p2.Y = -previewHeight / 2;
+                    p3.X = -previewWidth / 2;
+                    p3.Y = previewHeight / 2;
                     p3.Z = p2.Z = p1.Z = p0.Z = 0;
 
                     this.mg3d_singlePreview2.Positions.Clear();
@@ -332,7 +332,7 @@ namespace VelraDex
                 }
                 else
                 {
-                    this.img_singlePreview.Source = bitmap1;
+                    this.img_singlePreview.Source = bitmap;
                 }
             }));
         }
@@ -343,37 +343,37 @@ namespace VelraDex
             this.grid_singlePreview.Visibility = Visibility.Visible;
             this.grid_morePreview.Visibility = Visibility.Hidden;
 
-            int dx = 640;
-            int dy = 480;
+            int previewWidth = 640;
+            int previewHeight = 480;
             int screenWidth = System.Convert.ToInt32(SystemParameters.PrimaryScreenWidth);
-            int screenHeight = System.Convert.ToInt32(SystemParameters.PrimaryScreenHeight);            
-            int x = 1024;
-            int y = 768;
+            int baseWidth = 1024;
+            int baseHeight = 768;
 
-            dx = screenWidth / 2;
-            // The preview keeps a 4:3 ratio from 1024x768. On a 1920x1080 screen dx is 960 and dy
-            // is 720, which exceeds 540, so dy becomes 540 and dx 720.
-            dy = (int)(dx * (y / (float)x));
+            previewWidth = screenWidth / 2;
+            // The preview keeps a 4:3 ratio from 1024x768. On a 1920x1080 screen previewWidth is 960
+            // and previewHeight is 720, which exceeds 540, so previewHeight becomes 540 and
+            // previewWidth 720.
+            previewHeight = (int)(previewWidth * (baseHeight / (float)baseWidth));
 
-            int screenH = System.Convert.ToInt32(SystemParameters.PrimaryScreenHeight) / 2;
+            int halfScreenHeight = System.Convert.ToInt32(SystemParameters.PrimaryScreenHeight) / 2;
 
-            if (dy > screenH)
+            if (previewHeight > halfScreenHeight)
             {
-                dy = screenH;
-                dx = (int)(dy * (x / (float)y));
+                previewHeight = halfScreenHeight;
+                previewWidth = (int)(previewHeight * (baseWidth / (float)baseHeight));
             }
             
-            this.grid_singlePreview.Width = dx;
-            this.grid_singlePreview.Height = dy;
+            this.grid_singlePreview.Width = previewWidth;
+            this.grid_singlePreview.Height = previewHeight;
             this.img_singlePreview.Source = GlobalHelper.g_main.w_floatTray.image_cap.Source;
 
-            myTimer = new DispatcherTimer();
+            fileWaitTimer = new DispatcherTimer();
 
-            myTimer.Interval = new TimeSpan(0, 0, 0, 0, 200);
+            fileWaitTimer.Interval = new TimeSpan(0, 0, 0, 0, 200);
 
             // Polls every 200 ms until the file exists, then stops and clears the timer, so the
             // preview and the two-second switch run only once.
-            myTimer.Tick += delegate
+            fileWaitTimer.Tick += delegate
             {
                 if (File.Exists(path))
                 {
@@ -399,12 +399,12 @@ namespace VelraDex
 
                     myTimerShowImgFix.Start();
 
-                    myTimer.Stop();
-                    myTimer = null;
+                    fileWaitTimer.Stop();
+                    fileWaitTimer = null;
                 }
             };
 
-            myTimer.Start();
+            fileWaitTimer.Start();
             #endregion
         }
     }

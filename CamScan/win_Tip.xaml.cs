@@ -10,7 +10,7 @@ namespace VelraDex
     public partial class win_Tip : Window
     {
         public System.Windows.Threading.DispatcherTimer myTimer;
-        int nTime = 3;
+        int nDotStep = 3;
 
         /// <summary>
         /// Short tip, 300 by 100, that closes itself two seconds after it is built.
@@ -25,14 +25,14 @@ namespace VelraDex
                 this.lbl_tip.Content = msg;
 
                 // The timer is local; its one tick stops it and closes the window.
-                System.Windows.Threading.DispatcherTimer mytimer = new System.Windows.Threading.DispatcherTimer();
-                mytimer.Interval = new TimeSpan(0, 0, 2);             //2s
-                mytimer.Tick += delegate(object sender, EventArgs e)
+                System.Windows.Threading.DispatcherTimer closeTimer = new System.Windows.Threading.DispatcherTimer();
+                closeTimer.Interval = new TimeSpan(0, 0, 2);             //2s
+                closeTimer.Tick += delegate(object sender, EventArgs e)
                 {
-                    mytimer.Stop();
+                    closeTimer.Stop();
                     this.Close();
                 };
-                mytimer.Start();
+                closeTimer.Start();
             }));
 
         }
@@ -50,7 +50,7 @@ namespace VelraDex
             if (myTimer != null)
             {
                 // myTimer is null at this point in a new instance, so this reset never runs here.
-                nTime = 3;
+                nDotStep = 3;
                 myTimer.Stop();
                 myTimer = null;
             }
@@ -62,29 +62,29 @@ namespace VelraDex
                 this.lbl_tip.Dispatcher.Invoke(new Action(delegate
                     {
                         this.lbl_tip.Content = msg;
-                        // nTime cycles 3 → -1 → 0 → 1 → 2 → 0 …: after the first tick it shows no
+                        // nDotStep cycles 3 → -1 → 0 → 1 → 2 → 0 …: after the first tick it shows no
                         // dots, then 1, 2, 3 dots and repeats. The padding keeps the label width
                         // steady.
-                        if (nTime == 3)
+                        if (nDotStep == 3)
                         {
                             this.lbl_tip.Content = msg + "      ";
                             // -1 matches no branch, so the bare message shows for one tick before
                             // the increment makes it 0.
-                            nTime = -1;
+                            nDotStep = -1;
                         }
-                        else if (nTime == 0)
+                        else if (nDotStep == 0)
                         {
                             this.lbl_tip.Content = msg + ".     ";
                         }
-                        else if (nTime == 1)
+                        else if (nDotStep == 1)
                         {
                             this.lbl_tip.Content = msg + ". .   ";
                         }
-                        else if (nTime == 2)
+                        else if (nDotStep == 2)
                         {
                             this.lbl_tip.Content = msg + ". . . ";
                         }
-                        nTime++;
+                        nDotStep++;
                     }));
             };
 

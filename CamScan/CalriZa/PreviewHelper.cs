@@ -76,7 +76,7 @@ namespace CalriZa
         /// Releases the helper's resources first, then drops the cached source; the next preview
         /// needs FreshPreview or a new path.
         /// </summary>
-        public static void ClearResourcer()
+        public static void ClearResource()
         {
             _imageSourceHelper.ReleaseResource();
             if (_imageSourcePreview != null)

@@ -27,7 +27,7 @@ namespace VelraDex.Helper
         /// These keep their previous value, 0 at first, if the width or height tag is absent.
         /// </summary>
         int Width;
-        int Heigth;
+        int Height;
         Int16 NumOfDE;
        
         Int32 NextOffsetFID;
@@ -55,35 +55,35 @@ namespace VelraDex.Helper
         public void TifFile(string file)
         {
             //definisce lo stream da aprire
-            using FileStream fp1 = new FileStream(@file, FileMode.Open, FileAccess.Read);
-            using BinaryReader fp = new BinaryReader(fp1);
+            using FileStream stream = new FileStream(@file, FileMode.Open, FileAccess.Read);
+            using BinaryReader reader = new BinaryReader(stream);
 
             //resetta le strutture utilizzate
             DefineIFH();
 
-            myIFH.ByteOrder[0] = fp.ReadChar();
-            myIFH.ByteOrder[1] = fp.ReadChar();
+            myIFH.ByteOrder[0] = reader.ReadChar();
+            myIFH.ByteOrder[1] = reader.ReadChar();
             bBigEndian = myIFH.ByteOrder[0] == 'M';
-            myIFH.Version = Order(fp.ReadInt16());
+            myIFH.Version = Order(reader.ReadInt16());
 
-            myIFH.OffsetToFirstFID = Order(fp.ReadInt32());
+            myIFH.OffsetToFirstFID = Order(reader.ReadInt32());
 
             //Si sposta alla posizione specificata nello standard TIFF (primo byte del file)
-            fp1.Seek(0, SeekOrigin.Begin);
+            stream.Seek(0, SeekOrigin.Begin);
             // The header offset counts from the start of the file, so this seek lands on the first
             // directory.
-            fp1.Seek(myIFH.OffsetToFirstFID, SeekOrigin.Begin);
+            stream.Seek(myIFH.OffsetToFirstFID, SeekOrigin.Begin);
 
-            NumOfDE = Order(fp.ReadInt16());
+            NumOfDE = Order(reader.ReadInt16());
 
             // Each entry is 12 bytes: tag, type, count, then the value itself or an offset to it.
             DE[] myDE = new DE[NumOfDE];
             for (int i = 0; i < NumOfDE; i++)
             {
-                myDE[i].tag = Order(fp.ReadInt16());
-                myDE[i].type = Order(fp.ReadInt16());
-                myDE[i].length = Order(fp.ReadInt32());
-                myDE[i].valueOffset = Order(fp.ReadInt32());
+                myDE[i].tag = Order(reader.ReadInt16());
+                myDE[i].type = Order(reader.ReadInt16());
+                myDE[i].length = Order(reader.ReadInt32());
+                myDE[i].valueOffset = Order(reader.ReadInt32());
                 // An inline SHORT (type 3) fills the first two bytes: big-endian, the high half.
                 if (bBigEndian && myDE[i].type == 3)
                 {
@@ -92,7 +92,7 @@ namespace VelraDex.Helper
             }
 
             // Offset of the next directory. It is read but not followed.
-            NextOffsetFID = Order(fp.ReadInt32());
+            NextOffsetFID = Order(reader.ReadInt32());
 
             for (int i = 0; i < NumOfDE; i++)
             {
@@ -105,19 +105,19 @@ namespace VelraDex.Helper
 
                 if (myDE[i].tag == 257) //TIFF_ImageLength
                 {
-                    Heigth = myDE[i].valueOffset;
+                    Height = myDE[i].valueOffset;
                 }
             }
 
             //Chiude lo stream
-            fp.Close();
-            fp1.Close();
+            reader.Close();
+            stream.Close();
         }
 
         public int GetW()
         { return Width; }
         public int GetH() 
-        { return Heigth; }
+        { return Height; }
 
         public void Dispose()
         { }

@@ -88,13 +88,13 @@ namespace Scan.UserControls
             {
                 this.DragMove();
             };
-            GoAhead_button.Click += (sender, e) =>
+            Back_button.Click += (sender, e) =>
                 {
                     // Steps one tab back; the first tab stays where it is.
                     if (tabControl_switch.SelectedIndex > 0)
                         tabControl_switch.SelectedIndex -= 1;
                 };
-            Retreat_button.Click += (sender, e) =>
+            Forward_button.Click += (sender, e) =>
             {
                 // Steps one tab forward; the last tab stays where it is.
                 if (tabControl_switch.SelectedIndex < tabControl_switch.Items.Count - 1)
@@ -133,7 +133,6 @@ namespace Scan.UserControls
         {
             try
             {
-                string strPath = AppDomain.CurrentDomain.BaseDirectory;
 
                 XmlDocument xDoc = new XmlDocument();
                 // The declared encoding is also used by Save for the output file.
